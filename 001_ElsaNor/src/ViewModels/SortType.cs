@@ -1,0 +1,13 @@
+namespace ElsaNor.ViewModels
+{
+    public enum SortType
+    {
+        /// <summary>
+        /// Declared first, so default(SortType) is None.
+        /// </summary>
+        None,
+        Name,
+        PriceAsc,
+        PriceDesc
+    }
+}

@@ -1,0 +1,14 @@
+using ElsaNor.Views.Base;
+using Xamarin.Forms.Xaml;
+
+namespace ElsaNor.Views.Account
+{
+    [XamlFilePath("Views/Account/OrderDetailsPage.xaml")]
+    public partial class OrderDetailsPage : BaseContentPage
+    {
+        /// <summary>
+        /// InitializeComponent builds the XAML-declared controls, which are null until it runs.
+        /// </summary>
+        public OrderDetailsPage() => InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ElsaNor.Views.Account
+{
+    [XamlFilePath("Views/Account/UserSettingsLanguagePage.xaml")]
+    public partial class UserSettingsLanguagePage : BaseContentPage
+    {
+        public UserSettingsLanguagePage()
+        {
+            // Loads the XAML layout, whose bindings expect a UserSettingsLanguageViewModel
+            // context.
+            InitializeComponent();
+        }
+    }
+}

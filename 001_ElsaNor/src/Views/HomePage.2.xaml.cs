@@ -1,0 +1,81 @@
+using FFImageLoading.Forms;
+using FFImageLoading.Transformations;
+using FFImageLoading.Svg.Forms;
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+using ElsaNor.Models;
+using ElsaNor.ViewModels;
+using ElsaNor.Controls;
+
+
+using ElsaNor.ViewModels.Account;
+
+namespace ElsaNor.Views
+{
+    public partial class HomePage : BaseContentPage
+    {
+        public HomePage()
+        {
+            InitializeComponent();
+            // Must follow InitializeComponent, which assigns PushSlider.
+            BuildTemplateView();
+        }
+
+        private void BuildTemplateView()
+        {
+            // The factory builds a separate view for each carousel item.
+            PushSlider.ItemTemplate = new DataTemplate(CreatePushSliderItem);
+        }
+
+        private object CreatePushSliderItem()
+        {
+            var backgroundImageView = new Controls.BackgroundImageView();
+            backgroundImageView.SetBinding(Controls.BackgroundImageView.BackgroundImageProperty, new Binding("Image", converter: (IValueConverter)FindStaticResource("BynderPushConverter")));
+            var PushSliderAbsoluteLayout = (Style)FindStaticResource("PushSliderAbsoluteLayout");
+            backgroundImageView.Style = PushSliderAbsoluteLayout;
+
+            var headerStack = new StackLayout
+            {
+                Margin = new Thickness(20, 0),
+                Spacing = 12
+            };
+            // Y of 0.5 with a proportional position centres the stack vertically. Width 1 spans
+            // the full width, less the 20-unit side margins. Height is not proportional, so
+            // AutoSize takes the labels' own height.
+            AbsoluteLayout.SetLayoutBounds(headerStack, new Rectangle(0, 0.5, 1, AbsoluteLayout.AutoSize));
+            AbsoluteLayout.SetLayoutFlags(headerStack, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
+
+            var HomeSliderTitle = (Style)FindStaticResource("HomeSliderTitle");
+            var titleLabel = new Label
+            {
+                Style = HomeSliderTitle
+            };
+            titleLabel.SetBinding(Label.TextProperty, new Binding("Title"));
+            headerStack.Children.Add(titleLabel);
+
+            var HomeSliderSubTitle = (Style)FindStaticResource("HomeSliderSubTitle");
+            var subTitleLabel = new Label
+            {
+                Style = HomeSliderSubTitle
+            };
+            subTitleLabel.SetBinding(Label.TextProperty, new Binding("SubTitle"));
+            headerStack.Children.Add(subTitleLabel);
+            backgroundImageView.Children.Add(headerStack);
+
+            return backgroundImageView;
+        }
+
+        private object FindStaticResource(string key)
+        {
+            if (this.Resources != null && this.Resources.TryGetValue(key, out var value))
+                return value;
+
+            // Page resources win over application ones. A key missing from the application
+            // dictionary throws from the indexer; null comes back only when there is no current
+            // application.
+            return Application.Current?.Resources[key];
+        }
+    }
+}

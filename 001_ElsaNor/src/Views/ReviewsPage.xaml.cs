@@ -1,0 +1,14 @@
+using Xamarin.Forms.Xaml;
+
+namespace ElsaNor.Views
+{
+    [XamlFilePath("Views/ReviewsPage.xaml")]
+    public partial class ReviewsPage : BaseContentPage
+    {
+        public ReviewsPage()
+        {
+            // Loads the XAML layout; named elements stay null until this runs.
+            InitializeComponent();
+        }
+    }
+}

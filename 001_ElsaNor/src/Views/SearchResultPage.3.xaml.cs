@@ -1,0 +1,25 @@
+using ElsaNor.Views.Templates;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ElsaNor.Views
+{
+
+	[XamlFilePath("Views/SearchResultPage.xaml")]
+	public partial class SearchResultPage : BaseContentPage
+	{
+
+		#region Methods
+		private static DataTemplate CreateHotelItemTemplate()
+		{
+			// The factory runs per item, so no two items share a view instance.
+			return new DataTemplate(() => new HotelItemTemplate
+			{
+				Padding = new Thickness(10),
+				ColumnSpacing = 0,
+				RowSpacing = 0
+			});
+		}
+		#endregion
+	}
+}
