@@ -1,0 +1,11 @@
+namespace ElsaNor.Enum
+{
+    public enum ApiSearchType
+    {
+        Destination,
+        Inspire,
+        Text,
+        Proxy,
+        Bound
+    }
+}

@@ -1,0 +1,8 @@
+namespace ElsaNor.Enum
+{
+    public enum BookingTab
+    {
+        Stay,
+        Order
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElsaNor.Enum
+{
+    public enum ConnectionTab
+    {
+        Login,
+        SignIn,
+        Create
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElsaNor.Enum
+{
+    public enum DestinationType
+    {
+        Continent,
+        Country,
+        Region,
+        City
+    }
+}

@@ -1,0 +1,8 @@
+namespace ElsaNor.Enum
+{
+    public enum DeviceOrientation
+    {
+        Portrait,
+        Landscape
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElsaNor.Enum
+{
+    public enum FamilyItemType
+    {
+        Partner,
+        Child,
+        New
+    }
+}

@@ -1,0 +1,10 @@
+namespace ElsaNor.Enum
+{
+    public enum FavoriteType
+    {
+        Etablissement,
+        Hotel,
+        Restaurant,
+        HotelRestaurant
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElsaNor.Enum
+{
+    public enum SearchTab
+    {
+        Etablissement,
+        Hotel,
+        Restaurant
+    }
+}

@@ -1,0 +1,12 @@
+namespace ElsaNor.Enum
+{
+    public enum SearchType
+    {
+        Destinations,
+        Text,
+        AroundMe,
+        Experiences,
+        RecentSearch,
+        WorldMap
+    }
+}

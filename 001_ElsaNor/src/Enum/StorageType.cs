@@ -1,0 +1,10 @@
+namespace ElsaNor.Enum
+{
+    public enum StorageType
+    {
+        InMemory,
+        LocalMachine,
+        Secure,
+        UserAccount
+    }
+}

@@ -1,0 +1,12 @@
+namespace ElsaNor.Enum
+{
+    public enum TabbedBarItems
+    {
+        NoTabbedBar,
+        Search,
+        Offers,
+        Magazine,
+        Gifts,
+        Profile
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElsaNor.Enum
+{
+    public enum UserAgentReplacementMode
+    {
+        Concat
+    }
+}
