@@ -47,6 +47,8 @@ namespace ElsaNor
                 // Must run after InitializeComponent, because it reads the color resources that
                 // the XAML loads.
                 AddSvgTransfoResources();
+                Resources["MainTemplate"] = new ControlTemplate(() => LoadPageTemplate());
+                Resources["ModalTemplate"] = new ControlTemplate(() => CreateModalPageTemplate());
                 _navigationService.SetNavigationPage(typeof(HomeViewModel));
             }
             catch (Exception ex)

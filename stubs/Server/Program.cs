@@ -218,7 +218,7 @@ IEnumerable<JsonObject> OfferGroups(HttpContext c)
         {
             yield return new JsonObject
             {
-                ["establishment"] = PassportEtab(e),
+                ["etablissement"] = PassportEtab(e),
                 ["offers"] = A(found.Select(o => (JsonNode)new JsonObject
                 {
                     ["offer"] = Offer(o), ["description"] = C(o["description"]), ["minPrice"] = C(o["minPrice"]),
@@ -708,9 +708,9 @@ app.MapGet("/account/travelbook/{id:long}", (HttpContext c, long id) => Locked((
         return NotFound(c);
     }
     var cards = A(Arr(store.Catalog["travelBookCards"]));
-    foreach (var card in cards.OfType<JsonObject>().Where(x => x.ContainsKey("lattitude")))
+    foreach (var card in cards.OfType<JsonObject>().Where(x => x.ContainsKey("latitude")))
     {
-        card["lattitude"] = Math.Round(D(e["latitude"]) + 0.01, 4);
+        card["latitude"] = Math.Round(D(e["latitude"]) + 0.01, 4);
         card["longitude"] = Math.Round(D(e["longitude"]) + 0.01, 4);
     }
     return Json(c, new JsonObject { ["@id"] = $"/travelbook/{b["crmId"]}", ["id"] = C(b["crmId"]), ["etablissement"] = store.EtabOut(e), ["cards"] = cards });
@@ -730,8 +730,8 @@ app.MapGet("/account/digital-passeport", (HttpContext c) => Locked(() =>
         .OrderByDescending(g => Date(g.list[0]["startDate"]))
         .Select(g => (JsonNode)new JsonObject
         {
-            ["@id"] = $"/digital-passeport/{g.e["id"]}", ["establishment"] = PassportEtab(g.e), ["experiences"] = A(g.list),
-            ["personalNotes"] = C(a["comments"]![S(g.e["id"])!])
+            ["@id"] = $"/digital-passeport/{g.e["id"]}", ["etablissement"] = PassportEtab(g.e), ["experiences"] = A(g.list),
+            ["comment"] = C(a["comments"]![S(g.e["id"])!])
         });
     return List(c, groups, 100);
 }));

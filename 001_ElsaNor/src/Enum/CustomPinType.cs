@@ -14,6 +14,19 @@ namespace ElsaNor.Enum
         Table,
         Other,
         Pin_Hotel,
-        Pin_Restaurant
+        Pin_Restaurant,
+        // Used only by the Android map renderers (002).
+        ClusterPin,
+        ClusterPin5Star,
+        ClusterPinGourmet,
+        CurrentDestination,
+        Destination,
+        Origin,
+        PinCha,
+        PinRca,
+        Poi,
+        Standard,
+        User,
+        Waypoint
     }
 }

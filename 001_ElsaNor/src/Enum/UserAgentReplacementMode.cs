@@ -2,6 +2,7 @@ namespace ElsaNor.Enum
 {
     public enum UserAgentReplacementMode
     {
-        Concat
+        Concat,
+        Append
     }
 }

@@ -13,19 +13,6 @@ using System.Threading.Tasks;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Versioning;
 
-namespace ElsaNor.RefitInternalGenerated
-{
-    /// <summary>
-    /// Marker attribute. Platform linkers that match an attribute named Preserve keep the marked
-    /// classes. Refit finds these classes by name at runtime rather than through a direct
-    /// reference.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    sealed class PreserveAttribute : Attribute
-    {
-    }
-}
-
 namespace ElsaNor.Interfaces.Api
 {
     using global::ElsaNor.RefitInternalGenerated;

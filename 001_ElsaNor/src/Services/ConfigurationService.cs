@@ -166,7 +166,7 @@ namespace ElsaNor.Services
                     responses.ForEach(l => l.Label = !string.IsNullOrEmpty(l.Label) ? l.Label : l.Code);
                     responses.Sort(new CurrencyComparer());
                     resultInCache = responses;
-                    await _cacheService.Save<IEnumerable<CurrencyModel>>(StorageType.LocalMachine, key, resultInCache);
+                    await _cacheService.Save(StorageType.LocalMachine, key, resultInCache);
                 }
             }
 

@@ -247,10 +247,10 @@ namespace ElsaNor.Utils
             }
         }
 
-        public ApiTask(Task<HttpResponseMessage> remoteTask, Converter<HttpResponseMessage, TModel> converter, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage, TModel> callback = null)
+        public ApiTask(Task<HttpResponseMessage> task, Converter<HttpResponseMessage, TModel> apiConverter, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage, TModel> callback = null)
         {
-            Converter = converter;
-            RemoteTask = remoteTask;
+            Converter = apiConverter;
+            RemoteTask = task;
             Fallback = fallback;
             Callback = callback;
         }

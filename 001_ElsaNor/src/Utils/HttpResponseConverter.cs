@@ -14,7 +14,7 @@ namespace ElsaNor.Utils
         /// Returns default(T) for a non-success status, a read error or malformed JSON. Errors are
         /// reported rather than thrown, and .Result blocks the calling thread.
         /// </summary>
-        public static T ConvertSuccessStatus<T>(HttpResponseMessage response)
+        public static T ConvertSuccessStatus<T>(this HttpResponseMessage response)
         {
             try
             {

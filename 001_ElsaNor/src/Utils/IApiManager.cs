@@ -18,13 +18,13 @@ namespace ElsaNor.Utils
         Task<TModel> RunRemoteTask<TModel>(ApiTask<TModel> apiTask, int nbRetry = 1, int secondsToWaitBeforeRetry = 2, PolicyBuilder<System.Net.Http.HttpResponseMessage> policy = null) where TModel : class;
         /// <summary>
         /// The cache info comes from a delegate, so it is evaluated only when needed. Its
-        /// AbsoluteExpiration may be null here, unlike in GetFromCacheOrRunRemoteTask.
+        /// expiration may be null here, unlike in GetFromCacheOrRunRemoteTask.
         /// </summary>
-        Task<TModel> RunRemoteTaskWithCacheFallback<TModel>(ApiTask<TModel> apiTask, Func<(StorageType StorageType, string CacheKey, DateTimeOffset? AbsoluteExpiration)> getCacheInfoFunc, Action onNoNetworkAccess = null, int nbRetry = 1, int secondsToWaitBeforeRetry = 2, PolicyBuilder<System.Net.Http.HttpResponseMessage> policy = null) where TModel : class;
+        Task<TModel> RunRemoteTaskWithCacheFallback<TModel>(ApiTask<TModel> apiTask, Func<(StorageType storageType, string cacheKey, DateTimeOffset? expiration)> getCacheInfoFunc, Action onNoNetworkAccess = null, int nbRetry = 1, int secondsToWaitBeforeRetry = 2, PolicyBuilder<System.Net.Http.HttpResponseMessage> policy = null) where TModel : class;
         /// <summary>
         /// Returns a ValueTask so a cache hit can complete synchronously; await it only once.
         /// </summary>
-        ValueTask<TModel> GetFromCacheOrRunRemoteTask<TModel>(ApiTask<TModel> apiTask, Func<(StorageType StorageType, string CacheKey, DateTimeOffset AbsoluteExpiration)> getCacheInfoFunc, int nbRetry = 1, int secondsToWaitBeforeRetry = 2, PolicyBuilder<System.Net.Http.HttpResponseMessage> policy = null) where TModel : class;
+        ValueTask<TModel> GetFromCacheOrRunRemoteTask<TModel>(ApiTask<TModel> apiTask, Func<(StorageType storageType, string cacheKey, DateTimeOffset expiration)> getCacheInfoFunc, int nbRetry = 1, int secondsToWaitBeforeRetry = 2, PolicyBuilder<System.Net.Http.HttpResponseMessage> policy = null) where TModel : class;
         TModel GetFromCache<TModel>(StorageType storageType, string cacheKey) where TModel : class;
     }
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using MvvmHelpers;
 using Xamarin.Forms;
 
 namespace ElsaNor.ViewModels
@@ -125,7 +126,7 @@ namespace ElsaNor.ViewModels
         /// </summary>
         protected virtual async Task GoToDetailAction(HotelItemViewModel item)
         {
-            var detailEstablishmentParams = new EstablishmentPageParams(item.Type, item.Title, item.Localisation, hotelId: item.Id);
+            var detailEstablishmentParams = new EstablishmentPageParams(item.Type, item.Title, item.Localisation, item.Id);
             await NavigationService.NavigateToAsync<EstablishmentPageViewModel>(detailEstablishmentParams);
         }
 

@@ -52,6 +52,22 @@ namespace ElsaNor.ViewModels
             return true;
         }
 
+        /// <summary>
+        /// Same as above; postAction runs after the change is notified (for values derived from
+        /// this property) and only when the value changed.
+        /// </summary>
+        protected bool SetProperty<T>(ref T backingStore, T value, Action postAction, [CallerMemberName] string propertyName = "")
+        {
+            if (!SetProperty(ref backingStore, value, propertyName))
+            {
+                return false;
+            }
+
+            postAction?.Invoke();
+
+            return true;
+        }
+
         #region Debugging Aides
 
         /// <summary>

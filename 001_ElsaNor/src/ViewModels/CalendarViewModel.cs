@@ -4,6 +4,7 @@ using System;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
+using MvvmHelpers;
 using Xamarin.Forms;
 
 namespace ElsaNor.ViewModels

@@ -126,7 +126,7 @@ namespace ElsaNor.ViewModels
                 }
                 else if (OriginViewModel is OffersViewModel offerViewModel)
                 {
-                    if (offerViewModel.OffersTab == OffersTabItem.OffersTabList)
+                    if (offerViewModel.OffersTab == OffersTab.ByEstablishment)
                     {
                         offerViewModel.DestinationSelected = destination;
                     }
@@ -169,7 +169,7 @@ namespace ElsaNor.ViewModels
             }
             else if (OriginViewModel is OffersViewModel offerViewModel)
             {
-                if (offerViewModel.OffersTab == OffersTabItem.OffersTabList)
+                if (offerViewModel.OffersTab == OffersTab.ByEstablishment)
                 {
                     offerViewModel.DestinationSelected = null;
                 }

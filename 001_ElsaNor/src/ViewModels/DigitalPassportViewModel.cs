@@ -338,7 +338,7 @@ namespace ElsaNor.ViewModels
                 rate: item.Establishment.Qualitelis != null && item.Establishment.Qualitelis.SatisfactionAverage.HasValue ? Math.Round(item.Establishment.Qualitelis.SatisfactionAverage.Value / 20, 1) : 0,
                 images: establishment.Images?.Take(5)?.Select(img => img.ToHttpsUrl()).ToArray(),
                 pin: pin,
-                url: url,
+                shareUrl: url,
                 isFavorite: isFavorite,
                 experiences: item.Experiences?.ToList(),
                 personalNotes: item.PersonalNotes,
@@ -355,7 +355,7 @@ namespace ElsaNor.ViewModels
         {
             // This is the map version of an item. Currency conversion is off, and every item is
             // marked available and favouritable.
-            return new HotelItemViewModel(NavigationService, _configurationService, _userService, currencyCode: _configurationService.CurrentLanguageDefinition.api_value, isCurrencyConverterEnabled: false, fromDate: null)
+            return new HotelItemViewModel(NavigationService, _configurationService, _userService, _configurationService.CurrentLanguageDefinition.api_value)
             {
                 Id = item.ItemId,
                 EtablissementId = item.EtablissementId,

@@ -4,6 +4,7 @@ using ElsaNor.Models.Account;
 using ElsaNor.Models.Configuration;
 using ElsaNor.Utils;
 using ElsaNor.Utils.Helpers;
+using ElsaNor.ViewModels.Account;
 using ElsaNor.ViewParameters;
 using System;
 using System.Collections.Generic;

@@ -1459,7 +1459,7 @@ namespace ElsaNor.ViewModels
 			// The per-language configuration key wins. Otherwise the en_US key is used, and
 			// otherwise an empty path. Leading slashes are trimmed so exactly one slash joins the
 			// path to the base URL.
-			var uri = _configurationService.GetValue<string>("HappinessRoads-" + _configurationService.CurrentLanguageDefinition.api_value)
+			var uri = _configurationService.GetValue<string>("HappinessRoads-" + _configurationService.CurrentLanguageDefinition.api_value, null)
 					  ?? _configurationService.GetValue("HappinessRoads-en_US", string.Empty);
 			uri = _configurationService.GetBaseUrl(_configurationService.CurrentLanguageDefinition.value) + "/" + uri.TrimStart('/');
 			WebViewPageParams webViewPageParams = new WebViewPageParams { Url = uri, PageTitle = string.Empty, UserAgent = new WebViewUserAgent(Constants.WebviewUserAgent, UserAgentReplacementMode.Concat) };

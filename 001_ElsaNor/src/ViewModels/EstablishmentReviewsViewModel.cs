@@ -1,3 +1,4 @@
+using MvvmHelpers;
 using Newtonsoft.Json.Linq;
 using ElsaNor.Enum;
 using ElsaNor.Interfaces.Services;

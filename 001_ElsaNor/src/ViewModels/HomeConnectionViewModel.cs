@@ -75,9 +75,9 @@ namespace ElsaNor.ViewModels
         {
             // OriginViewModel is read when the command runs, so the value set in InitializeAsync
             // reaches the connection page.
-            LoginCommand = CommandFactory(async () => await this.PushTo<ConnectionViewModel>(new ConnectionParams(ConnectionTab.SignIn, OriginViewModel), changeShowNavigation: true), null);
-            CreateCommand = CommandFactory(async () => await this.PushTo<ConnectionViewModel>(new ConnectionParams(ConnectionTab.Create, OriginViewModel), changeShowNavigation: true), null);
-            UserSettingsCommand = CommandFactory(async () => await this.PushTo<UserSettingsViewModel>(changeShowNavigation: true), null);
+            LoginCommand = CommandFactory(async () => await this.PushTo<ConnectionViewModel>(new ConnectionParams(ConnectionTab.SignIn, OriginViewModel)), null);
+            CreateCommand = CommandFactory(async () => await this.PushTo<ConnectionViewModel>(new ConnectionParams(ConnectionTab.Create, OriginViewModel)), null);
+            UserSettingsCommand = CommandFactory(async () => await this.PushTo<UserSettingsViewModel>(), null);
             _homeScreenService = homeScreenService;
 
             // The profile landing page hides the navigation bar and marks the Profile tab as

@@ -14,9 +14,9 @@ using ElsaNor.Models.Configuration;
 using ElsaNor.Resources;
 using ElsaNor.Services;
 using ElsaNor.Utils;
+using ElsaNor.ViewModels.Account;
 using ElsaNor.ViewParameters;
 using ElsaNor.Views;
-using ElsaNor.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Maps;
@@ -153,7 +153,7 @@ namespace ElsaNor.ViewModels
             // tap does nothing.
             if(OfferService != null && CurrencyConverter != null && Currencies != null)
             {
-                var offers = await OfferService.GetEstablishmentOffers(_configurationService.CurrentLanguageDefinition.ToApiValue, null, null, new[] { EtablissementId });
+                var offers = await OfferService.GetEstablishmentOffers(_configurationService.CurrentLanguageDefinition.ToApiValue, null, null, new[] { EtablissementId }, null, 1, 1);
                 // Only the first result is used. A null or empty result leaves the user on the
                 // current page.
                 if (offers != null && offers.Items.Count > 0)

@@ -6,7 +6,6 @@ using ElsaNor.ViewParameters;
 using ElsaNor.Views;
 using ElsaNor.Views.Modals;
 using Newtonsoft.Json;
-using Tortanex.Tools.Interfaces;
 using Xamarin.Forms;
 
 namespace ElsaNor.ViewModels

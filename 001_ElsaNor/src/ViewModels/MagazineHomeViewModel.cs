@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Tortanex.Tools.Extensions;
 using ElsaNor.Comparer;
 using ElsaNor.Enum;
 using ElsaNor.Interfaces;

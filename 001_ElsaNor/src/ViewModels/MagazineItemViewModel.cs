@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
-using Tortanex.Tools.Extensions;
 using ElsaNor.Enum;
 using ElsaNor.Utils;
 using ElsaNor.ViewParameters;

@@ -207,11 +207,11 @@ namespace ElsaNor.ViewModels
                          subTitle: a.SubTitle,
                          category: a.Category,
                          categoryId: a.CategoryId,
-                         imageSource: (a.CoverImage ?? a.Image)?.ToHttpsUrl(),
+                         image: (a.CoverImage ?? a.Image)?.ToHttpsUrl(),
                          baseLine: a.GetBaseLine(),
-                         articleUrl: _configurationService.GetBaseUrl(articleLanguage)  + "/magazine/" + (a.SubRubric?.Rubric?.slug ?? string.Empty) + "/" + (a.SubRubric?.slug ?? string.Empty) + "/" + a.slug,
-                         imageAddName: $"magazine-category-{a.CategoryId}",
-                         parentPageVM: this)
+                         itemUrl: _configurationService.GetBaseUrl(articleLanguage)  + "/magazine/" + (a.SubRubric?.Rubric?.slug ?? string.Empty) + "/" + (a.SubRubric?.slug ?? string.Empty) + "/" + a.slug,
+                         logoCategory: $"magazine-category-{a.CategoryId}",
+                         parentPageViewModel: this)
                      ).ToList();
 
                 //Get contributors

@@ -1,6 +1,7 @@
 using ElsaNor.Controls;
 using ElsaNor.Enum;
 using ElsaNor.Interfaces.Services;
+using MvvmHelpers;
 
 namespace ElsaNor.ViewModels
 {

@@ -273,7 +273,7 @@ namespace ElsaNor.ViewModels
                 var language = _configurationService.CurrentLanguageDefinition.value;
                 // First tries the key for the current language, then the en-US key, then an empty
                 // string. For language fr-FR the first key looked up is GiftUrl-fr-FR.
-                var giftUrl = _configurationService.GetValue<string>($"GiftUrl-{language}") ?? _configurationService.GetValue<string>("GiftUrl-en-US", string.Empty);
+                var giftUrl = _configurationService.GetValue<string>($"GiftUrl-{language}", null) ?? _configurationService.GetValue<string>("GiftUrl-en-US", string.Empty);
                 var baseUrlGift = _configurationService.GetBaseUrl(language);
 
                 WebViewPageParams parameters = new WebViewPageParams

@@ -2,6 +2,7 @@ using ElsaNor.Interfaces;
 using ElsaNor.Models.Configuration;
 using ElsaNor.Resources;
 using System.Collections.Generic;
+using MvvmHelpers;
 
 namespace ElsaNor.ViewModels
 {
@@ -45,6 +46,10 @@ namespace ElsaNor.ViewModels
             get => _synxisId;
             set => SetProperty(ref _synxisId, value);
         }
+        /// <summary>
+        /// Rate plan code sent to the checkout page when set.
+        /// </summary>
+        public string RoomTypeCode { get; set; }
         public string Title
         {
             get => _title;

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using MvvmHelpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ElsaNor.Helpers;
@@ -337,7 +338,7 @@ namespace ElsaNor.ViewModels
                             // when the user comes back.
                             SearchType = SearchType.Destinations;
 
-                            await PushTo<SearchResultViewModel>(aroundMeParams, addToStack:true);
+                            await PushTo<SearchResultViewModel>(aroundMeParams);
                             ResultItems.ReplaceRange(_destinationsRoot.Children);
                         }
                         else
@@ -356,7 +357,7 @@ namespace ElsaNor.ViewModels
                     // Reset first, so the parameters below are built with Destinations, not
                     // WorldMap.
                     SearchType = SearchType.Destinations;
-                    await PushTo<WorldMapViewModel>(new WorldMapSearchParams(SearchType, getSelectedSearchTab()), addToStack: true);
+                    await PushTo<WorldMapViewModel>(new WorldMapSearchParams(SearchType, getSelectedSearchTab()));
                     ResultItems.ReplaceRange(_destinationsRoot.Children);
                     break;
                 default:
@@ -430,7 +431,7 @@ namespace ElsaNor.ViewModels
             if (item is ResultItemEstablishmentViewModel establishmentItem)
             {
                 var establishmentPageParams = new EstablishmentPageParams(establishmentItem.Type, establishmentItem.Title, establishmentItem.SubTitle, establishmentItem.Id);
-                await PushTo<EstablishmentPageViewModel>(establishmentPageParams, addToStack:true);
+                await PushTo<EstablishmentPageViewModel>(establishmentPageParams);
             }
             else if (item is ResultItemDestinationViewModel destinationItem)
             {
@@ -439,7 +440,7 @@ namespace ElsaNor.ViewModels
                 if (destinationItem.Children?.Count == 0)
                 {
                     var SearchPageHostelParams = new DestinationsSearchParams(SearchType, getSelectedSearchTab(), destinationItem.Title, destinationItem.Ids);
-                    await PushTo<SearchResultViewModel>(SearchPageHostelParams, addToStack:true);
+                    await PushTo<SearchResultViewModel>(SearchPageHostelParams);
                 }
                 else
                 {
@@ -506,7 +507,7 @@ namespace ElsaNor.ViewModels
         {
             IsBusy = true;
             var searchPageParams = new TextSearchParams(SearchType, getSelectedSearchTab(), SearchText);
-            await PushTo<SearchResultViewModel>(searchPageParams, addToStack:true);
+            await PushTo<SearchResultViewModel>(searchPageParams);
             IsBusy = false;
         }
 

@@ -12,6 +12,7 @@ using ElsaNor.Resources;
 using ElsaNor.Utils;
 using ElsaNor.ViewModels.Search;
 using ElsaNor.ViewParameters;
+using MvvmHelpers;
 using Xamarin.Forms;
 
 namespace ElsaNor.ViewModels

@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using MvvmHelpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 

@@ -1,4 +1,4 @@
-namespace ElsaNor.ViewModels
+namespace ElsaNor.Enum
 {
     public enum SortType
     {

@@ -14,6 +14,7 @@ using ElsaNor.ViewParameters;
 using ElsaNor.ViewModels.Account;
 using ElsaNor.Views;
 using ElsaNor.Views.Account;
+using MvvmHelpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Essentials;

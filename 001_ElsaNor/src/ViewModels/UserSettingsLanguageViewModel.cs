@@ -114,7 +114,7 @@ namespace ElsaNor.ViewModels
                     await _configurationService.SetCurrentLanguage(languageDefinition);
                     // Home opens with the history reset, so going back cannot reach pages that
                     // were built before the language changed.
-                    await PushTo<HomeViewModel>(resetHistory: true, overloadCurrent:true);
+                    await PushTo<HomeViewModel>(force: true);
                 }
             }
         }

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using System.Linq;
+using MvvmHelpers;
 using Polly;
 using Xamarin.Forms.Maps;
 using ElsaNor.Models.Search;

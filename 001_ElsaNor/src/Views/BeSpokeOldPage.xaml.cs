@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using FFImageLoading;
-using ElsaNor.Services.App.Navigation;
 using ElsaNor.Services.Bynder;
 using ElsaNor.ViewModels;
 using ElsaNor.Services.Helpers;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
 {
-	[XamlFilePath("Views/Account/BeSpokePage.xaml")]
 	public partial class BeSpokePage : BaseContentPage
 	{
 		private DataTemplate CreateTileTemplate()

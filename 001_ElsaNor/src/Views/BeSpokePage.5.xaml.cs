@@ -55,16 +55,5 @@ namespace ElsaNor.Views
                 }
             };
         }
-
-        private object FindResource(string key)
-        {
-            // Page resources win over application resources with the same key. A key missing from
-            // both reaches the application indexer, which throws.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-            return Application.Current.Resources[key];
-        }
     }
 }

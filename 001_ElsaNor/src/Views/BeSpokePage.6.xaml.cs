@@ -8,6 +8,8 @@ namespace ElsaNor.Views
 	{
 		private sealed partial class ag
 		{
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Two equal star columns: the image goes on the right and the text stack on the left.
 			/// </summary>

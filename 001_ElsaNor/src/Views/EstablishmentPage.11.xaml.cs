@@ -10,6 +10,8 @@ namespace ElsaNor.Views
     {
         private sealed partial class ExperienceItemTemplate
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var result = new StackLayout();
@@ -24,7 +26,7 @@ namespace ElsaNor.Views
                 result.GestureRecognizers.Add(gestureRecognizer);
 
                 var content = new StackLayout();
-                content.SetValue(Layout.PaddingProperty, new Thickness(10, 10));
+                content.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 10));
 
                 var imageContainer = new StackLayout();
                 imageContainer.SetValue(VisualElement.BackgroundColorProperty, Color.Azure);

@@ -1,11 +1,14 @@
+using Xamarin.Forms;
+
 namespace ElsaNor.Views {
     
     
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/EstablishmentPage.xaml")]
-    public partial class EstablishmentPage : ElsaNor.Views.BaseContentPage {
+    public partial class EstablishmentPage : BaseContentPage {
 
         private sealed partial class az
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 bool isPhone = (Xamarin.Forms.Device.Idiom == Xamarin.Forms.TargetIdiom.Phone);

@@ -9,8 +9,6 @@ namespace ElsaNor.Views
 {
     public partial class EstablishmentPage : BaseContentPage
     {
-        private BaseContentPage EstablishmentPageViewModel;
-
         /// <summary>
         /// Builds one offer card. Every binding path below is resolved against the offer item set
         /// as the card's BindingContext, not against the page.
@@ -91,15 +89,6 @@ namespace ElsaNor.Views
             offerLayout.Children.Add(availabilityButton);
 
             return offerLayout;
-        }
-
-        private object FindTemplateResource(string key)
-        {
-            // Page resources take precedence, and the application dictionary is used only when the
-            // page lacks the key.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
         }
 
         private static string Translate(string key, bool toUpper)

@@ -8,11 +8,6 @@ namespace ElsaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EstablishmentPage : BaseContentPage
     {
-        public EstablishmentPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateRestRoomsImageTemplate()
         {
             // The factory runs once per created item view, so each view gets its own handler

@@ -18,6 +18,18 @@ namespace ElsaNor.Views
         public EstablishmentPage()
         {
             InitializeComponent();
+            // The item templates come from the code pieces of this page.
+            gallery.ItemTemplate = CreateGalleryImageTemplate();
+            carouselMeals.ItemTemplate = CreateImageItemTemplate();
+            carouselRestRooms.ItemTemplate = CreateRestRoomsImageTemplate();
+            CarouselRestaurants.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            carouselStaff.ItemTemplate = CreateStaffTemplate();
+            BindableLayout.SetItemTemplate(specialOffers, new DataTemplate(LoadOfferDataTemplate));
+            BindableLayout.SetItemTemplate(Experiences, new DataTemplate(new ExperienceItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(happinessRoads, new DataTemplate(new az { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(mainServices, CreateServiceItemTemplate());
+            BindableLayout.SetItemTemplate(closingInfo, CreateClosingInfoTemplate());
+            InitParticularOfferView();
         }
 
         protected override void OnBindingContextChanged()

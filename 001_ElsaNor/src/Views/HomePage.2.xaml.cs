@@ -16,17 +16,26 @@ namespace ElsaNor.Views
 {
     public partial class HomePage : BaseContentPage
     {
-        public HomePage()
-        {
-            InitializeComponent();
-            // Must follow InitializeComponent, which assigns PushSlider.
-            BuildTemplateView();
-        }
-
         private void BuildTemplateView()
         {
-            // The factory builds a separate view for each carousel item.
-            PushSlider.ItemTemplate = new DataTemplate(CreatePushSliderItem);
+            // The factory builds a separate view for each carousel item; a stay gets its own card.
+            PushSlider.ItemTemplate = new SliderTemplateSelector
+            {
+                PushTemplate = new DataTemplate(CreatePushSliderItem),
+                StayTemplate = new DataTemplate(CreateStayItemView)
+            };
+            BindableLayout.SetItemTemplate(pushContents, CreateHomePushItemTemplate());
+            magazineCategories.ItemTemplate = CreateMagazineCategoryTemplate();
+        }
+
+        private sealed class SliderTemplateSelector : DataTemplateSelector
+        {
+            public DataTemplate PushTemplate { get; set; }
+
+            public DataTemplate StayTemplate { get; set; }
+
+            protected override DataTemplate OnSelectTemplate(object item, BindableObject container) =>
+                item is StayItemViewModel ? StayTemplate : PushTemplate;
         }
 
         private object CreatePushSliderItem()

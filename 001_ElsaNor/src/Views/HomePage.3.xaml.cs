@@ -10,30 +10,6 @@ namespace ElsaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : BaseContentPage
     {
-        public HomePage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Runs the view model's own initialization first so PopupItemDetailsViewModel is ready
-        /// before a pending popup is pushed.
-        /// </summary>
-        private async Task InitializeAsync(HomeViewModel homeViewModel)
-        {
-            await homeViewModel.InitializeAsync(null);
-
-            // A pending popup item is shown once and then cleared, so later calls do nothing until
-            // a new item is set.
-            if (Current.PushPopupItem != null)
-            {
-                PopupLayoutHelper.PushPopup(Current, homeViewModel.PopupItemDetailsViewModel, PopupStackBehavior.New, null);
-
-                // Resetting
-                Current.PushPopupItem = null;
-            }
-        }
-
         /// <summary>
         /// Builds one stay card with six rows: headline, separator, dates, name, location and
         /// buttons; the fixed rows are 40, 52, 30 and 40 units high and the buttons row takes the

@@ -1,13 +1,11 @@
 using Xamarin.Forms;
 using ElsaNor.Controls;
-using ElsaNor.Services.Api;
 using ElsaNor.ViewModels;
 using ElsaNor.ViewModels.Account;
 using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
 {
-	[XamlFilePath("Views/HomePage.xaml")]
 	public partial class HomePage : BaseContentPage
 	{
 		/// <summary>

@@ -16,16 +16,7 @@ using ZXing;
 #endregion
 
 namespace ElsaNor.Views {
-	[XamlFilePath("Views/HomePage.xaml")]
 	public partial class HomePage : BaseContentPage {
-		#region Constructors
-
-		public HomePage() : base() {
-			InitializeComponent();
-		}
-
-		#endregion
-
 		#region Templates
 
 		private DataTemplate CreateMagazineCategoryTemplate() {

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
 {
-    [XamlFilePath("Views/HomePage.xaml")]
     public partial class HomePage : BaseContentPage
     {
         private bool alreadyLoaded;
@@ -21,6 +20,7 @@ namespace ElsaNor.Views
         public HomePage()
         {
             InitializeComponent();
+            BuildTemplateView();
             // Blocks touches during the intro; FinalizeLoader turns input back on once the home
             // content is shown.
             InputTransparent = true;

@@ -22,10 +22,9 @@ namespace ElsaNor.Views
             return new DataTemplate(() => {
                 var stackMain = new StackLayout() { Style = (Style)this.Resources["MagazineArticleBox"] };
                 // The tap is on the whole row box and runs ClickCommand from that row's item.
-                stackMain.GestureRecognizers.Add(new TapGestureRecognizer()
-                {
-                    Command = new Binding("ClickCommand").TypedBinding<ICommand>($"{nameof(MagazineItemViewModel.ClickCommand)}")
-                });
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(MagazineItemViewModel.ClickCommand));
+                stackMain.GestureRecognizers.Add(tap);
 
                 var image = new FFImageLoading.Forms.CachedImage()
                 {
@@ -34,8 +33,8 @@ namespace ElsaNor.Views
                 image.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, new Binding()
                 {
                     Path = $"{nameof(MagazineItemViewModel.Image)}",
-                    Converter = (IValueConverter)this.Resources["BynderMagazineUrlConverter"],
-                }.TypedBinding<string>($"{nameof(MagazineItemViewModel.Image)}"));
+                    Converter = (IValueConverter)FindResource("BynderMagazineUrlConverter"),
+                });
                 stackMain.Children.Add(image);
 
                 var stackHeader = new StackLayout()
@@ -53,7 +52,7 @@ namespace ElsaNor.Views
                 {
                     Path = $"{nameof(MagazineItemViewModel.LogoCategory)}",
                     Converter = (IValueConverter)this.Resources["ResourceSvgConverter"],
-                }.TypedBinding<string>($"{nameof(MagazineItemViewModel.LogoCategory)}"));
+                });
                 imgCategory.VerticalOptions = LayoutOptions.End;
 
                 stackHeader.Children.Add(imgCategory);
@@ -63,8 +62,7 @@ namespace ElsaNor.Views
                     Style = (Style)this.Resources["MagazineArticleCateg"],
                 };
                 lblCategory.SetBinding(Label.TextProperty, 
-                    (new Binding() { Path = $"{nameof(MagazineItemViewModel.Category)}" })
-                    .TypedBinding<string>($"{nameof(MagazineItemViewModel.Category)}"));
+                    new Binding() { Path = $"{nameof(MagazineItemViewModel.Category)}" });
                 // The effect shows the category in capitals. The bound text is not changed here.
                 lblCategory.Effects.Add(new Effects.UpperCaseEffect());
                 stackHeader.Children.Add(lblCategory);
@@ -76,8 +74,7 @@ namespace ElsaNor.Views
                     Style = (Style)this.Resources["MagazineArticleSubTitle"],
                 };
                 lblSubtitle.SetBinding(Label.TextProperty, 
-                    (new Binding() { Path = $"{nameof(MagazineItemViewModel.BaseLine)}" })
-                    .TypedBinding<string>($"{nameof(MagazineItemViewModel.BaseLine)}"));
+                    new Binding() { Path = $"{nameof(MagazineItemViewModel.BaseLine)}" });
                 lblSubtitle.Effects.Add(new Effects.UpperCaseEffect());
                 stackMain.Children.Add(lblSubtitle);
 
@@ -86,8 +83,7 @@ namespace ElsaNor.Views
                     Style = (Style)this.Resources["MagazineArticleTitle"],
                 };
                 lblTitle.SetBinding(Label.TextProperty, 
-                    (new Binding() { Path = $"{nameof(MagazineItemViewModel.Title)}" })
-                    .TypedBinding<string>($"{nameof(MagazineItemViewModel.Title)}"));
+                    new Binding() { Path = $"{nameof(MagazineItemViewModel.Title)}" });
                 stackMain.Children.Add(lblTitle);
 
                 // No source is bound here, so the separator's picture comes only from its style.

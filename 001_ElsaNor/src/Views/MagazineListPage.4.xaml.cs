@@ -8,7 +8,6 @@ using ElsaNor.ViewModels;
 namespace ElsaNor.Views
 {
     [ExcludeFromCodeCoverage]
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class MagazineListPage : BaseContentPage
     {
         private object LoadContributorsCell()
@@ -30,7 +29,7 @@ namespace ElsaNor.Views
                 StyleId = "carouselContributors",
                 Style = GetStyle("MagazineContributorList"),
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal),
-                ItemTemplate = new DataTemplate(LoadContributorItem)
+                ItemTemplate = CreateContributorTemplate()
             };
             carouselContributors.SetBinding(ItemsView.ItemsSourceProperty, nameof(MagazineItemViewModel.Contributors));
             container.Children.Add(carouselContributors);

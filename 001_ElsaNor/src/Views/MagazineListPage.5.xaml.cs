@@ -1,11 +1,9 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using ElsaNor.Resx;
 using ElsaNor.Services;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ElsaNor.LocalisationResourceKeys.MagazineListPage;
 
 namespace ElsaNor.Views
 {
@@ -38,9 +36,9 @@ namespace ElsaNor.Views
                 };
                 contributorImage.SetBinding(
                     CachedImage.SourceProperty,
-                    nameof(MagazineContributorViewModel.Image),
+                    new Binding(nameof(MagazineContributorViewModel.Image),
                     converter: (IValueConverter)FindStaticResource("BynderUrlConverter"),
-                    converterParameter: "144");
+                    converterParameter: "144"));
                 contributorImage.Transformations.Add(new CircleTransformation
                 {
                     BorderHexColor = "#A0A3A6",

@@ -1,7 +1,5 @@
 using ElsaNor.DataSelectors;
 using ElsaNor.Effects;
-using ElsaNor.Framework;
-using ElsaNor.ModalPages;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

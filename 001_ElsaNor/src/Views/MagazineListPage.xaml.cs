@@ -25,7 +25,7 @@ namespace ElsaNor.Views
                 {
                     new Setter { Property = StackLayout.OrientationProperty, Value = new OnIdiom<StackOrientation> { Phone = StackOrientation.Vertical, Tablet = StackOrientation.Horizontal } },
                     new Setter { Property = View.HorizontalOptionsProperty, Value = new OnIdiom<LayoutOptions> { Tablet = LayoutOptions.Center } },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0, 20, 0, 6) }
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0, 20, 0, 6) }
                 }
             });
 
@@ -212,10 +212,10 @@ namespace ElsaNor.Views
                 }
             });
 
-            var magazineItemTemplate = new DataTemplate(LoadMagazineItemTemplate);
+            var magazineItemTemplate = (DataTemplate)LoadDataTemplate();
             Resources.Add("magazineItemTemplate", magazineItemTemplate);
 
-            var contributorsItemTemplate = new DataTemplate(LoadContributorsItemTemplate);
+            var contributorsItemTemplate = new DataTemplate(LoadContributorsCell);
             Resources.Add("contributorsItemTemplate", contributorsItemTemplate);
 
             Resources.Add("magazineItemTemplateSelector", new MagazineItemTemplateSelector
@@ -252,7 +252,7 @@ namespace ElsaNor.Views
             categories.SetBinding(HorizontalList.ItemsSourceProperty, nameof(MagazineListViewModel.Categories));
             categories.SetBinding(HorizontalList.SelectedItemProperty, nameof(MagazineListViewModel.CurrentCateg), BindingMode.TwoWay);
             categories.Style = (Style)Resources["MagazineHeaderCateg"];
-            categories.SetValue(HorizontalList.ItemTemplateProperty, new DataTemplate(LoadCategoryItemTemplate));
+            categories.SetValue(HorizontalList.ItemTemplateProperty, new DataTemplate(new HeaderCategoryTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             header.Children.Add(categories);
 
             list.Header = header;

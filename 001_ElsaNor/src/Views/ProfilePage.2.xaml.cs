@@ -7,6 +7,22 @@ namespace ElsaNor.Views
     [XamlFilePath("Views/Account/ProfilePage.xaml")]
     public partial class ProfilePage
     {
+        private GridPicker gridPicker;
+        private StackLayout ConciergeContent;
+        private ExtendedPicker CountriesPicker;
+        private StackLayout background;
+        private ScrollView Scroll;
+
+        /// <summary>
+        /// The page has no XAML: the layout is built in code and the tiles use CreateTileView.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            ControlTemplate = (ControlTemplate)FindResource("MainTemplate");
+            BuildLayout();
+            gridPicker.ItemTemplate = new DataTemplate(CreateTileView);
+        }
+
         /// <summary>
         /// Builds the whole view in code. Every binding below is a string path resolved against the
         /// BindingContext at run time, so renaming a view model property leaves that element empty

@@ -1,9 +1,7 @@
 using FFImageLoading.Svg.Forms;
 
 using ElsaNor.Helpers;
-using ElsaNor.Services.ApiService;
 using ElsaNor.ViewModels;
-using ElsaNor.Views.PartnerCatalog;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,24 +14,6 @@ namespace ElsaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfilePage : BaseContentPage
     {
-        public ProfilePage()
-        {
-            InitializeComponent();
-
-            // InitializeComponent creates the XAML-declared binding context, so this check must
-            // come after it. If the context is not a TileListViewModel, no template is set.
-            if (BindingContext is TileListViewModel tileListViewModel)
-            {
-                tileListViewModel.LoadDataTemplate =
-                    headersSource =>
-                    {
-                        var tileView = CreateTileView();
-                        tileView.BindingContext = headersSource;
-                        return tileView;
-                    };
-            }
-        }
-
         private StackLayout CreateTileView()
         {
             var tapGestureRecognizer = new TapGestureRecognizer();

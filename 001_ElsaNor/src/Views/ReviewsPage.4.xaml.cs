@@ -1,5 +1,4 @@
 using ElsaNor.Controls;
-using ElsaNor.Resources.localization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,11 +7,6 @@ namespace ElsaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ReviewsPage : BaseContentPage
 	{
-		public ReviewsPage ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Looks up the key in the page's resources first, then in the application's, and returns
 		/// null if neither has it. Keys cast to Color must exist, because casting null to Color

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
 {
-    [XamlFilePath("Views/ReviewsPage.xaml")]
     public partial class ReviewsPage : BaseContentPage
     {
         public ReviewsPage()

@@ -3,7 +3,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using ElsaNor.Services;
-using ElsaNor.Services.Authentication;
 using ElsaNor.Extensions;
 using ElsaNor.Controls.Calendar;
 using ElsaNor.Controls;
@@ -11,8 +10,6 @@ using ElsaNor.Converters;
 using ElsaNor.Helpers;
 using ElsaNor.Resources;
 using ElsaNor.ViewModels;
-using ElsaNor.Services.AppLinks;
-using ElsaNor.Services.ConfigurationPack;
 using CalendarControl = ElsaNor.Controls.Calendar.Calendar;
 
 namespace ElsaNor.Views
@@ -66,9 +63,7 @@ namespace ElsaNor.Views
             notAvailableTitleStyle.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
             Resources.Add("NotAvailableTitle", notAvailableTitleStyle);
 
-            var roomItemTemplateLoader = new RoomItemTemplateLoader { root = this };
-            var roomItemTemplate = new DataTemplate(roomItemTemplateLoader.LoadDataTemplate);
-            roomItemTemplateLoader.parentValues = new object[] { roomItemTemplate, this };
+            var roomItemTemplate = CreateRoomTemplate();
             Resources.Add("roomItemTemplate", roomItemTemplate);
 
             var rootLayout = new AbsoluteLayout();

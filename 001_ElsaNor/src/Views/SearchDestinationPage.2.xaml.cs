@@ -10,14 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchDestinationPage : BaseContentPage
     {
-        public SearchDestinationPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Styles and templates are added to Resources before the controls that read them through
         /// FindResource, so this order must be kept.
@@ -50,9 +44,7 @@ namespace ElsaNor.Views
             });
             Resources.Add("tabEntryImage", tabEntryImage);
 
-            var tabLoader = new TabTemplateLoader { root = this };
-            var tabTemplate = new DataTemplate(tabLoader.LoadDataTemplate);
-            tabLoader.parentValues = new object[] { tabTemplate, this };
+            var tabTemplate = TileTemplate;
             Resources.Add("tabTemplate", tabTemplate);
 
             var resultItemContent = new Style(typeof(StackLayout));
@@ -76,19 +68,13 @@ namespace ElsaNor.Views
             underlineLabel.Setters.Add(new Setter { Property = Label.TextDecorationsProperty, Value = TextDecorations.Underline });
             Resources.Add("UnderlineLabel", underlineLabel);
 
-            var etablisementLoader = new EtablisementTemplateLoader { root = this };
-            var etablisementTemplate = new DataTemplate(etablisementLoader.LoadDataTemplate);
-            etablisementLoader.parentValues = new object[] { etablisementTemplate, this };
+            var etablisementTemplate = CreateEstablishmentResultTemplate();
             Resources.Add("etablisementTemplate", etablisementTemplate);
 
-            var destinationLoader = new DestinationTemplateLoader { root = this };
-            var destinationTemplate = new DataTemplate(destinationLoader.LoadDataTemplate);
-            destinationLoader.parentValues = new object[] { destinationTemplate, this };
+            var destinationTemplate = CreateDestinationTemplate();
             Resources.Add("destinationTemplate", destinationTemplate);
 
-            var destinationBackLoader = new DestinationBackTemplateLoader { root = this };
-            var destinationBackTemplate = new DataTemplate(destinationBackLoader.LoadDataTemplate);
-            destinationBackLoader.parentValues = new object[] { destinationBackTemplate, this };
+            var destinationBackTemplate = CreateBackDestinationTemplate();
             Resources.Add("destinationBackTemplate", destinationBackTemplate);
 
             var searchItemTemplateSelector = new SearchItemTemplateSelector();

@@ -16,18 +16,8 @@ namespace ElsaNor.Views
     /// </summary>
     public partial class SearchDestinationPage : BaseContentPage
     {
-        /// <summary>
-        /// Runtime component initializer.
-        /// </summary>
-        /// <remarks>This method is generated from the XAML file.</remarks>
-        void __InitComponentRuntime()
-        {
-            // Must run before the lookups below, since the named elements exist only once the XAML
-            // is loaded.
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::ElsaNor.Views.SearchDestinationPage));
-            searchFrameEntry = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElsaNor.Controls.FramedEntry>(this, "searchFrameEntry");
-            resultList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "resultList");
-        }
+        private FramedEntry searchFrameEntry;
+        private ListView resultList;
 
         /// <summary>
         /// Template for a destination tile: an optional icon, a title and an optional second title line.

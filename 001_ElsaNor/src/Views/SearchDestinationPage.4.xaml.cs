@@ -74,18 +74,5 @@ namespace ElsaNor.Views
 				};
 			});
 		}
-
-		/// <summary>
-		/// Page resources take precedence over application resources with the same key. Null is
-		/// returned when neither dictionary has the key.
-		/// </summary>
-		private object FindResource(string key)
-		{
-			if (Resources != null && Resources.TryGetValue(key, out var value))
-				return value;
-			if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-				return value;
-			return null;
-		}
 	}
 }

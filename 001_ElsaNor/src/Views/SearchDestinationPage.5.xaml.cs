@@ -7,7 +7,6 @@ using ElsaNor.ViewModels.Search;
 
 namespace ElsaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchDestinationPage : BaseContentPage
     {
         private DataTemplate CreateDestinationTemplate()
@@ -56,17 +55,6 @@ namespace ElsaNor.Views
                 HeightRequest = 25d,
                 Source = (ImageSource)new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString(source)
             };
-        }
-
-        private Style FindStyle(string key)
-        {
-            // Page resources take precedence over application resources. A key found in neither
-            // makes the application indexer throw.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return (Style)value;
-            }
-            return (Style)Application.Current.Resources[key];
         }
     }
 }

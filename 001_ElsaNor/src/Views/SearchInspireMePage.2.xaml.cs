@@ -20,7 +20,7 @@ namespace ElsaNor.Views
 			ControlTemplate = (ControlTemplate)Resource("MainTemplate");
 
 			var tabEntry = new Style(typeof(StackLayout));
-			tabEntry.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(12, 5, 8, 5) });
+			tabEntry.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(12, 5, 8, 5) });
 			Resources.Add("tabEntry", tabEntry);
 
 			var separator = new Style(typeof(BoxView));
@@ -87,8 +87,8 @@ namespace ElsaNor.Views
 			Resources.Add("ResourceSvgConverter", new ResourceSvgConverter());
 			Resources.Add("StringNotNullOrEmptyBoolConverter", new StringNotNullOrEmptyBoolConverter());
 
-			Resources.Add("InspirationItem", new DataTemplate(LoadInspirationItem));
-			Resources.Add("ThematicsItem", new DataTemplate(LoadThematicsItem));
+			Resources.Add("InspirationItem", CreateInspireMeItemTemplate());
+			Resources.Add("ThematicsItem", CreateThematicsItemTemplate());
 
 			var labelStateGroup = new VisualStateGroup { Name = "CommonStates" };
 			labelStateGroup.States.Add(new VisualState { Name = "Normal" });
@@ -120,7 +120,7 @@ namespace ElsaNor.Views
 			tabEntryImage.Setters.Add(new Setter { Property = VisualStateManager.VisualStateGroupsProperty, Value = imageStateGroups });
 			Resources.Add("tabEntryImage", tabEntryImage);
 
-			Resources.Add("tabTemplate", new DataTemplate(LoadTabTemplate));
+			Resources.Add("tabTemplate", CreateTileTemplate());
 
 			var root = new StackLayout { Spacing = 24 };
 

@@ -6,7 +6,7 @@ namespace ElsaNor.Views
 {
     public partial class SearchInspireMePage : BaseContentPage
     {
-        private DataTemplate CreateInspireMeItemTemplate()
+        private DataTemplate CreateThematicsItemTemplate()
         {
             // The factory runs once per item, so each card gets its own views.
             return new DataTemplate(() =>
@@ -35,19 +35,6 @@ namespace ElsaNor.Views
                 frame.Content = stack;
                 return frame;
             });
-        }
-
-        /// <summary>
-        /// Page resources win over application ones with the same key. A key found in neither gives
-        /// null, so the casts yield a null style or converter without throwing.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
-            return null;
         }
     }
 }

@@ -5,7 +5,6 @@ using FFImageLoading.Svg.Forms;
 
 namespace ElsaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchInspireMePage : BaseContentPage
     {
         private DataTemplate CreateTileTemplate()

@@ -1,5 +1,4 @@
 using Plugin.Multilingual;
-using ElsaNor.Configs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

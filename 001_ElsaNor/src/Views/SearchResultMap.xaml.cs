@@ -1,5 +1,6 @@
 using ElsaNor.Controls;
 using ElsaNor.ViewModels;
+using MvvmHelpers;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace ElsaNor.Views
 {
 
-	[XamlFilePath("Views/SearchResultPage.xaml")]
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SearchResultPage : BaseContentPage
 	{
 

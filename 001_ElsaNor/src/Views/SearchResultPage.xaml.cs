@@ -18,7 +18,7 @@ namespace ElsaNor.Views
         public SearchResultPage()
         {
             InitializeComponent();
-
+            resultList.ItemTemplate = CreateHotelItemTemplate();
         }
 
         void Handle_Clicked(object sender, System.EventArgs e)

@@ -8,7 +8,7 @@ using ElsaNor.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-using Orientation = ElsaNor.Enum.Orientation;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.BackgroundImageView), typeof(ElsaNor.Droid.Renderers.BackgroundImageViewRenderer))]
 
 namespace ElsaNor.Droid.Renderers
 {

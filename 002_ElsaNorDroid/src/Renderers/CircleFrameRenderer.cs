@@ -7,6 +7,8 @@ using Android.OS;
 
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.CircleFrame), typeof(ElsaNor.Droid.Renderers.CircleFrameRenderer))]
+
 namespace ElsaNor.Droid.Renderers
 {
     public class CircleFrameRenderer : FrameRenderer

@@ -23,6 +23,8 @@ using GoogleMap = Android.Gms.Maps.GoogleMap;
 using View = Android.Views.View;
 using Int32 = System.Int32;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.CustomMap), typeof(ElsaNor.Droid.Renderers.CustomMapRenderer))]
+
 namespace ElsaNor.Droid.Renderers
 {
     /// <summary>
@@ -232,7 +234,7 @@ namespace ElsaNor.Droid.Renderers
                         st.Text = customPin.SubTitle;
                 }
 
-                using (var b = view.FindViewById<Button>(Resource.Id.price))
+                using (var b = view.FindViewById<Android.Widget.Button>(Resource.Id.price))
                 {
                     if (string.IsNullOrEmpty(customPin.DisplayPrice))
                         b.Visibility = ViewStates.Gone;

@@ -13,6 +13,8 @@ using ElsaNor.Controls;
 using Xamarin.Forms.Platform.Android;
 using Exception = System.Exception;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.CustomWebView), typeof(ElsaNor.Droid.Renderers.CustomWebViewRenderer))]
+
 namespace ElsaNor.Droid.Renderers
 {
     public class CustomWebViewRenderer : ViewRenderer<CustomWebView, WebView>

@@ -11,6 +11,8 @@ using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 using PickerRenderer = Xamarin.Forms.Platform.Android.PickerRenderer;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.ExtendedPicker), typeof(ElsaNor.Droid.Renderers.ExtentedPickerRenderer))]
+
 namespace ElsaNor.Droid.Renderers
 {
     /// <summary>

@@ -9,6 +9,8 @@ using Xamarin.Forms.Platform.Android;
 
 using Debug = System.Diagnostics.Debug;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ElsaNor.Controls.NoBorderEntry), typeof(ElsaNor.Droid.Renderers.NoBorderEntryRenderer))]
+
 namespace ElsaNor.Droid.Renderers
 {
     public class NoBorderEntryRenderer : EntryRenderer

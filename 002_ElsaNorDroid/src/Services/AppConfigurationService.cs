@@ -2,6 +2,8 @@ using Java.Util;
 
 using ElsaNor.Interfaces.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.AppConfigurationService))]
+
 namespace ElsaNor.Droid.Services
 {
     public class AppConfigurationService : IAppConfigurationService

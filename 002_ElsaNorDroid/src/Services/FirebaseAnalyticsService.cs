@@ -3,6 +3,8 @@ using ElsaNor.Interfaces.Services;
 
 using System.Collections.Generic;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.FirebaseAnalyticsService))]
+
 namespace ElsaNor.Droid.Services
 {
     /// <summary>

@@ -4,6 +4,8 @@ using ElsaNor.Interfaces.Services;
 
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.ReviewService))]
+
 namespace ElsaNor.Droid.Services
 {
     public class ReviewService : IReviewService

@@ -4,6 +4,8 @@ using System;
 using System.Net;
 using Platform = Xamarin.Essentials.Platform;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.UpdateService))]
+
 namespace ElsaNor.Droid.Services
 {
     public class UpdateService : IUpdateService

@@ -2,6 +2,8 @@ using ElsaNor.Interfaces.Services;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.WalletService))]
+
 namespace ElsaNor.Droid.Services
 {
     /// <summary>

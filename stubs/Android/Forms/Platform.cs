@@ -54,6 +54,11 @@ namespace Xamarin.Forms
             Context = activity;
             if (!IsInitialized)
             {
+                // A phone always has a locale; a host without one (LANG=C) gets the device default.
+                if (string.IsNullOrEmpty(System.Globalization.CultureInfo.CurrentCulture.Name))
+                {
+                    System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                }
                 TextScreen.InitPlatform(new[] { typeof(ExportRendererAttribute) });
                 IsInitialized = true;
             }

@@ -317,6 +317,7 @@ namespace ElsaNor.Stubs.Screen
                 ex = ex.InnerException;
             }
             _output.WriteLine($"! {ex.GetType().Name}: {ex.Message}");
+            Console.Error.WriteLine(ex);
         }
         #endregion
 

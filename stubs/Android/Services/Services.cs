@@ -168,8 +168,10 @@ namespace Crashlytics
             }
         }
 
+        /// <summary>Kept, and written to standard error as a phone writes it to its log.</summary>
         public static void Log(string message)
         {
+            Console.Error.WriteLine("(crashlytics) " + message);
             lock (Logs)
             {
                 Logs.Add(message);

@@ -30,7 +30,7 @@ namespace ElsaNor.Interfaces.Services
 
         Task<ApiItem> ForgottenPassword(string locale, string email);
 
-        Task<ApiItem> ChangePassword(string newPassword, string locale, string email, string oldPassword);
+        Task<ApiItem> ChangePassword(string locale, string email, string oldPassword, string newPassword);
 
         Task<User> SignIn(string locale, string email, string password);
 
@@ -118,7 +118,7 @@ namespace ElsaNor.Interfaces.Services
         Task<List<StayModel>> GetUpcomingStays(string locale, Action onNoNetworkAccess = null);
         Task<StayModel> GetStay(string locale, long id, Action onNoNetworkAccess = null);
 
-        (string StoredUserName, string StoredPassword) GetStoredCredientials();
+        (string Username, string Password) GetStoredCredientials();
 
         Task<List<Order>> GetOrders(string locale);
         Task<Order> GetOrder(string locale, long id);

@@ -36,7 +36,7 @@ namespace ElsaNor.Services.Account
         {
             _apiManager = apiManager ?? throw new ArgumentNullException(nameof(apiManager));
             _apiClient = apiClient ?? throw new ArgumentNullException(nameof(apiClient));
-            _digitalPassportApi = RestService.For<IDigitalPassportApi>(_apiClient);
+            _digitalPassportApi = RestService.For<IDigitalPassportApi>(_apiClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace ElsaNor.Services.Account
         {
             _cacheService = cacheService ?? throw new ArgumentNullException(nameof(cacheService));
             _apiClient = apiClient;
-            _userApi = Refit.RestService.For<IUserApi>(apiClient);
+            _userApi = Refit.RestService.For<IUserApi>(apiClient, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
 
             _apiUserConverter = HttpResponseConverter.Convert<User>;
             _apiItemConverter = HttpResponseConverter.Convert<ApiItem>;
@@ -107,7 +107,7 @@ namespace ElsaNor.Services.Account
             ResetPasswordRequest request = new ResetPasswordRequest() { Email = email, OldPassword = oldPassword, NewPassword = newPassword };
             ApiTask<ApiItem> apiTask = new ApiTask<ApiItem>(_userApi.ChangePassword(locale, request), _apiItemConverter);
 
-            return await apiManager.RunRemoteTask(apiTask, retryPolicy: _signInPolicy).ConfigureAwait(false);
+            return await apiManager.RunRemoteTask(apiTask, policy: _signInPolicy).ConfigureAwait(false);
         }
 
         public (string Username, string Password) GetStoredCredientials()
@@ -117,7 +117,7 @@ namespace ElsaNor.Services.Account
         {
             SignInRequest request = new SignInRequest() { Email = email, Password = password };
             ApiTask<User> apiTask = new ApiTask<User>(_userApi.SignIn(locale, request), _apiUserConverter);
-            User user = await apiManager.RunRemoteTask(apiTask, retryPolicy: _signInPolicy).ConfigureAwait(false);
+            User user = await apiManager.RunRemoteTask(apiTask, policy: _signInPolicy).ConfigureAwait(false);
 
             // Set whatever header ...
             await ChangeToken(user?.ApiToken).ConfigureAwait(false);

@@ -11,6 +11,7 @@ using ElsaNor.Models.Account;
 using ElsaNor.Models.Configuration;
 using ElsaNor.Resources;
 using ElsaNor.Utils;
+using MvvmHelpers;
 using Xamarin.Forms;
 
 namespace ElsaNor.ViewModels.Account

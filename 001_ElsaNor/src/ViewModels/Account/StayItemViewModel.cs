@@ -114,6 +114,7 @@ namespace ElsaNor.ViewModels.Account
             ConnectedState = connectedState;
             _userService = userService;
             _configurationService = configurationService;
+            _websiteAuthentificationService = websiteAuthentificationService;
             TitlePush = titlePush;
 
             // Command takes an Action, so these lambdas run as async void. The command neither

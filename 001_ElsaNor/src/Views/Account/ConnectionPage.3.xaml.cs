@@ -1,11 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
-using ElsaNor.Config.Constants;
-using ElsaNor.Lib;
 using ElsaNor.Services;
-using ElsaNor.Services.Analytic;
 using ElsaNor.ViewModels;
-using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

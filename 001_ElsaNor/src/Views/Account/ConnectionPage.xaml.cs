@@ -12,10 +12,5 @@ namespace ElsaNor.Views.Account
 			// Giving the picker focus is what opens its country list.
 			InvokeOnMainThread(() => CountryPicker.Focus());
 		}
-
-        public ConnectionPage()
-        {
-            InitializeComponent();
-        }
     }
 }

@@ -12,10 +12,9 @@ namespace ElsaNor.Views.Account
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DigitalPassportPage : BaseContentPage
     {
-		public DigitalPassportPage()
-		{
-			InitializeComponent();
-		}
+		private CollectionView scroll;
+		private CalendarControl Calendar;
+		private Frame CalendarContainer;
 
 		/// <summary>
 		/// Builds the whole page in code rather than from XAML.
@@ -162,14 +161,7 @@ namespace ElsaNor.Views.Account
 			AbsoluteLayout.SetLayoutBounds(scroll, new Rectangle(0, 0, 1, 1));
 			AbsoluteLayout.SetLayoutFlags(scroll, AbsoluteLayoutFlags.All);
 
-			var itemTemplate = new DataTemplate();
-			var itemTemplateLoader = new cw
-			{
-				parentValues = new object[] { itemTemplate, scroll, layout, this },
-				root = this
-			};
-			((Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
-			scroll.ItemTemplate = itemTemplate;
+			scroll.ItemTemplate = new DataTemplate(() => new ElsaNor.Views.Templates.DigitalPassportItemTemplate { Spacing = 0d, Margin = new Thickness(0d, 10d) });
 
 			layout.Children.Add(scroll);
 

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlFilePath("Views/Account/DigitalPassportSearchEstablishmentPage.xaml")]
     public partial class DigitalPassportSearchEstablishmentPage : BaseContentPage
     {
         public DigitalPassportSearchEstablishmentPage()

@@ -12,6 +12,8 @@ namespace ElsaNor.Views.Account
 {
     public partial class MyBookingsPage : BaseContentPage
     {
+        private ScrollView Scroll;
+
         /// <summary>
         /// Builds the page in code; phone idiom switches tab columns, button widths and grid spans
         /// between one and two.
@@ -42,14 +44,14 @@ namespace ElsaNor.Views.Account
 
             var tabEntryLabel = new Style(typeof(Label));
             tabEntryLabel.Setters.Add(new Setter { Property = Label.CharacterSpacingProperty, Value = 1d });
-            tabEntryLabel.Setters.Add(new Setter { Property = MarginProperty, Value = new Thickness(0, 8, 0, 0) });
+            tabEntryLabel.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 8, 0, 0) });
             tabEntryLabel.Setters.Add(new Setter { Property = Label.HorizontalTextAlignmentProperty, Value = TextAlignment.Center });
             tabEntryLabel.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = resources["FontSizeSmaller"] });
             tabEntryLabel.Setters.Add(new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.NoWrap });
             tabEntryLabel.Setters.Add(new Setter { Property = VisualStateManager.VisualStateGroupsProperty, Value = new VisualStateGroupList { commonStates } });
             Resources.Add("tabEntryLabel", tabEntryLabel);
 
-            var tabTemplate = new DataTemplate(new TabItemTemplate { root = this }.LoadDataTemplate);
+            var tabTemplate = CreateTabItemTemplate();
             Resources.Add("tabTemplate", tabTemplate);
 
             // Tabs
@@ -97,7 +99,7 @@ namespace ElsaNor.Views.Account
             stays.SetBinding(IsVisibleProperty, new Binding("Stays", converter: enumerableSourceVisibleConverter));
             stays.SetBinding(GridList.ItemsSourceProperty, "Stays");
             stays.SetValue(GridList.RowSpacingProperty, 30d);
-            stays.SetValue(GridList.ItemTemplateProperty, new DataTemplate(new StayItemTemplate { root = this }.LoadDataTemplate));
+            stays.SetValue(GridList.ItemTemplateProperty, CreateStayItemTemplate());
 
             var emptyStaysLabel = new Label
             {
@@ -154,7 +156,7 @@ namespace ElsaNor.Views.Account
                     Span = isPhone ? 1 : 2
                 },
                 EmptyView = emptyOrdersView,
-                ItemTemplate = new DataTemplate(new OrderItemTemplate { root = this }.LoadDataTemplate)
+                ItemTemplate = CreateOrderItemTemplate()
             };
             orders.SetBinding(ItemsView.ItemsSourceProperty, "Orders");
             ordersPanel.Children.Add(orders);

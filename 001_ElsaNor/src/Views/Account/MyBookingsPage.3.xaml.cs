@@ -16,11 +16,6 @@ namespace ElsaNor.Views.Account
     {
         #region Constructors
 
-        public MyBookingsPage()
-        {
-            InitializeComponent();
-        }
-
         #endregion
 
         #region Templates

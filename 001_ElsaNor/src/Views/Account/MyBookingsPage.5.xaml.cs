@@ -5,15 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]    
     [XamlFilePath("Views/Account/MyBookingsPage.xaml")]
     public partial class MyBookingsPage : BaseContentPage
     {
-        public MyBookingsPage ()
-		{
-			InitializeComponent ();
-		}
-
         private DataTemplate CreateBookingImageTemplate()
         {
             // Called once per item, so every picture gets its own image view.

@@ -1,4 +1,3 @@
-using ElsaNor.Services.Offers;
 using ElsaNor.ViewModels;
 using ElsaNor.Views.Templates;
 using Xamarin.Forms;

@@ -12,11 +12,6 @@ namespace ElsaNor.Views.Account
     {
         private const string OfferIconSource = "resource://ElsaNor.Resources.assets.icon-particual-offer.png";
 
-        public OffersPage ()
-        {
-            InitializeComponent ();
-        }
-
         private DataTemplate CreateOfferItemTemplate ()
         {
             // The factory runs for each item, so every card gets its own views, bound to that

@@ -9,6 +9,9 @@ namespace ElsaNor.Views.Account
     {
         private sealed partial class OfferItemDataTemplate
         {
+            internal object[] parentValues;
+            internal OffersPage root;
+
             /// <summary>
             /// Builds one offer card per item. Returns object so it can serve as a DataTemplate
             /// factory; the bindings resolve against the item set as the card's binding context.
@@ -42,7 +45,7 @@ namespace ElsaNor.Views.Account
                     HeightRequest = 32d,
                     VerticalOptions = LayoutOptions.Center
                 };
-                particularOfferIcon.SetValue(CachedImage.SourceProperty, new ImageSourceConverter().ConvertFromInvariantString("resource://ElsaNor.Resources.assets.icon-particual-offer.png"));
+                particularOfferIcon.SetValue(CachedImage.SourceProperty, new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://ElsaNor.Resources.assets.icon-particual-offer.png"));
                 particularOfferLayout.Children.Add(particularOfferIcon);
 
                 var particularOfferLabel = new Label

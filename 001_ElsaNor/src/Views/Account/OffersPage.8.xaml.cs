@@ -9,11 +9,6 @@ namespace ElsaNor.Views.Account
 
     public partial class OffersPage : BaseContentPage
     {
-        public OffersPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one offer card. Every binding here is relative to the card's BindingContext,
         /// which must expose the OfferTypeViewModel members named below.

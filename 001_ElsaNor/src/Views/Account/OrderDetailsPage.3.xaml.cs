@@ -11,6 +11,9 @@ namespace ElsaNor.Views.Account
         // Item template of the order list
         private sealed partial class dq
         {
+            internal object[] parentValues;
+            internal OrderDetailsPage root;
+
             /// <summary>
             /// Builds the card for one order item. Binding paths are resolved against each item's
             /// binding context, so they must match its property names exactly.

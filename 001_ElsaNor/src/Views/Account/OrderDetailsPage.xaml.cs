@@ -1,4 +1,3 @@
-using ElsaNor.Views.Base;
 using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account

@@ -6,7 +6,6 @@ using ElsaNor.ViewModels.Account;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlFilePath("Views/Account/StayDetailsPage.xaml")]
     public partial class StayDetailsPage : BaseContentPage
     {
         /// <summary>
@@ -25,7 +24,7 @@ namespace ElsaNor.Views.Account
             {
                 Margin = Device.Idiom == TargetIdiom.Phone ? new Thickness(-20, 0) : new Thickness(0),
                 HeightRequest = Device.Idiom == TargetIdiom.Phone ? 276 : 321,
-                ItemTemplate = new DataTemplate(CreateRoomImageView)
+                ItemTemplate = CreateRoomImageTemplate()
             };
             // The carousel hides itself when the Images source is empty, so a room without photos
             // leaves no blank 276 or 321 unit gap.

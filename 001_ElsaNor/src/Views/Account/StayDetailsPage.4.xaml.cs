@@ -8,11 +8,6 @@ namespace ElsaNor.Views.Account
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class StayDetailsPage : BaseContentPage
 	{
-		public StayDetailsPage ()
-		{
-			InitializeComponent ();
-		}
-
 		// Template for each picture of a booked room
 		private static DataTemplate CreateRoomImageTemplate ()
 		{

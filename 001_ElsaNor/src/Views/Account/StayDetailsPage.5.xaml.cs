@@ -4,16 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlFilePath("Views/Account/StayDetailsPage.xaml")]
     public partial class StayDetailsPage : BaseContentPage
     {
-        public StayDetailsPage()
-        {
-            InitializeComponent();
-
-            Title = Translate("Details");
-        }
-
         private sealed partial class AddonServiceTemplate
         {
             internal object LoadDataTemplate()

@@ -15,11 +15,6 @@ namespace ElsaNor.Views.Account
         /// </summary>
         private const string SpecialRequestsPath = "StayPreference.Room.SpecialRequests.";
 
-        public StayPreferencesPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Hides the base property with a typed cast, so reading it throws if the context is any
         /// other type.
@@ -36,14 +31,7 @@ namespace ElsaNor.Views.Account
             }
         }
 
-        protected override void OnBindingContextChanged()
-        {
-            var vm = Init<StayPreferencesViewModel>();
-            vm.TabItems = _TabItems;
-            vm.SeletectedTab = _Page;
-        }
-
-        private View CreateRoomPreferencesView()
+        private View CreateSpecialRequestsView()
         {
             var tabs = new CarouselView();
             // Two-way, so swiping the carousel updates SeletectedTab and setting SeletectedTab in
@@ -108,22 +96,6 @@ namespace ElsaNor.Views.Account
                 Orientation = StackOrientation.Horizontal,
                 Children = { checkBox, label }
             });
-        }
-
-        /// <summary>
-        /// These are plain assignments rather than bindings: selections made in the view model
-        /// afterwards are not shown until this runs again, and it needs a non-null StayPreference.
-        /// </summary>
-        private void TempBindingForPicker()
-        {
-            FavoriteMomentPicker.ItemsSource = BindingContext.StayPreference.FavoriteMoments;
-            FavoriteMomentPicker.SelectedItem = BindingContext.SelectedFavoriteMoment;
-            BreakfastPreferencePicker.ItemsSource = BindingContext.StayPreference.BreakfastOptions;
-            BreakfastPreferencePicker.SelectedItem = BindingContext.SelectedBreakfastOption;
-            CuisinePreferencePicker.ItemsSource = BindingContext.StayPreference.CuisinePreferences;
-            CuisinePreferencePicker.SelectedItem = BindingContext.SelectedCuisinePreference;
-            CulinaryPreferencePicker.ItemsSource = BindingContext.StayPreference.CulinaryPreferences;
-            CulinaryPreferencePicker.SelectedItem = BindingContext.SelectedCulinaryPreference;
         }
     }
 }

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StayPreferencesPage : BaseContentPage
     {
         /// <summary>

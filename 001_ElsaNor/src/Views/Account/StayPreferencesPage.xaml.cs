@@ -1,7 +1,5 @@
 using System;
 using ElsaNor.Models;
-using ElsaNor.Services.User;
-using ElsaNor.Services.Payload;
 using ElsaNor.ViewModels.Account;
 using ElsaNor.ViewModels;
 using ElsaNor.Extensions;

@@ -1,6 +1,5 @@
 using System;
 using ElsaNor.ViewModels;
-using ElsaNor.Views.Hotels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -9,12 +8,8 @@ namespace ElsaNor.Views.Account
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TravelBookPage : BaseContentPage
     {
-		public TravelBookPage()
+		private void InitializeSelectionCommands()
 		{
-            // Must run before the handlers below, because it creates the named lists they attach
-            // to.
-            InitializeComponent();
-
             // Each handler casts BindingContext when the selection changes, so it must be a
             // TravelBookViewModel by then. A cleared selection stores -1, and IndexOf also gives
             // -1 when the item is not in the backing list.

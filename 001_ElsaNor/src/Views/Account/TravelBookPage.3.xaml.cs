@@ -8,6 +8,8 @@ namespace ElsaNor.Views.Account
     {
         private sealed partial class dx
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var isPhone = Device.Idiom == TargetIdiom.Phone;

@@ -7,8 +7,7 @@ using ElsaNor.ViewModels;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class TravelBookPage : ElsaNor.Views.BaseContentPage
+    public partial class TravelBookPage : BaseContentPage
     {
         /// <summary>
         /// Builds the card for one travel item, whose binding context is that item.

@@ -6,41 +6,18 @@ using ElsaNor.Globalization;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rating = ElsaNor.Models.Rating;
 using ElsaNor.Views.Templates;
 using Xamarin.Essentials;
 using ElsaNor.Models;
-using ElsaNor.Validators;
 using ElsaNor.Helpers;
 using ElsaNor.Services;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    
     public partial class TravelBookPage : BaseContentPage
     {
 
         private TravelBookDetailsViewModel _vm;
-        [SuppressMessage("ReSharper", "PossibleInvalidOperationException")]
-        public TravelBookPage()
-        {
-            this.InitializeComponent();
-        }
-        /// <summary>
-        /// The sender must be a StackLayout, or the cast throws.
-        /// </summary>
-        public void Addresses_SizeChanged(object sender, EventArgs e)
-        {
-            // Xamarin.Forms reports a width of -1 before the first layout pass, so only a measured
-            // width below 250 is raised. After the raise the width is 250, which fails the check,
-            // so the handler does not keep resizing.
-            if (((StackLayout)sender).Width > 0 && ((StackLayout)sender).Width < 250)
-            {
-                ((View)sender).WidthRequest = 250;
-            }
-        }
-
         /// <summary>
         /// Page resources take precedence over application resources. A key missing from both makes
         /// the indexer throw, so a misspelled key fails when the template builds an item.

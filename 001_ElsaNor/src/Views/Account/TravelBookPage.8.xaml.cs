@@ -8,11 +8,12 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlFilePath("Views/Account/TravelBookPage.xaml")]
     public partial class TravelBookPage : BaseContentPage
     {
         private sealed partial class ed
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var grid = new Grid

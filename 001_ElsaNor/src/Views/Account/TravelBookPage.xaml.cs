@@ -1,15 +1,9 @@
-using ElsaNor.Components;
-using ElsaNor.Components.Search;
-using ElsaNor.Data;
-using ElsaNor.Tools.Security;
 using Xamarin.Forms;
 using ElsaNor.Models;
 using ElsaNor.Utils;
 using ElsaNor.ViewModels;
 using System;
-using ZXing.Net.Mobile.Forms;
 using ElsaNor.Services;
-using ElsaNor.Components.Network;
 using Unity;
 using ElsaNor.Controls;
 using System.ComponentModel;
@@ -27,6 +21,7 @@ namespace ElsaNor.Views.Account
             // The padding is read once here so that each resize starts from the XAML value.
             // Otherwise the bar's height would be added again on every resize.
             stickyContainerOriginalPaddingTop = stickyContainer.Padding.Top;
+            InitializeSelectionCommands();
         }
 
         protected override void OnBindingContextChanged()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account
 {
-    [XamlFilePath("Views/Account/UserSettingsLanguagePage.xaml")]
     public partial class UserSettingsLanguagePage : BaseContentPage
     {
         public UserSettingsLanguagePage()

@@ -13,15 +13,5 @@ namespace ElsaNor.Views.Templates
 		StackLayout digitalPassportItem;
 		[global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		StackLayout experienceItemsContainer;
-		/// <summary>
-		/// Lookups must follow LoadFromXaml, since the named elements only exist once the markup is
-		/// loaded.
-		/// </summary>
-		void InitializeComponent()
-		{
-			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(DigitalPassportItemTemplate));
-			digitalPassportItem = this.FindByName<StackLayout>("digitalPassportItem");
-			experienceItemsContainer = this.FindByName<StackLayout>("experienceItemsContainer");
-		}
 	}
 }

@@ -12,6 +12,9 @@ namespace ElsaNor.Views.Templates
 	{
 		private sealed partial class ck
 		{
+			internal object[] parentValues;
+			internal DigitalPassportItemTemplate root;
+
 			internal object LoadDataTemplate()
 			{
 				// Builds one experience row as a 3-row, 2-column grid: the date and the optional

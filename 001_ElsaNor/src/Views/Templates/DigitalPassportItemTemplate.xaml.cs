@@ -75,7 +75,7 @@ namespace ElsaNor.Views.Templates
             var imagesTap = new TapGestureRecognizer();
             imagesTap.SetBinding(TapGestureRecognizer.CommandProperty, "SeeEstablishmentCommand");
             imagesCarousel.GestureRecognizers.Add(imagesTap);
-            imagesCarousel.ItemTemplate = new DataTemplate(LoadImageTemplate);
+            imagesCarousel.ItemTemplate = CreateEstablishmentImageTemplate();
             imagesLayout.Children.Add(imagesCarousel);
 
             var favoriteButton = new Button
@@ -195,7 +195,7 @@ namespace ElsaNor.Views.Templates
                 Spacing = 10
             };
             experienceItems.SetBinding(BindableLayout.ItemsSourceProperty, "VisibleExperiences");
-            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(LoadExperienceTemplate));
+            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(new ck { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
             experiences.Children.Add(experienceItems);
 
             var seeMoreLabel = new Label

@@ -1,6 +1,8 @@
 using ElsaNor.Interfaces;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.Firebase.FirebaseHttpWatcher))]
+
 namespace ElsaNor.Droid.Services.Firebase
 {
     /// <summary>

@@ -18,6 +18,8 @@ using System.Collections.Generic;
 
 using static Android.Gms.Common.GoogleApiAvailability;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ElsaNor.Droid.Services.Firebase.FirebaseService))]
+
 namespace ElsaNor.Droid.Services.Firebase
 {
     /// <summary>

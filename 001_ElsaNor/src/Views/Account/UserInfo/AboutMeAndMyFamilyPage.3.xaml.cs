@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AboutMeAndMyFamilyPage : BaseContentPage
     {
         public AboutMeAndMyFamilyPage()

@@ -1,10 +1,6 @@
 using ElsaNor.Controls;
-using ElsaNor.Logging;
-using ElsaNor.Utilities;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account.UserInfo

@@ -22,7 +22,7 @@ namespace ElsaNor.Views.Account.UserInfo
                 Setters =
                 {
                     new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Vertical },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(30, 0) }
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(30, 0) }
                 }
             };
             Resources.Add("layout", layoutStyle);

@@ -1,6 +1,4 @@
 using ElsaNor.Controls;
-using ElsaNor.Localization.Account.Login;
-using ElsaNor.Localization.Account.UserInfo;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

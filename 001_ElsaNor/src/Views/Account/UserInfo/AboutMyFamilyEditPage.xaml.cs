@@ -1,12 +1,7 @@
-using ElsaNor.Resources.Strings;
 using ElsaNor.ViewModels;
-using ElsaNor.ViewModels.Account.UserInfo;
 using System;
 using Xamarin.Forms;
 using ElsaNor.Controls;
-using ElsaNor.Views.PublicProfile;
-using ElsaNor.Models.Requests;
-using ElsaNor.Controls.BaseControls;
 
 namespace ElsaNor.Views.Account.UserInfo
 {

@@ -25,18 +25,13 @@ namespace ElsaNor.Views.Account.UserInfo
             base.OnBindingContextChanged();
         }
 
-        public AddressEditPage()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             ControlTemplate = (ControlTemplate)FindResource("MainTemplate");
 
             var layoutStyle = new Style(typeof(StackLayout));
             layoutStyle.Setters.Add(new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Vertical });
-            layoutStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(30, 0) });
+            layoutStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(30, 0) });
             Resources.Add("layout", layoutStyle);
 
             var labelStyle = new Style(typeof(Label));

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDesiresPage : BaseContentPage
     {
         public MyDesiresPage()

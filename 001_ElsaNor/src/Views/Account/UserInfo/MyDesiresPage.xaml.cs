@@ -1,4 +1,3 @@
-using ElsaNor.Views.Base;
 using ElsaNor.ViewModels;
 
 using Xamarin.Forms;

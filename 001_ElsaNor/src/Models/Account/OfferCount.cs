@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace ElsaNor.Models.Account
+{
+    public class OfferCount
+    {
+        [JsonProperty("count")]
+        public int Count { get; set; }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using ElsaNor.Enum;
+using ElsaNor.Interfaces.Services;
+using ElsaNor.Models.Configuration;
+using ElsaNor.Utils;
+using Xunit;
+
+namespace ElsaNor.Tests
+{
+    [Collection("App")]
+    public class ServicesTests
+    {
+        private readonly AppFixture _app;
+
+        public ServicesTests(AppFixture app) => _app = app;
+
+        [Fact]
+        public void BaseUrlTakesTheCultureExceptionOrTheCountryPart()
+        {
+            var configuration = _app.Resolve<IConfigurationService>();
+
+            Assert.Equal("http://127.0.0.1:5180/site", configuration.GetBaseUrl());
+            Assert.Equal("http://127.0.0.1:5180/site/us", configuration.GetBaseUrl("en-US"));
+            Assert.Equal("http://127.0.0.1:5180/site/uk", configuration.GetBaseUrl("en-GB"));
+        }
+
+        [Fact]
+        public async Task InitializeStoresTheDefaultLanguageAndCurrency()
+        {
+            var configuration = _app.Resolve<IConfigurationService>();
+
+            await configuration.Initialize();
+
+            Assert.NotNull(configuration.CurrentLanguageDefinition);
+            Assert.Contains(configuration.GetLanguagesDefinitions(), l => l.value == configuration.CurrentLanguageDefinition.value);
+            Assert.NotNull(configuration.CurrentCurrency?.Code);
+        }
+
+        [Fact]
+        public async Task CacheHitIsReturnedWithoutCallingTheApi()
+        {
+            var apiManager = _app.Resolve<IApiManager>();
+            var cache = _app.Resolve<ICacheService>();
+            var cached = new CurrencyModel { Code = "CHF" };
+            await cache.Save(StorageType.InMemory, "cache-order", cached, DateTimeOffset.UtcNow.AddHours(1));
+            var called = false;
+            var task = new ApiTask<CurrencyModel>(Task.Run(() => { called = true; return new System.Net.Http.HttpResponseMessage(); }), HttpResponseConverter.ConvertSuccessStatus<CurrencyModel>);
+
+            var result = await apiManager.GetFromCacheOrRunRemoteTask(task, () => (StorageType.InMemory, "cache-order", DateTimeOffset.UtcNow.AddHours(1)));
+
+            Assert.Equal("CHF", result.Code);
+            await Task.Delay(50);
+            Assert.True(called); // the request task was already started by its creator,
+            Assert.Null(task.HttpResult); // but the manager never awaited it.
+        }
+
+        [Fact]
+        public async Task SignInPutsTheTokenOnTheSharedClientAndWrongPasswordIsRefused()
+        {
+            var users = _app.Resolve<IUserService>();
+
+            var refused = await users.SignIn("en_US", "demo@example.com", "wrong");
+            Assert.NotNull(refused);
+            Assert.True(refused.HasPropertyInViolations("password"));
+
+            var user = await users.SignIn("en_US", "demo@example.com", "demo1234");
+            Assert.Equal("demo-token-0001", users.Token);
+            Assert.Equal("demo-token-0001", Constants.ApiPlatformHttpClient.DefaultRequestHeaders.GetValues(Constants.TokenHeaderName).Single());
+
+            await users.LogOut();
+        }
+    }
+}
