@@ -189,6 +189,7 @@ namespace ElsaNor
             Grid.SetColumn(interstitialImage, 0);
             Grid.SetColumnSpan(interstitialImage, 2);
             interstitialImage.Aspect = Aspect.AspectFit;
+            interstitialImage.AutomationId = "interstitial";
             interstitialImage.SetBinding(CachedImage.SourceProperty, new TemplateBinding("BindingContext.Interstitial.ImageUrl"));
             var interstitialTap = new TapGestureRecognizer();
             interstitialTap.SetBinding(TapGestureRecognizer.CommandProperty, new TemplateBinding("BindingContext.Interstitial.InterstitialCommand"));

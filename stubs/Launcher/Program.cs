@@ -31,15 +31,18 @@ namespace ElsaNor.Launcher
         /// </summary>
         public static void StartServer()
         {
-            if (ServerAnswers())
+            lock (ServerUrl)
             {
-                return;
-            }
-            var entryPoint = typeof(Server.Store).Assembly.EntryPoint;
-            new Thread(() => entryPoint.Invoke(null, new object[] { new[] { "--urls", ServerUrl } })) { IsBackground = true }.Start();
-            for (var attempt = 0; attempt < 100 && !ServerAnswers(); attempt++)
-            {
-                Thread.Sleep(100);
+                if (ServerAnswers())
+                {
+                    return;
+                }
+                var entryPoint = typeof(Server.Store).Assembly.EntryPoint;
+                new Thread(() => entryPoint.Invoke(null, new object[] { new[] { "--urls", ServerUrl } })) { IsBackground = true }.Start();
+                for (var attempt = 0; attempt < 100 && !ServerAnswers(); attempt++)
+                {
+                    Thread.Sleep(100);
+                }
             }
         }
 

@@ -605,6 +605,8 @@ app.MapPost("/account/about-my-family/children/{childId:int?}", async (HttpConte
     return Locked(() =>
     {
         var childs = Me(c)["family"]!["childs"]!.AsArray();
+        // The app sends the id 0 for a child it adds.
+        childId = childId > 0 ? childId : null;
         if (string.IsNullOrWhiteSpace(S(body["firstName"])))
         {
             return Fail(c, 400, "firstName", "This value should not be blank.");

@@ -237,6 +237,8 @@ namespace Server
             var o = Core(e);
             o["hotel"] = HotelBrief(e);
             o["restaurants"] = A(Arr(e["restaurants"]).OfType<JsonObject>().Select(r => RestaurantBrief(e, r)));
+            // The price the list shows and sorts on (order[minPriceEur]): the hotel's, else the first restaurant's.
+            o["minPriceEur"] = C((o["hotel"] ?? ((JsonArray)o["restaurants"]!).FirstOrDefault())?["minPriceEur"]);
             return o;
         }
 
@@ -425,6 +427,8 @@ namespace Server
             }
             o["@id"] = $"/bookings/{b["id"]}";
             o["etablissement"] = EtabOut(e);
+            // The stay's page offers the main restaurant's menu.
+            o["etablissement"]!["mainRestaurant"] = Arr(e["restaurants"]).OfType<JsonObject>().FirstOrDefault(r => B(r["isMainRestaurant"])) is JsonObject main ? RestaurantBrief(e, main) : null;
             o["nbNights"] = nights;
             o["nbRooms"] = rooms.Count;
             o["rooms"] = rooms;

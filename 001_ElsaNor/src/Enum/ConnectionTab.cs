@@ -3,7 +3,8 @@ namespace ElsaNor.Enum
     public enum ConnectionTab
     {
         Login,
-        SignIn,
+        // The callers open the login tab as SignIn and the view model reads it as Login.
+        SignIn = Login,
         Create
     }
 }

@@ -7,6 +7,7 @@ namespace ElsaNor.Enum
         AroundMe,
         Experiences,
         RecentSearch,
-        WorldMap
+        WorldMap,
+        Thematics
     }
 }

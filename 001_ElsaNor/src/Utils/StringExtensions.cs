@@ -43,7 +43,7 @@ namespace ElsaNor.Utils
                 return $"https:{url}";
             }
 
-            var parts = url.Split(':');
+            var parts = url.Split(new[] { ':' }, 2);
             if (parts.Length == 2)
             {
                 return $"https:{parts[1]}";

@@ -219,11 +219,12 @@ namespace ElsaNor.ViewModels
 
                     // Establishments holds at most one item. It stays empty when the loaded model
                     // is neither a hotel nor a restaurant, or has no Etablissement.
-                    Establishments = new List<HotelItemViewModel>(1);
+                    var establishments = new List<HotelItemViewModel>(1);
                     if (Establishment != null)
                     {
-                        Establishments.Add(Establishment);
+                        establishments.Add(Establishment);
                     }
+                    Establishments = establishments;
                 }
             }
 

@@ -1845,8 +1845,8 @@ namespace ElsaNor.ViewModels
 			{
 				ShareTextRequest request = new ShareTextRequest
 				{
-					Text = AppResources.ShareRestaurantMessage,
-					Title = AppResources.ShareRestaurantTitle,
+					Text = AppResources.ShareHotelMessage,
+					Title = AppResources.ShareHotelTitle,
 					Uri = ShareUrl,
 				};
 				await Share.RequestAsync(request);

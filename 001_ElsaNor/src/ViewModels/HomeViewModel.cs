@@ -558,10 +558,10 @@ namespace ElsaNor.ViewModels
             // A null or empty store version leaves both update flags at their current values.
             if (!string.IsNullOrEmpty(result))
             {
-                var appVersion = new Version(result);
+                var appVersion = new Version(AppInfo.VersionString);
                 var storeVersion = new Version(result);
-                _majorAvailable = appVersion.Major > storeVersion.Major;
-                _minorAvailable = _majorAvailable || appVersion > storeVersion;
+                _majorAvailable = storeVersion.Major > appVersion.Major;
+                _minorAvailable = _majorAvailable || storeVersion > appVersion;
             }
         }
 

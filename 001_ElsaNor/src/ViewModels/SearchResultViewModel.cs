@@ -194,6 +194,17 @@ namespace ElsaNor.ViewModels
         }
 
         /// <summary>
+        /// A result of a single inspiration opens its experience, through the item's own command.
+        /// </summary>
+        protected override Task GoToDetailAction(HotelItemViewModel item) {
+            if (InspirationId.HasValue) {
+                item.EtablissementCommand.Execute(null);
+                return Task.CompletedTask;
+            }
+            return base.GoToDetailAction(item);
+        }
+
+        /// <summary>
         /// Applies the favorites to current list items.
         /// </summary>
         /// <param name="favoriteIdDictionary">Favorite id dictionary.</param>

@@ -23,11 +23,12 @@ namespace ElsaNor.ViewModels
 
         /// <summary>
         /// The opt-out wrappers read and write straight through Subscription, so their values are
-        /// sent by SaveAction with everything else.
+        /// sent by SaveAction with everything else. The page binds them before Subscription is
+        /// loaded, so they read false until then.
         /// </summary>
         public bool OptOutPR
         {
-            get => Subscription.OptOutPR;
+            get => Subscription != null && Subscription.OptOutPR;
             set
             {
                 Subscription.OptOutPR = value;
@@ -37,7 +38,7 @@ namespace ElsaNor.ViewModels
 
         public bool OptOutAMI
         {
-            get => Subscription.OptOutAMI;
+            get => Subscription != null && Subscription.OptOutAMI;
             set
             {
                 Subscription.OptOutAMI = value;

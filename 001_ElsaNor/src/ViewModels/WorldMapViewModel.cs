@@ -169,15 +169,16 @@ namespace ElsaNor.ViewModels
         }
 
         /// <summary>
-        /// Event handler that opens the establishment page, passing the pin type name as the
-        /// establishment type.
+        /// Event handler that opens the establishment page, passing the establishment type the pin
+        /// type stands for ("hotel" or "restaurant").
         /// </summary>
         private async void Pin_Clicked(CustomPin pin)
         {
             var establishmentId = pin.EstablishmentId;
             var establishmentTitle = pin.Label;
             var establishmentSubtitle = pin.SubTitle;
-            var establishmentPageParameters = new EstablishmentPageParams(pin.PinType.ToString(), establishmentTitle, establishmentSubtitle, establishmentId);
+            var establishmentType = (pin.PinType == CustomPinType.Pin_Hotel ? SearchTab.Hotel : SearchTab.Restaurant).ToString().ToLower();
+            var establishmentPageParameters = new EstablishmentPageParams(establishmentType, establishmentTitle, establishmentSubtitle, establishmentId);
 
             await PushTo<EstablishmentPageViewModel>(establishmentPageParameters);
         }

@@ -12,8 +12,8 @@ namespace ElsaNor.Views
         /// </summary>
         private void InitParticularOfferView()
         {
-            // Hiding the container also hides its labels and button.
-            particularOfferContent.SetBinding(IsVisibleProperty, nameof(OfferItemViewModel.IsParticularOffer));
+            // Hiding the container also hides its labels and button; with no offer at all it stays hidden.
+            particularOfferContent.SetBinding(IsVisibleProperty, new Binding(nameof(OfferItemViewModel.IsParticularOffer)) { FallbackValue = false });
             particularOfferTitle.SetBinding(Label.TextProperty, nameof(OfferItemViewModel.Name));
             particularOfferSummary.SetBinding(Label.TextProperty, nameof(OfferItemViewModel.Description));
             particularOfferPriceFrom.SetBinding(Label.TextProperty, nameof(OfferItemViewModel.PriceFromFormatted));

@@ -82,11 +82,13 @@ namespace ElsaNor.Views
             CountriesPicker = new ExtendedPicker();
             CountriesPicker.SetBinding(Picker.TitleProperty, "CollapseLabel1");
             CountriesPicker.SetBinding(Picker.ItemsSourceProperty, "CountriesFilter");
+            CountriesPicker.ItemDisplayBinding = new Binding("Label");
             // Picker.SelectedItem binds two-way by default, so a country picked here is written
             // back to SelectedCountry.
             CountriesPicker.SetBinding(Picker.SelectedItemProperty, "SelectedCountry");
             var changeConciergeButton = new Button();
             changeConciergeButton.SetBinding(Button.CommandProperty, "ChangeConciergeCommand");
+            changeConciergeButton.SetBinding(Button.TextProperty, "CollapseLabel3");
             ConciergeContent.Children.Add(conciergeLabel);
             ConciergeContent.Children.Add(CountriesPicker);
             ConciergeContent.Children.Add(changeConciergeButton);

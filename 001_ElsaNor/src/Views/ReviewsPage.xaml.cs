@@ -1,3 +1,4 @@
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views
@@ -8,6 +9,8 @@ namespace ElsaNor.Views
         {
             // Loads the XAML layout; named elements stay null until this runs.
             InitializeComponent();
+            reviewsList.ItemTemplate = new DataTemplate(() => CreateReviewItemCell());
+            BindableLayout.SetItemTemplate(qualitelisSubrates, new DataTemplate(LoadSubrateTemplate));
         }
     }
 }

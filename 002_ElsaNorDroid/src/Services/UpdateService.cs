@@ -30,6 +30,7 @@ namespace ElsaNor.Droid.Services
                     // here.
                     var index = htmlDoc.IndexOf(token, StringComparison.InvariantCultureIgnoreCase) + token.Length;
                     var endIndex = htmlDoc.IndexOf("</", index, StringComparison.Ordinal);
+                    latestVersion = htmlDoc.Substring(index, endIndex - index).Trim();
                 }
             }
             catch (Exception)

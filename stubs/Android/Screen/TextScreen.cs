@@ -30,6 +30,7 @@ namespace ElsaNor.Stubs.Screen
         private static readonly List<(DateTime Due, TimeSpan Interval, Func<bool> Callback)> _timers = new List<(DateTime, TimeSpan, Func<bool>)>();
         private static readonly List<Line> _lines = new List<Line>();
         private static readonly Dictionary<Element, Action> _itemTaps = new Dictionary<Element, Action>();
+        private static readonly Dictionary<Line, Action> _lineTaps = new Dictionary<Line, Action>();
         private static readonly ConditionalWeakTable<ItemsView, List<KeyValuePair<object, View>>> _itemViews = new ConditionalWeakTable<ItemsView, List<KeyValuePair<object, View>>>();
         private static readonly ConditionalWeakTable<VisualElement, object> _shown = new ConditionalWeakTable<VisualElement, object>();
         private static TextWriter _output = Console.Out;
@@ -128,18 +129,19 @@ namespace ElsaNor.Stubs.Screen
             }
         }
 
-        /// <summary>The first shown element whose text contains the text: its own action, a tapped span,
-        /// else the nearest tap gesture or list item up the tree.</summary>
+        /// <summary>The first shown element whose text is the text, else the first whose text contains it: its
+        /// own action, a tapped span, else the nearest tap gesture or list item up the tree.</summary>
         private static bool Tap(string text)
         {
-            Line line = text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
+            Line line = text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text == text) ?? _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
             if (line == null || line.Element is VisualElement { IsEnabled: false })
             {
                 return Say(line == null ? $"nothing shown contains \"{text}\"" : $"\"{line.Text}\" is disabled");
             }
-            Action action = line.Element switch
+            Action action = _lineTaps.GetValueOrDefault(line) ?? line.Element switch
             {
-                Button button => ((IButtonController)button).SendClicked,
+                // An input-transparent button lets the tap through to what holds it.
+                Button { InputTransparent: false } button => ((IButtonController)button).SendClicked,
                 ImageButton imageButton => ((IButtonController)imageButton).SendClicked,
                 Switch toggle => () => toggle.IsToggled = !toggle.IsToggled,
                 CheckBox box => () => box.IsChecked = !box.IsChecked,
@@ -149,6 +151,13 @@ namespace ElsaNor.Stubs.Screen
                     .Select(TapOf).Where(t => t != null).Select(t => (Action)(() => t.SendTapped(label))).FirstOrDefault(),
                 _ => null,
             };
+            // A text-less button laid over the element in the same grid cell takes the tap, as on a screen.
+            if (action == null && line.Element is View shown && shown.Parent is Grid grid)
+            {
+                action = grid.Children.SkipWhile(c => c != shown).OfType<Button>()
+                    .Where(b => b.IsVisible && b.IsEnabled && string.IsNullOrEmpty(b.Text) && Grid.GetRow(b) == Grid.GetRow(shown) && Grid.GetColumn(b) == Grid.GetColumn(shown))
+                    .Select(b => (Action)((IButtonController)b).SendClicked).FirstOrDefault();
+            }
             for (Element up = line.Element; action == null && up != null && !(up is Page); up = up.Parent)
             {
                 action = up is View view && TapOf(view) is TapGestureRecognizer tap ? () => tap.SendTapped(view) : _itemTaps.GetValueOrDefault(up);
@@ -212,7 +221,7 @@ namespace ElsaNor.Stubs.Screen
         private static (Element Field, string Value) FindField(string rest, Func<Element, bool> kind)
         {
             List<Element> fields = _lines.Select(l => l.Element).Where(e => e != null && kind(e)).ToList();
-            var named = fields.SelectMany(f => Names(f).Select(n => (Field: f, Name: n)))
+            var named = fields.SelectMany(f => Names(f).Append(LabelAbove(f)).Where(n => !string.IsNullOrEmpty(n)).Select(n => (Field: f, Name: n)))
                 .Where(f => rest.StartsWith(f.Name, StringComparison.OrdinalIgnoreCase) && (rest.Length == f.Name.Length || rest[f.Name.Length] == ' '))
                 .OrderByDescending(f => f.Name.Length).FirstOrDefault();
             if (named.Field != null)
@@ -223,6 +232,13 @@ namespace ElsaNor.Stubs.Screen
             string word = space < 0 ? rest : rest.Substring(0, space);
             Element field = fields.FirstOrDefault(f => word.Length > 0 && Names(f).Any(n => n.Contains(word, StringComparison.OrdinalIgnoreCase)));
             return (field, space < 0 ? "" : rest.Substring(space + 1).Trim());
+        }
+
+        /// <summary>The label shown just above a field: a person reads it as the field's name.</summary>
+        private static string LabelAbove(Element field)
+        {
+            int index = _lines.FindIndex(l => l.Element == field);
+            return index > 0 && _lines[index - 1].Element is Label ? _lines[index - 1].Text : null;
         }
 
         private static IEnumerable<string> Names(Element element) =>
@@ -378,6 +394,7 @@ namespace ElsaNor.Stubs.Screen
         {
             _lines.Clear();
             _itemTaps.Clear();
+            _lineTaps.Clear();
             _notified = false;
             List<Page> chain = Chain();
             chain.ForEach(Notify);
@@ -415,8 +432,9 @@ namespace ElsaNor.Stubs.Screen
             (string Kind, string Text)? shown = element switch
             {
                 Label label => (null, LabelText(label)),
-                Button button => ("[Button] ", button.Text ?? Name(button)),
+                Button button => ("[Button] ", button.Text ?? Name(button) ?? (button.ImageSource != null ? "image button" : null)),
                 ImageButton imageButton => ("[ImageButton] ", Name(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? "image button"),
+                View { AutomationId: not null } picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && TapOf(picture) != null => ("[Image] ", picture.AutomationId),
                 Entry { IsPassword: true, Text.Length: > 0 } entry => ("[Entry] ", Field(entry, "***")),
                 InputView input => (input is Editor ? "[Editor] " : input is SearchBar ? "[Search] " : "[Entry] ", Field(input, input.Text)),
                 Switch toggle => ("[Switch] ", $"{Name(toggle)} {Box(toggle.IsToggled)}"),
@@ -429,6 +447,10 @@ namespace ElsaNor.Stubs.Screen
             if (shown != null)
             {
                 Add(depth, shown.Value.Kind, shown.Value.Text, element);
+            }
+            else if (element is Xamarin.Forms.Maps.Map map)
+            {
+                WalkMap(map, depth);
             }
             else if (element is ListView list)
             {
@@ -456,6 +478,29 @@ namespace ElsaNor.Stubs.Screen
             _bullet &= !item;
         }
 
+        /// <summary>A map: its pins. A tap clicks the pin's marker on the native map, as on a phone (its listener,
+        /// else its info window opens), or the marker's info window when that is open.</summary>
+        private static void WalkMap(Xamarin.Forms.Maps.Map map, int depth)
+        {
+            Xamarin.Forms.Maps.Android.MapRenderer.NativeMaps.TryGetValue(map, out var native);
+            foreach (var pin in map.Pins.ToList())
+            {
+                Add(depth + 1, "[Pin] ", $"{pin.Label} {pin.Address}", map);
+                var marker = native?.Markers.FirstOrDefault(m => Equals(m.Id, pin.MarkerId));
+                _lineTaps[_lines[^1]] = () =>
+                {
+                    if (marker?.IsInfoWindowShown == true)
+                    {
+                        native.InfoWindowClickListener?.OnInfoWindowClick(marker);
+                    }
+                    else if (marker != null && native.MarkerClickListener?.OnMarkerClick(marker) != true)
+                    {
+                        marker.ShowInfoWindow();
+                    }
+                };
+            }
+        }
+
         private static void WalkListView(ListView list, int depth)
         {
             WalkExtra(list.HeaderElement, depth);
@@ -480,6 +525,14 @@ namespace ElsaNor.Stubs.Screen
         /// <summary>CollectionView and CarouselView: one view per item from its template, kept while the item stays.</summary>
         private static void WalkItemsView(ItemsView items, int depth)
         {
+            // As on Android, a header, footer or empty view joins the list and takes its binding context.
+            foreach (object extra in new[] { (items as StructuredItemsView)?.Header, (items as StructuredItemsView)?.Footer, items.EmptyView })
+            {
+                if (extra is View { Parent: null } view)
+                {
+                    items.AddLogicalChild(view);
+                }
+            }
             WalkExtra((items as StructuredItemsView)?.Header, depth);
             List<object> source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             if (source.Count == 0)

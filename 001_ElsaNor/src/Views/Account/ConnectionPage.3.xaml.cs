@@ -20,6 +20,8 @@ namespace ElsaNor.Views.Account
 			var countryPicker = new Picker();
 			countryPicker.SetBinding(Picker.ItemsSourceProperty, nameof(ConnectionViewModel.Countries));
 			countryPicker.SetBinding(Picker.SelectedItemProperty, nameof(ConnectionViewModel.SelectedCountry));
+			countryPicker.SetBinding(Picker.TitleProperty, nameof(ConnectionViewModel.CountryLabel));
+			countryPicker.ItemDisplayBinding = new Binding(nameof(ElsaNor.Models.Country.Label));
 
 			var formLayout = new StackLayout();
 			// The whole form stays hidden until a country is chosen, and it appears as soon as

@@ -1,3 +1,4 @@
+using ElsaNor.Converters;
 using ElsaNor.Globalization;
 using ElsaNor.ViewModels.Account;
 using Xamarin.Forms;
@@ -51,9 +52,7 @@ namespace ElsaNor.Views.Account
             text.Spans.Add(value);
 
             var line = new Label { FormattedText = text };
-            var empty = new DataTrigger(typeof(Label)) { Binding = new Binding(path), Value = null };
-            empty.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = false });
-            line.Triggers.Add(empty);
+            line.SetBinding(IsVisibleProperty, path, converter: new NotNullBoolConverter());
             return line;
         }
     }

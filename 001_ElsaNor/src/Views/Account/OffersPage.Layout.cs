@@ -43,6 +43,7 @@ namespace ElsaNor.Views.Account
             var particularTypes = new StackLayout { Spacing = 20 };
             BindableLayout.SetItemTemplate(particularTypes, new DataTemplate(LoadDataTemplate));
             particularTypes.SetBinding(BindableLayout.ItemsSourceProperty, nameof(OffersViewModel.ParticularOffersTypes));
+            particularTypes.SetBinding(IsVisibleProperty, nameof(OffersViewModel.ShowPROffers));
             var offerTypes = new StackLayout { Spacing = 20 };
             BindableLayout.SetItemTemplate(offerTypes, new DataTemplate(LoadDataTemplate));
             offerTypes.SetBinding(BindableLayout.ItemsSourceProperty, nameof(OffersViewModel.OffersTypes));

@@ -5,6 +5,7 @@ using ElsaNor.Controls;
 using ElsaNor.Converters;
 using ElsaNor.Globalization;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace ElsaNor.Views.Templates
@@ -19,6 +20,10 @@ namespace ElsaNor.Views.Templates
         private void InitializeComponent()
         {
             digitalPassportItem = this;
+            // The experience rows find both containers by name, as in a compiled XAML name scope.
+            INameScope nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName(nameof(digitalPassportItem), this);
             bool isPhone = Device.Idiom == TargetIdiom.Phone;
 
             var stringNotNullOrEmptyBoolConverter = new StringNotNullOrEmptyBoolConverter();
@@ -117,6 +122,7 @@ namespace ElsaNor.Views.Templates
 
             var deleteImage = new SvgCachedImage
             {
+                AutomationId = "Delete",
                 HeightRequest = 15
             };
             Grid.SetColumn(deleteImage, 1);
@@ -189,6 +195,7 @@ namespace ElsaNor.Views.Templates
                 Margin = new Thickness(0, 10, 0, 20)
             };
             experienceItemsContainer = experiences;
+            nameScope.RegisterName(nameof(experienceItemsContainer), experiences);
 
             var experienceItems = new StackLayout
             {

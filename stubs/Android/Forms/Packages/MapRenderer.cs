@@ -42,6 +42,9 @@ namespace Xamarin.Forms.Maps.Android
         private readonly List<Marker> _markers = new List<Marker>();
         private bool _fromCamera;
 
+        /// <summary>The native map each shown Map is drawn on, for the text screen to show its markers.</summary>
+        internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Map, GoogleMap> NativeMaps = new System.Runtime.CompilerServices.ConditionalWeakTable<Map, GoogleMap>();
+
         public MapRenderer(AContext context) : base(context)
         {
         }
@@ -78,6 +81,7 @@ namespace Xamarin.Forms.Maps.Android
         void IOnMapReadyCallback.OnMapReady(GoogleMap map)
         {
             NativeMap = map;
+            NativeMaps.AddOrUpdate(Element, map);
             map.SetOnCameraMoveListener(this);
             OnMapReady(map);
             ResetMarkers();
