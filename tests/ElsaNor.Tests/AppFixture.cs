@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Unity;
 using Xunit;
@@ -20,7 +21,8 @@ namespace ElsaNor.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "elsanor-tests-" + Guid.NewGuid().ToString("N")));
             var output = new StringWriter();
             var console = Console.Out;
-            Console.SetIn(new Typist(TypedLines));
+            var typist = new Typist(TypedLines, output);
+            Console.SetIn(typist);
             Console.SetOut(output);
             try
             {
@@ -30,7 +32,7 @@ namespace ElsaNor.Tests
             {
                 Console.SetOut(console);
             }
-            Screens = output.ToString().Split("> ");
+            Screens = output.ToString().Split("> ").Skip(typist.HomeScreen).ToArray();
         }
 
         public int ExitCode { get; }
@@ -42,20 +44,40 @@ namespace ElsaNor.Tests
 
         public T Resolve<T>() => App.DependencyContainer.Resolve<T>();
 
+        /// <summary>
+        /// Types "show" until the home page's intro has played, then the lines.
+        /// </summary>
         private class Typist : StringReader
         {
-            private bool _started;
+            private readonly StringWriter _screen;
 
-            public Typist(string lines) : base(lines)
+            public Typist(string lines, StringWriter screen) : base(lines)
             {
+                _screen = screen;
             }
+
+            public int HomeScreen { get; private set; } = -1;
+
+            private int _answered;
 
             public override string ReadLine()
             {
-                if (!_started)
+                while (HomeScreen < 0)
                 {
-                    _started = true;
-                    Thread.Sleep(TimeSpan.FromSeconds(8));
+                    var screens = _screen.ToString().Split("> ");
+                    if (screens.Length < _answered)
+                    {
+                        Thread.Sleep(200);
+                        continue;
+                    }
+                    if (Phone.HomeIsShown(screens.Last()) || screens.Length >= 60)
+                    {
+                        HomeScreen = screens.Length - 1;
+                        break;
+                    }
+                    Thread.Sleep(TimeSpan.FromSeconds(1));
+                    _answered = screens.Length + 1;
+                    return "show";
                 }
                 return base.ReadLine();
             }

@@ -5,6 +5,7 @@ using ElsaNor.Enum;
 using ElsaNor.Interfaces.Services;
 using ElsaNor.Models.Configuration;
 using ElsaNor.Utils;
+using Unity;
 using Xunit;
 
 namespace ElsaNor.Tests
@@ -15,6 +16,17 @@ namespace ElsaNor.Tests
         private readonly AppFixture _app;
 
         public ServicesTests(AppFixture app) => _app = app;
+
+        [Fact]
+        public void EveryRegistrationResolves()
+        {
+            var container = App.DependencyContainer;
+
+            foreach (var registration in container.Registrations.Where(r => r.RegisteredType.Namespace.StartsWith("ElsaNor")))
+            {
+                Assert.NotNull(container.Resolve(registration.RegisteredType, registration.Name));
+            }
+        }
 
         [Fact]
         public void BaseUrlTakesTheCultureExceptionOrTheCountryPart()

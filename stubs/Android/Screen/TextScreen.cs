@@ -58,6 +58,7 @@ namespace ElsaNor.Stubs.Screen
             DependencyService.RegisterSingleton<IDeserializer>(new PropertyStore());
             // Also initialises DependencyService from the [assembly: Dependency] attributes.
             Registrar.RegisterAll(handlerAttributeTypes);
+            System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new NetworkActivity());
         }
 
         /// <summary>Starts the app, prints its screen and runs typed lines until "quit" or the end of input.</summary>
@@ -302,10 +303,10 @@ namespace ElsaNor.Stubs.Screen
         }
 
         /// <summary>Runs main-thread work until it has been quiet for 100 ms with no async handler running
-        /// and no page busy, for 3 s at most, so answers from the network land before printing.</summary>
+        /// and no page busy, for 5 s at most, so answers from the network land before printing.</summary>
         private static void Settle()
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(3);
+            DateTime end = DateTime.UtcNow.AddSeconds(5);
             for (int quiet = 0; quiet < 2 && DateTime.UtcNow < end; _posted.WaitOne(50))
             {
                 bool busy = Drain() > 0 || Volatile.Read(ref _pending) > 0 || Chain().Any(p => p.IsBusy);
@@ -649,6 +650,39 @@ namespace ElsaNor.Stubs.Screen
             public override void OperationStarted() => Interlocked.Increment(ref _pending);
             public override void OperationCompleted() => Interlocked.Decrement(ref _pending);
             public override SynchronizationContext CreateCopy() => this;
+        }
+
+        /// <summary>Counts the HTTP requests under way, so the screen waits for their answers as it
+        /// waits for async handlers.</summary>
+        private sealed class NetworkActivity : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public void OnNext(System.Diagnostics.DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                {
+                    listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut", StringComparison.Ordinal));
+                }
+            }
+
+            public void OnNext(KeyValuePair<string, object> value)
+            {
+                if (value.Key.EndsWith(".Start", StringComparison.Ordinal))
+                {
+                    Interlocked.Increment(ref _pending);
+                }
+                else if (value.Key.EndsWith(".Stop", StringComparison.Ordinal))
+                {
+                    Interlocked.Decrement(ref _pending);
+                }
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
+            }
         }
 
         private sealed class PlatformServices : IPlatformServices

@@ -9,9 +9,6 @@ namespace ElsaNor.Tests.Jobs
     /// <summary>Jobs 32-48: the profile, signing in and out, the account and its details.</summary>
     public class AccountTests
     {
-        private static readonly string[] SignInDemo =
-            { "tap Profile", "tap Log in", "type Email demo@example.com", "type Password demo1234", "tap Sign in" };
-
         private static string[] Then(string[] first, params string[] second) => first.Concat(second).ToArray();
 
         /// <summary>Creates a new account through the screens (it lands on the profile as a PR member).</summary>
@@ -35,7 +32,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void SignInWithThePasswordOpensTheProfile()
         {
-            var screens = Phone.Use(SignInDemo);
+            var screens = Phone.Use(Phone.SignIn);
 
             Assert.Contains("== ConnectionPage", screens[2]);
             Assert.Contains("== ProfilePage", screens[5]);
@@ -73,7 +70,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void SignOutGoesHomeAndForgetsTheUser()
         {
-            var screens = Phone.Use(Then(SignInDemo, "tap Log out", "tap Profile"));
+            var screens = Phone.Use(Then(Phone.SignIn, "tap Log out", "tap Profile"));
 
             Assert.Contains("== HomePage", screens[6]);
             Assert.Contains("== HomeConnectionPage", screens[7]);
@@ -82,7 +79,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void ProfileDashboardShowsTheMemberAndOpensItsTiles()
         {
-            var screens = Phone.Use(Then(SignInDemo, "tap My information"));
+            var screens = Phone.Use(Then(Phone.SignIn, "tap My information"));
 
             Assert.Contains("Mr Alex Demo", screens[5]);
             Assert.Contains("My digital passport", screens[5]);
@@ -92,7 +89,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void ConciergeContactFollowsTheChosenCountry()
         {
-            var screens = Phone.Use(Then(SignInDemo, "pick Your country United States", "tap Show the contacts", "tap +1 212", "tap concierge-us"));
+            var screens = Phone.Use(Then(Phone.SignIn, "pick Your country United States", "tap Show the contacts", "tap +1 212", "tap concierge-us"));
 
             Assert.Contains("concierge-fr@example.com", screens[5]);
             Assert.Contains("Toll free", screens[7]);
@@ -123,7 +120,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void MyDetailsAndFamilyShowTheServersData()
         {
-            var screens = Phone.Use(Then(SignInDemo, "tap My information", "tap PERSONAL DETAILS", "tap MY FAMILY"));
+            var screens = Phone.Use(Then(Phone.SignIn, "tap My information", "tap PERSONAL DETAILS", "tap MY FAMILY"));
 
             Assert.Contains("== AboutMeAndMyFamilyPage", screens[7]);
             Assert.Contains("Client number : PR000001", screens[7]);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace ElsaNor.Tests.Jobs
@@ -26,7 +27,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void SignedInHomeShowsTheNextStay()
         {
-            var screens = Phone.Use("tap Profile", "tap Log in", "type Email demo@example.com", "type Password demo1234", "tap Sign in", "tap Search");
+            var screens = Phone.Use(Phone.SignIn.Append("tap Search").ToArray());
 
             Assert.Contains("MY NEXT STAY", screens[6]);
             Assert.Contains("Villa Serena", screens[6]);

@@ -10,17 +10,12 @@ namespace ElsaNor.Tests.Jobs
     /// </summary>
     public class StaysTests
     {
-        private static readonly string[] SignIn =
-        {
-            "tap Profile", "tap Log in", "type Email demo@example.com", "type Password demo1234", "tap Sign in"
-        };
-
         /// <summary>Job 55 adds a meal of yesterday to the passport; job 56 deletes it again.</summary>
         private static readonly Lazy<string[]> AddThenDelete = new Lazy<string[]>(() => Use(
             "tap My digital passport", "tap Add", "type Hotel Bastide", "tap Bastide du Lac", "tap Gastronomy",
             $"pick Date {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "tap ADD", "tap Delete"));
 
-        private static string[] Use(params string[] lines) => Phone.Use(SignIn.Concat(lines).ToArray()).Skip(SignIn.Length).ToArray();
+        private static string[] Use(params string[] lines) => Phone.Use(Phone.SignIn.Concat(lines).ToArray()).Skip(Phone.SignIn.Length).ToArray();
 
         [Fact]
         public void MyStaysListUpcomingAndPast()
