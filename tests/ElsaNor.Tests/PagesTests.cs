@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ElsaNor.Services;
@@ -48,6 +49,25 @@ namespace ElsaNor.Tests
 
             Assert.True(mapped > 40, $"only {mapped} pages are mapped");
             Assert.True(failures.Count == 0, string.Join("\n", failures));
+        }
+
+        [Fact]
+        public void EveryResourceKeyTheAppLooksUpIsDefined()
+        {
+            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../001_ElsaNor"));
+            var leftOut = Regex.Matches(File.ReadAllText(Path.Combine(project, "ElsaNor.csproj")), "Remove=\"([^\"*]+)\"")
+                .SelectMany(m => m.Groups[1].Value.Split(';')).Select(path => Path.GetFullPath(Path.Combine(project, path))).ToHashSet();
+            var files = Directory.GetFiles(Path.Combine(project, "src"), "*.*", SearchOption.AllDirectories)
+                .Where(f => (f.EndsWith(".xaml") || f.EndsWith(".cs")) && !leftOut.Contains(f)).Select(File.ReadAllText).ToList();
+            var used = files.SelectMany(text => Regex.Matches(text, "{StaticResource (?:ResourceKey=)?([^}\\s]+)}|(?:Find\\w*Resource\\w*\\(|FindStyle\\(|GetResource<\\w+>\\(|Resources\\[)\"([^\"]+)\"")
+                .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value)).ToHashSet();
+            var definedInPages = files.SelectMany(text => Regex.Matches(text, "x:Key=\"([^\"]+)\"|Resources\\.Add\\(\\s*\"([^\"]+)\"|Resources\\[\"([^\"]+)\"\\]\\s*=[^=]")
+                .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value)).ToHashSet();
+
+            Assert.Contains("MainTemplate", used);
+            var missing = used.Where(key => !definedInPages.Contains(key) && !Application.Current.Resources.ContainsKey(key)).ToList();
+
+            Assert.True(missing.Count == 0, string.Join(", ", missing));
         }
 
         [Fact]
