@@ -173,6 +173,19 @@ namespace ElsaNor.Stubs.Screen
 
         private static TapGestureRecognizer TapOf(IGestureRecognizers element) => element.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 
+        /// <summary>A tap on the element reaches a tap gesture on it or on what holds it.</summary>
+        private static bool Tapped(Element element)
+        {
+            for (Element up = element; up != null && !(up is Page); up = up.Parent)
+            {
+                if (up is View view && TapOf(view) != null)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static bool TypeText(string rest)
         {
             (Element field, string value) = FindField(rest, e => e is InputView);
@@ -435,7 +448,7 @@ namespace ElsaNor.Stubs.Screen
                 Label label => (null, LabelText(label)),
                 Button button => ("[Button] ", button.Text ?? Name(button) ?? (button.ImageSource != null ? "image button" : null)),
                 ImageButton imageButton => ("[ImageButton] ", Name(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? "image button"),
-                View { AutomationId: not null } picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && TapOf(picture) != null => ("[Image] ", picture.AutomationId),
+                View { AutomationId: not null } picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && Tapped(picture) => ("[Image] ", picture.AutomationId),
                 Entry { IsPassword: true, Text.Length: > 0 } entry => ("[Entry] ", Field(entry, "***")),
                 InputView input => (input is Editor ? "[Editor] " : input is SearchBar ? "[Search] " : "[Entry] ", Field(input, input.Text)),
                 Switch toggle => ("[Switch] ", $"{Name(toggle)} {Box(toggle.IsToggled)}"),

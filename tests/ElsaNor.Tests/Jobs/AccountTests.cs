@@ -152,15 +152,17 @@ namespace ElsaNor.Tests.Jobs
         }
 
         [Fact]
-        public void FamilyTakesAPartnerAndAChild()
+        public void FamilyTakesAPartnerAndAChildAndLetsOneGo()
         {
             var screens = Phone.Use(NewMember("tap My information", "tap PERSONAL DETAILS", "tap MY FAMILY",
                 "tap ADD", "pick Title Mr", "type First name Paul", "type Last name Tester", "tap I agree", "tap Save",
-                "tap ADD", "type First name Lea", "tap I agree", "tap Save"));
+                "tap ADD", "type First name Lea", "tap I agree", "tap Save", "tap Delete"));
 
             Assert.Contains("Mr Paul Tester", screens[18]);
             Assert.Contains("== AboutMeAndMyFamilyPage", screens[22]);
             Assert.Contains("Lea", screens[22]);
+            Assert.DoesNotContain("Mr Paul Tester", screens[23]);
+            Assert.Contains("Lea", screens[23]);
         }
 
         [Fact]

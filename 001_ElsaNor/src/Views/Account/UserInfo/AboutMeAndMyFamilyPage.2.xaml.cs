@@ -131,6 +131,7 @@ namespace ElsaNor.Views.Account.UserInfo
 
             button.Children.Add(new SvgCachedImage
             {
+                AutomationId = "Delete",
                 HeightRequest = 20,
                 Margin = new Thickness(10),
                 ReplaceStringMap = FindResource<Dictionary<string, string>>("SvgFillToColorSecondary"),
