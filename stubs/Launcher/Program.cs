@@ -15,6 +15,8 @@ namespace ElsaNor.Launcher
     {
         public const string ServerUrl = "http://127.0.0.1:5180";
 
+        private static readonly object ServerLock = new object();
+
         public static int Main(string[] args)
         {
             StartServer();
@@ -31,7 +33,7 @@ namespace ElsaNor.Launcher
         /// </summary>
         public static void StartServer()
         {
-            lock (ServerUrl)
+            lock (ServerLock)
             {
                 if (ServerAnswers())
                 {

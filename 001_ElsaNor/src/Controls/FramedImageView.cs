@@ -17,10 +17,6 @@ namespace ElsaNor.Controls
             BindableProperty.Create(nameof(FrameColor), typeof(Color), typeof(FramedImageView), Color.Default,
                 propertyChanged: (bindable, oldValue, newValue) => ((FramedImageView)bindable)._frame.BorderColor = (Color)newValue);
 
-        public static readonly BindableProperty PictureHeightRequestProperty =
-            BindableProperty.Create(nameof(PictureHeightRequest), typeof(int), typeof(FramedImageView), -1,
-                propertyChanged: (bindable, oldValue, newValue) => ((FramedImageView)bindable)._picture.HeightRequest = (int)newValue);
-
         public static readonly BindableProperty TextProperty =
             BindableProperty.Create(nameof(Text), typeof(string), typeof(FramedImageView), null,
                 propertyChanged: (bindable, oldValue, newValue) => ((FramedImageView)bindable)._caption.Text = (string)newValue);
@@ -65,12 +61,6 @@ namespace ElsaNor.Controls
         {
             get => (Color)GetValue(FrameColorProperty);
             set => SetValue(FrameColorProperty, value);
-        }
-
-        public int PictureHeightRequest
-        {
-            get => (int)GetValue(PictureHeightRequestProperty);
-            set => SetValue(PictureHeightRequestProperty, value);
         }
 
         public string Text

@@ -120,7 +120,7 @@ namespace ElsaNor.ViewModels
                         {
                             // The target type is known only at run time, so the generic PushTo is
                             // built and called through reflection.
-                            GetType().GetMethod("PushTo").MakeGenericMethod(action.actionType).Invoke(this, action.parameter != null ? new object[] { action.parameter, false, false } : new object[] { null, false, false });
+                            GetType().GetMethod("PushTo").MakeGenericMethod(action.actionType).Invoke(this, new object[] { action.parameter, false, false });
                         }
                     });
                 }

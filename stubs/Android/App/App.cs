@@ -90,18 +90,6 @@ namespace Android.App
 
         public Application Application => (Application)Android.App.Application.Context;
 
-        /// <summary>The activities started so far, oldest first.</summary>
-        public static IReadOnlyList<Activity> StartedActivities
-        {
-            get
-            {
-                lock (_task)
-                {
-                    return _task.ToList();
-                }
-            }
-        }
-
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }

@@ -18,11 +18,6 @@ namespace Android.OS
         {
             return _strings.TryGetValue(key, out var value) ? value : null;
         }
-
-        public ICollection<string> KeySet()
-        {
-            return _strings.Keys;
-        }
     }
 
     public enum BuildVersionCodes

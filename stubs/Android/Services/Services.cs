@@ -1,6 +1,8 @@
 // Stands in for the Android service libraries 002 calls: Firebase (Analytics, Messaging, Iid), Fabric
-// Crashlytics, Facebook app events and AndroidX.Core notifications. Each keeps what it is given (events
-// logged, screens, topics, keys and log lines, notifications posted) for the text screen and for tests.
+// Crashlytics, Facebook app events and AndroidX.Core notifications. Analytics keeps the events logged and
+// the current screen for the tests; Crashlytics writes its log lines to standard error; notifications go to
+// the context's notification manager. Nothing is sent anywhere: topics, kits, keys and app activation
+// are taken and dropped.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -22,8 +24,6 @@ namespace Firebase.Analytics
 
         public string CurrentScreen { get; private set; }
 
-        public string CurrentScreenClass { get; private set; }
-
         public static FirebaseAnalytics GetInstance(Context context)
         {
             return _instance;
@@ -40,7 +40,6 @@ namespace Firebase.Analytics
         public void SetCurrentScreen(Activity activity, string screenName, string screenClassOverride)
         {
             CurrentScreen = screenName;
-            CurrentScreenClass = screenClassOverride ?? activity?.GetType().Name;
         }
     }
 }
@@ -91,22 +90,12 @@ namespace Firebase.Messaging
 
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
-        public HashSet<string> Topics { get; } = new HashSet<string>();
-
         public void SubscribeToTopic(string topic)
         {
-            lock (Topics)
-            {
-                Topics.Add(topic);
-            }
         }
 
         public void UnsubscribeFromTopic(string topic)
         {
-            lock (Topics)
-            {
-                Topics.Remove(topic);
-            }
         }
     }
 }
@@ -141,11 +130,8 @@ namespace Fabric
 
     public static class Fabric
     {
-        public static List<Kit> Kits { get; } = new List<Kit>();
-
         public static void With(Context context, params Kit[] kits)
         {
-            Kits.AddRange(kits);
         }
     }
 }
@@ -154,38 +140,26 @@ namespace Crashlytics
 {
     public class Crashlytics : global::Fabric.Kit
     {
-        public static Dictionary<string, string> Keys { get; } = new Dictionary<string, string>();
-
-        public static List<string> Logs { get; } = new List<string>();
-
-        public static bool HandlesManagedExceptions { get; private set; }
+        private static bool _handlesManagedExceptions;
 
         public static void SetString(string key, string value)
         {
-            lock (Keys)
-            {
-                Keys[key] = value;
-            }
         }
 
-        /// <summary>Kept, and written to standard error as a phone writes it to its log.</summary>
+        /// <summary>Written to standard error as a phone writes it to its log.</summary>
         public static void Log(string message)
         {
             Console.Error.WriteLine("(crashlytics) " + message);
-            lock (Logs)
-            {
-                Logs.Add(message);
-            }
         }
 
         /// <summary>From now on an unhandled managed exception is logged as a crash.</summary>
         public static void HandleManagedExceptions(bool handle)
         {
-            if (handle && !HandlesManagedExceptions)
+            if (handle && !_handlesManagedExceptions)
             {
                 AppDomain.CurrentDomain.UnhandledException += (sender, e) => Log("crash: " + e.ExceptionObject);
             }
-            HandlesManagedExceptions |= handle;
+            _handlesManagedExceptions |= handle;
         }
     }
 }
@@ -194,11 +168,8 @@ namespace Xamarin.Facebook.AppEvents
 {
     public static class AppEventsLogger
     {
-        public static Application ActivatedApplication { get; private set; }
-
         public static void ActivateApp(Application application)
         {
-            ActivatedApplication = application ?? throw new ArgumentNullException(nameof(application));
         }
     }
 }

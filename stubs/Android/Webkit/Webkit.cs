@@ -1,8 +1,7 @@
-// Stands in for Android.Webkit (Mono.Android): a web view that keeps its settings, clients, JavaScript
-// interfaces, the pages loaded and the scripts evaluated. No page is fetched and no script runs: a load
-// completes at once and tells the client OnPageFinished.
+// Stands in for Android.Webkit (Mono.Android): a web view that keeps its settings and its page client.
+// No page is fetched and no script runs: a load completes at once and tells the client OnPageFinished,
+// and a script evaluates to null.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
 
@@ -21,8 +20,6 @@ namespace Android.Webkit
 
         public string UserAgentString { get; set; } = $"Mozilla/5.0 (Linux; Android {(int)Android.OS.Build.VERSION.SdkInt}; wv) AppleWebKit/537.36 (KHTML, like Gecko) Version/4.0 Mobile Safari/537.36";
 
-        public bool AppCacheEnabled { get; private set; }
-
         public bool DomStorageEnabled { get; set; }
 
         public bool DatabaseEnabled { get; set; }
@@ -39,20 +36,16 @@ namespace Android.Webkit
 
         public bool DisplayZoomControls { get; set; } = true;
 
-        public bool SupportZoom { get; private set; } = true;
-
         public string DefaultTextEncodingName { get; set; } = "UTF-8";
 
         public bool JavaScriptEnabled { get; set; }
 
         public void SetAppCacheEnabled(bool flag)
         {
-            AppCacheEnabled = flag;
         }
 
         public void SetSupportZoom(bool support)
         {
-            SupportZoom = support;
         }
     }
 
@@ -75,21 +68,10 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
 
-        public WebChromeClient WebChromeClient { get; private set; }
-
         public WebViewClient WebViewClient { get; private set; }
-
-        public string Url { get; private set; }
-
-        public List<string> History { get; } = new List<string>();
-
-        public List<string> EvaluatedScripts { get; } = new List<string>();
-
-        public Dictionary<string, Java.Lang.Object> JavascriptInterfaces { get; } = new Dictionary<string, Java.Lang.Object>();
 
         public void SetWebChromeClient(WebChromeClient client)
         {
-            WebChromeClient = client;
         }
 
         public void SetWebViewClient(WebViewClient client)
@@ -99,19 +81,15 @@ namespace Android.Webkit
 
         public void AddJavascriptInterface(Java.Lang.Object obj, string name)
         {
-            JavascriptInterfaces[name] = obj;
         }
 
         public void LoadUrl(string url)
         {
-            Url = url ?? throw new ArgumentNullException(nameof(url));
-            History.Add(url);
-            WebViewClient?.OnPageFinished(this, url);
+            WebViewClient?.OnPageFinished(this, url ?? throw new ArgumentNullException(nameof(url)));
         }
 
         public void EvaluateJavascript(string script, IValueCallback resultCallback)
         {
-            EvaluatedScripts.Add(script);
             resultCallback?.OnReceiveValue(null);
         }
     }

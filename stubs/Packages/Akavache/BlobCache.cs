@@ -48,15 +48,12 @@ namespace Akavache
         }
 
         /// <summary>
-        /// Writes and closes the persistent caches; the next use opens them again from disk.
+        /// Closes the persistent caches (each change is already on disk); the next use opens them again.
         /// </summary>
         public static Task Shutdown()
         {
             lock (_gate)
             {
-                _localMachine?.Save();
-                _userAccount?.Save();
-                _secure?.Save();
                 _localMachine = _userAccount = _secure = null;
             }
 

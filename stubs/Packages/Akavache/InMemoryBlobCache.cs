@@ -96,20 +96,17 @@ namespace Akavache
         /// <summary>
         /// Writes the entries to the file (through a temporary file, so a crash leaves the old one).
         /// </summary>
-        internal void Save()
+        private void Save()
         {
             if (_path == null)
             {
                 return;
             }
 
-            lock (_gate)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(_path));
-                string temporary = _path + ".tmp";
-                File.WriteAllText(temporary, JsonConvert.SerializeObject(_entries, Formatting.Indented));
-                File.Move(temporary, _path, true);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(_path));
+            string temporary = _path + ".tmp";
+            File.WriteAllText(temporary, JsonConvert.SerializeObject(_entries, Formatting.Indented));
+            File.Move(temporary, _path, true);
         }
 
         private class Entry

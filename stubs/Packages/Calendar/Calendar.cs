@@ -94,11 +94,6 @@ namespace ElsaNor.Controls.Calendar
         public ImageSource SelectedRangeBackgroundImage { get => (ImageSource)GetValue(SelectedRangeBackgroundImageProperty); set => SetValue(SelectedRangeBackgroundImageProperty, value); }
 
         /// <summary>
-        /// The month shown (its first day).
-        /// </summary>
-        public DateTime DisplayedMonth => _month;
-
-        /// <summary>
         /// Picks a day. Without MultiSelectDates it replaces the selection. With SelectRange, a second
         /// pick different from a lone first one selects every day between them, and any other pick
         /// starts again from that day. Otherwise each pick adds or removes that day. Days outside

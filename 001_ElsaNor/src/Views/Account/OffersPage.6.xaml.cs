@@ -9,7 +9,6 @@ namespace ElsaNor.Views.Account
     {
         private sealed partial class OfferItemDataTemplate
         {
-            internal object[] parentValues;
             internal OffersPage root;
 
             /// <summary>

@@ -2,6 +2,7 @@ using System;
 using ElsaNor.Controls;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
+using static ElsaNor.Views.LayoutParts;
 
 namespace ElsaNor.Views.Account
 {
@@ -41,14 +42,7 @@ namespace ElsaNor.Views.Account
             food.Children.Add(BuildFoodConstraintsSection());
             food.Triggers.Add(CreateTabTrigger(1, true));
 
-            var gdpr = new CheckBox { InputTransparent = true };
-            gdpr.SetBinding(CheckBox.IsCheckedProperty, nameof(StayPreferencesViewModel.IsGDPRChecked), BindingMode.OneWay);
-            var gdprText = new Label();
-            gdprText.SetBinding(Label.TextProperty, nameof(StayPreferencesViewModel.GDPRMessage));
-            var gdprRow = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { gdpr, gdprText } };
-            var gdprTap = new TapGestureRecognizer();
-            gdprTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(StayPreferencesViewModel.CheckGDPR));
-            gdprRow.GestureRecognizers.Add(gdprTap);
+            var gdprRow = CreateConsentRow(nameof(StayPreferencesViewModel.IsGDPRChecked), nameof(StayPreferencesViewModel.GDPRMessage), nameof(StayPreferencesViewModel.CheckGDPR));
 
             var save = new Button();
             save.SetBinding(Button.TextProperty, nameof(StayPreferencesViewModel.SaveDetailsText));
@@ -61,13 +55,6 @@ namespace ElsaNor.Views.Account
             page.Children.Add(save);
 
             Content = new StackLayout { Children = { tabs, new ScrollView { Content = page } } };
-        }
-
-        private static DataTrigger CreateTabTrigger(int tab, bool isVisible)
-        {
-            var trigger = new DataTrigger(typeof(StackLayout)) { Binding = new Binding(nameof(StayPreferencesViewModel.SeletectedTab)), Value = tab };
-            trigger.Setters.Add(new Setter { Property = IsVisibleProperty, Value = isVisible });
-            return trigger;
         }
 
         /// <summary>
@@ -94,14 +81,6 @@ namespace ElsaNor.Views.Account
             tap.Tapped += tapped;
             title.GestureRecognizers.Add(tap);
             return new StackLayout { Children = { title, picker } };
-        }
-
-        private static Label CreateMessage(string textPath, string visiblePath, string colorKey)
-        {
-            var label = new Label { TextColor = (Color)Application.Current.Resources[colorKey] };
-            label.SetBinding(Label.TextProperty, textPath);
-            label.SetBinding(IsVisibleProperty, visiblePath);
-            return label;
         }
     }
 }

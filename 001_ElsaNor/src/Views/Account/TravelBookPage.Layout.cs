@@ -46,13 +46,15 @@ namespace ElsaNor.Views.Account
             FiltersScroll = new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = filters };
             stickyElement = new StackLayout { BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Start, Children = { FiltersScroll } };
 
+            // One card template (dx) serves the destinations and the first two carousels.
+            var cardTemplate = new DataTemplate(new dx { parentValues = new object[] { this } }.LoadDataTemplate);
             var destinations = new FlexLayout { Wrap = FlexWrap.Wrap, JustifyContent = FlexJustify.SpaceBetween };
-            BindableLayout.SetItemTemplate(destinations, new DataTemplate(new dx { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(destinations, cardTemplate);
             destinations.SetBinding(BindableLayout.ItemsSourceProperty, nameof(TravelBookViewModel.SelectedDestinationAndAmbassador));
 
-            BePrepared = CreateCarousel(nameof(TravelBookViewModel.SelectedGetReadyItems), new DataTemplate(new dx { parentValues = new object[] { this } }.LoadDataTemplate));
+            BePrepared = CreateCarousel(nameof(TravelBookViewModel.SelectedGetReadyItems), cardTemplate);
             BePrepared.Scrolled += BePrepared_Scrolled;
-            experiences = CreateCarousel(nameof(TravelBookViewModel.SelectedExperiences), new DataTemplate(new dx { parentValues = new object[] { this } }.LoadDataTemplate));
+            experiences = CreateCarousel(nameof(TravelBookViewModel.SelectedExperiences), cardTemplate);
             experiences.Scrolled += experiences_Scrolled;
             Activities = CreateCarousel(nameof(TravelBookViewModel.SelectedActivities), CreateTravelBookItemTemplate());
             Activities.Scrolled += Activities_Scrolled;

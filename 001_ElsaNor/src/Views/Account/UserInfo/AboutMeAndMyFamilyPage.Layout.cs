@@ -1,6 +1,7 @@
 using ElsaNor.Controls;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
+using static ElsaNor.Views.LayoutParts;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
@@ -55,13 +56,6 @@ namespace ElsaNor.Views.Account.UserInfo
             family.Triggers.Add(CreateTabTrigger(1, true));
 
             Content = new StackLayout { Children = { tabs, new ScrollView { Content = new StackLayout { Children = { aboutMe, family } } } } };
-        }
-
-        private static DataTrigger CreateTabTrigger(int tab, bool isVisible)
-        {
-            var trigger = new DataTrigger(typeof(StackLayout)) { Binding = new Binding(nameof(AboutMeAndMyFamilyViewModel.SeletectedTab)), Value = tab };
-            trigger.Setters.Add(new Setter { Property = IsVisibleProperty, Value = isVisible });
-            return trigger;
         }
 
         private Label CreateTitle(string key)

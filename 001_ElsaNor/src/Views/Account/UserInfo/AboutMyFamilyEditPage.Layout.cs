@@ -1,7 +1,7 @@
 using ElsaNor.Controls;
-using ElsaNor.Globalization;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
+using static ElsaNor.Views.LayoutParts;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
@@ -61,18 +61,6 @@ namespace ElsaNor.Views.Account.UserInfo
             Content = new StackLayout { Children = { tabs, new ScrollView { Content = new StackLayout { Children = { partner, child, messages } } } } };
         }
 
-        private static string Translate(string key)
-        {
-            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
-        }
-
-        private static DataTrigger CreateTabTrigger(int tab, bool isVisible)
-        {
-            var trigger = new DataTrigger(typeof(StackLayout)) { Binding = new Binding(nameof(AboutMyFamilyEditViewModel.SeletectedTab)), Value = tab };
-            trigger.Setters.Add(new Setter { Property = IsVisibleProperty, Value = isVisible });
-            return trigger;
-        }
-
         private static Entry CreateEntry(string placeholderKey, string path)
         {
             var entry = new Entry { Placeholder = Translate(placeholderKey) };
@@ -87,16 +75,9 @@ namespace ElsaNor.Views.Account.UserInfo
             return new StackLayout { Children = { new Label { Text = Translate(titleKey) }, datePicker } };
         }
 
-        private View CreateConsent(string checkedPath, string commandPath, string errorPath)
+        private static View CreateConsent(string checkedPath, string commandPath, string errorPath)
         {
-            var box = new CheckBox { InputTransparent = true };
-            box.SetBinding(CheckBox.IsCheckedProperty, checkedPath, BindingMode.OneWay);
-            var text = new Label();
-            text.SetBinding(Label.TextProperty, nameof(AboutMyFamilyEditViewModel.GDPRMessage));
-            var row = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { box, text } };
-            var tap = new TapGestureRecognizer();
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, commandPath);
-            row.GestureRecognizers.Add(tap);
+            var row = CreateConsentRow(checkedPath, nameof(AboutMyFamilyEditViewModel.GDPRMessage), commandPath);
             return new StackLayout { Children = { row, CreateMessage(nameof(AboutMyFamilyEditViewModel.GDPRErrorMessage), errorPath, "ColorError") } };
         }
 
@@ -105,14 +86,6 @@ namespace ElsaNor.Views.Account.UserInfo
             var button = new Button { Text = Translate("AboutMyFamilyEditPageSavePageSaveButton") };
             button.SetBinding(Button.CommandProperty, commandPath);
             return button;
-        }
-
-        private Label CreateMessage(string textPath, string visiblePath, string colorKey)
-        {
-            var label = new Label { TextColor = (Color)FindStaticResource(colorKey) };
-            label.SetBinding(Label.TextProperty, textPath);
-            label.SetBinding(IsVisibleProperty, visiblePath);
-            return label;
         }
     }
 }

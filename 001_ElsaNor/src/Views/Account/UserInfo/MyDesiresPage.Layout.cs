@@ -1,5 +1,6 @@
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
+using static ElsaNor.Views.LayoutParts;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
@@ -26,15 +27,7 @@ namespace ElsaNor.Views.Account.UserInfo
             unforgettable.SetBinding(Editor.TextProperty, "UserDesires.Unforgettable", BindingMode.TwoWay);
             MainStackLayout.Children.Add(unforgettable);
 
-            var gdpr = new CheckBox { InputTransparent = true };
-            gdpr.SetBinding(CheckBox.IsCheckedProperty, nameof(MyDesiresViewModel.IsGDPRChecked), BindingMode.OneWay);
-            var gdprText = new Label();
-            gdprText.SetBinding(Label.TextProperty, nameof(MyDesiresViewModel.GDPRMessage));
-            var gdprRow = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { gdpr, gdprText } };
-            var gdprTap = new TapGestureRecognizer();
-            gdprTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(MyDesiresViewModel.CheckGDPR));
-            gdprRow.GestureRecognizers.Add(gdprTap);
-            MainStackLayout.Children.Add(gdprRow);
+            MainStackLayout.Children.Add(CreateConsentRow(nameof(MyDesiresViewModel.IsGDPRChecked), nameof(MyDesiresViewModel.GDPRMessage), nameof(MyDesiresViewModel.CheckGDPR)));
 
             MainStackLayout.Children.Add(CreateMessage(nameof(MyDesiresViewModel.GDPRErrorMessage), nameof(MyDesiresViewModel.DisplayGDPRErrorMessage), "ColorError"));
             MainStackLayout.Children.Add(CreateMessage(nameof(MyDesiresViewModel.GenericErrorText), nameof(MyDesiresViewModel.DisplayErrorMessage), "ColorError"));
@@ -45,14 +38,6 @@ namespace ElsaNor.Views.Account.UserInfo
             MainStackLayout.Children.Add(save);
 
             Content = new ScrollView { Content = MainStackLayout };
-        }
-
-        private static Label CreateMessage(string textPath, string visiblePath, string colorKey)
-        {
-            var label = new Label { TextColor = (Color)Application.Current.Resources[colorKey] };
-            label.SetBinding(Label.TextProperty, textPath);
-            label.SetBinding(IsVisibleProperty, visiblePath);
-            return label;
         }
     }
 }

@@ -1,6 +1,6 @@
-using ElsaNor.Globalization;
 using ElsaNor.ViewModels;
 using Xamarin.Forms;
+using static ElsaNor.Views.LayoutParts;
 
 namespace ElsaNor.Views.Account.UserInfo
 {
@@ -27,11 +27,6 @@ namespace ElsaNor.Views.Account.UserInfo
             page.Children.Add(CreateLink("SaveButton", nameof(SubscriptionViewModel.SaveCommand), null));
 
             Content = new ScrollView { Content = page };
-        }
-
-        private static string Translate(string key)
-        {
-            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static Label CreateTitle(string key, string visiblePath)
