@@ -69,7 +69,7 @@ namespace ElsaNor.Tests
         }
 
         [Fact]
-        public async Task SignInPutsTheTokenOnTheSharedClientAndWrongPasswordIsRefused()
+        public async Task SignInPutsTheTokenOnTheSharedClientAndKeepsItAndWrongPasswordIsRefused()
         {
             var users = _app.Resolve<IUserService>();
 
@@ -80,6 +80,12 @@ namespace ElsaNor.Tests
             var user = await users.SignIn("en_US", "demo@example.com", "demo1234");
             Assert.Equal("demo-token-0001", users.Token);
             Assert.Equal("demo-token-0001", Constants.ApiPlatformHttpClient.DefaultRequestHeaders.GetValues(Constants.TokenHeaderName).Single());
+
+            // The next start restores the token from the secure cache.
+            var client = new System.Net.Http.HttpClient();
+            var restored = new ElsaNor.Services.Account.UserService(_app.Resolve<IApiManager>(), client, _app.Resolve<ICacheService>(), _app.Resolve<IConfigurationService>());
+            Assert.Equal("demo-token-0001", restored.Token);
+            Assert.Equal("demo-token-0001", client.DefaultRequestHeaders.GetValues(Constants.TokenHeaderName).Single());
 
             await users.LogOut();
         }
