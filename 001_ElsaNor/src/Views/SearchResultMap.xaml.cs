@@ -11,7 +11,7 @@ namespace ElsaNor.Views
     {
         private void Viewmodel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (sender is SearchResultMapViewModel viewmodel && e.PropertyName.Equals("SearchItems", StringComparison.CurrentCultureIgnoreCase))
+            if (sender is SearchResultMapViewModel viewmodel && e.PropertyName.Equals(nameof(viewmodel.Items), StringComparison.CurrentCultureIgnoreCase))
             {
                 ReloadPins(viewmodel);
             }

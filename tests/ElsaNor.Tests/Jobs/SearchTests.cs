@@ -84,12 +84,12 @@ namespace ElsaNor.Tests.Jobs
         public void ResultsMapSearchesThisAreaAndOpensADetail()
         {
             var screens = Phone.Use("tap Destinations", "tap Europe", "tap France", "tap Paris", "tap Map", "tap SEARCH THIS AREA",
-                "tap Town house by the river", "tap Town house by the river");
+                "tap Town house by the river");
 
             Assert.Contains("== SearchResultMap", screens[5]);
             Assert.Contains("[Pin] Maison Valmont", screens[5]);
             Assert.Contains("From 341 USD", screens[6]);
-            Assert.Contains("== EstablishmentPage", screens[8]);
+            Assert.Contains("== EstablishmentPage", screens[7]);
         }
 
         [Fact]
