@@ -77,6 +77,10 @@ namespace ElsaNor.Droid
                 this.RequestedOrientation = ScreenOrientation.Landscape;
             });
 
+            // The app reads the screen in device-independent units (the launch ad's size, App.IsPortrait).
+            App.ScreenWidth = (int)(Resources.DisplayMetrics.WidthPixels / Resources.DisplayMetrics.Density);
+            App.ScreenHeight = (int)(Resources.DisplayMetrics.HeightPixels / Resources.DisplayMetrics.Density);
+
             // Loaded last, so pages can already send the orientation messages subscribed above.
             LoadApplication(new App());
         }

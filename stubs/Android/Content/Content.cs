@@ -204,8 +204,8 @@ namespace Android.Content.Res
 
     public class Resources : Java.Lang.Object
     {
-        /// <summary>A 1080 x 1920 phone screen at 420 dpi.</summary>
-        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 2.625f };
+        /// <summary>A 1080 x 1920 phone screen at 480 dpi: 360 x 640 dp, as the text screen lays pages out.</summary>
+        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f };
     }
 }
 
