@@ -22,13 +22,14 @@ namespace ElsaNor.Utils
 
         /// <summary>
         /// The converted price rounded up to a whole amount, followed by the code of the currency it
-        /// is in.
+        /// is in. It is first rounded to cents, so a float error (350 * 1.1 = 385.00000000000006)
+        /// does not lift it a unit.
         /// </summary>
         public string GetConvertedDisplayPrice(double currentPrice, CurrencyModel currentCurrency, CurrencyModel targetCurrency)
         {
             var converted = currentCurrency?.Rate != null && targetCurrency?.Rate != null;
             var code = (converted ? targetCurrency : currentCurrency ?? targetCurrency)?.Code;
-            var price = Math.Ceiling(GetConvertedPrice(currentPrice, currentCurrency, targetCurrency)).ToString("N0", CultureInfo.CurrentCulture);
+            var price = Math.Ceiling(Math.Round(GetConvertedPrice(currentPrice, currentCurrency, targetCurrency), 2)).ToString("N0", CultureInfo.CurrentCulture);
             return string.IsNullOrEmpty(code) ? price : $"{price} {code}";
         }
     }
