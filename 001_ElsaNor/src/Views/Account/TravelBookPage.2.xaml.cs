@@ -34,13 +34,18 @@ namespace ElsaNor.Views.Account
                 else
                     ((TravelBookViewModel)BindingContext).ActivitiesIndex = ((TravelBookViewModel)BindingContext).SelectedActivities.IndexOf((TravelBookDetailsViewModel)Activities.SelectedItem);
             });
-            // Picking an address stores the item itself; only clearing sets AddressesIndex.
+            // Picking an address stores the item itself and opens it; the selection is then
+            // cleared, so the same address can be tapped again. Only clearing sets AddressesIndex.
             Addresses.SelectionChangedCommand = new Command(() =>
             {
                 if (Addresses.SelectedItem is null)
                     ((TravelBookViewModel)BindingContext).AddressesIndex = -1;
                 else
+                {
                     ((TravelBookViewModel)BindingContext).SelectedAddress = (TravelBookAddressViewModel)Addresses.SelectedItem;
+                    ((TravelBookViewModel)BindingContext).TravelBookAddressTappedCommand.Execute(null);
+                    Addresses.SelectedItem = null;
+                }
             });
         }
     }
