@@ -92,7 +92,18 @@ namespace Xamarin.Forms.Platform.Android
             {
                 throw new ArgumentNullException(nameof(application));
             }
+            application.DescendantAdded += OnDescendantAdded;
             TextScreen.Run(application, Console.In, Console.Out, OnShown);
+        }
+
+        /// <summary>As Android's scroll view renderer, made when its page joins the app (before the page's data comes):
+        /// it ends each scroll request once scrolled. The text screen shows the whole content, so nothing moves.</summary>
+        private static void OnDescendantAdded(object sender, ElementEventArgs e)
+        {
+            if (e.Element is ScrollView scroll)
+            {
+                scroll.ScrollToRequested += (source, request) => scroll.SendScrollFinished();
+            }
         }
 
         /// <summary>Makes the registered renderer of an element the first time it is shown and gives it the element.</summary>
