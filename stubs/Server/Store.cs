@@ -57,7 +57,7 @@ namespace Server
         #endregion
 
         #region Seeding
-        /// <summary>Fills what the data files leave out: pictures, links, Synxis room ids.</summary>
+        /// <summary>Fills what the data files leave out: pictures, links, an empty experience list, Synxis room ids.</summary>
         private static JsonObject Normalize(JsonObject e)
         {
             var slug = S(e["slugUrl"])!;
@@ -65,6 +65,7 @@ namespace Server
             e["images"] ??= Imgs(slug, 3);
             e["imageCover"] ??= Imgs(slug, 1);
             e["website"] ??= $"{{base}}/site/us/{S(e["country"]?["slug"])}/{slug}";
+            e["etablissementExperiences"] ??= new JsonArray();
             foreach (var x in Arr(e["etablissementExperiences"]).OfType<JsonObject>())
             {
                 x["carouselMedias"] ??= Imgs($"{slug}-xp{x["id"]}", 2);
