@@ -61,7 +61,6 @@ namespace Server
         private static JsonObject Normalize(JsonObject e)
         {
             var slug = S(e["slugUrl"])!;
-            e["shortName"] ??= slug;
             e["images"] ??= Imgs(slug, 3);
             e["imageCover"] ??= Imgs(slug, 1);
             e["website"] ??= $"{{base}}/site/us/{S(e["country"]?["slug"])}/{slug}";

@@ -47,7 +47,7 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("Visa", screens[15]);
             Assert.Contains("Discover this hotel http://127.0.0.1:5180/site/us/france/mas-des-oliviers", screens[17]);
             Assert.Contains("(opened: tel:+33 100 000 199)", screens[18]);
-            Assert.Contains("(opened: mailto:mas-des-oliviers@elsanor.com)", screens[19]);
+            Assert.Contains("(opened: mailto:Oliviers@elsanor.com)", screens[19]);
             Assert.Contains("(opened: http://127.0.0.1:5180/site/us/france/mas-des-oliviers)", screens[20]);
         }
 
