@@ -445,6 +445,11 @@ app.MapPost("/account/update-profile", async (HttpContext c) =>
         {
             a[k] = C(body[k]);
         }
+        // The app sends the company as raisonSocial and reads it back as firm.
+        if (body.ContainsKey("raisonSocial"))
+        {
+            a["firm"] = C(body["raisonSocial"]);
+        }
         if (Day(S(body["birthday"])) is DateTime born)
         {
             a["birthdate"] = Iso(born);
