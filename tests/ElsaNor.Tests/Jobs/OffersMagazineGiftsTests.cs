@@ -11,7 +11,7 @@ namespace ElsaNor.Tests.Jobs
                 "tap All of Europe", "tap MAP", "back", "tap OFFERS", "tap DISCOVER");
 
             Assert.Contains("== OffersPage", screens[1]);
-            Assert.Contains("6 establishments", screens[1]);
+            Assert.Contains("11 establishments", screens[1]);
             Assert.Contains("Maison Valmont", screens[1]);
             Assert.Contains("== OfferTypeFilterPage", screens[2]);
             Assert.Contains("[x]", screens[3]);

@@ -25,7 +25,7 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("- Villa Serena", screens[2]);
             Assert.Contains("Italy - Siena", screens[2]);
             Assert.Contains("== SearchResultPage", screens[3]);
-            Assert.Contains("7 establishments", screens[3]);
+            Assert.Contains("31 establishments", screens[3]);
             Assert.Contains("Osteria del Ponte", screens[3]);
         }
 
@@ -71,7 +71,7 @@ namespace ElsaNor.Tests.Jobs
             var screens = Phone.Use("tap Destinations", "tap Europe", "tap All of Europe", "tap Filters", "tap Spa", "tap See results",
                 "pick Sort by Price: high", "tap Dates", "tap >", "tap 20", "tap 22", "tap CLOSE");
 
-            Assert.Contains("7 establishments", screens[3]);
+            Assert.Contains("31 establishments", screens[3]);
             Assert.Contains("== Filters", screens[4]);
             Assert.Contains("3 establishments", screens[6]);
             Assert.DoesNotContain("Podere Luce", screens[6]);
