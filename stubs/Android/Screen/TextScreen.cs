@@ -24,7 +24,7 @@ namespace ElsaNor.Stubs.Screen
 {
     public static class TextScreen
     {
-        private const string Usage = "unknown command; use tap TEXT, type FIELD TEXT, pick FIELD ITEM, back, show, quit";
+        private const string Usage = "unknown command; use tap TEXT, type FIELD TEXT, pick FIELD ITEM, return FIELD, scroll, back, show, quit";
         private static readonly ConcurrentQueue<Action> _queue = new ConcurrentQueue<Action>();
         private static readonly AutoResetEvent _posted = new AutoResetEvent(false);
         private static readonly List<(DateTime Due, TimeSpan Interval, Func<bool> Callback)> _timers = new List<(DateTime, TimeSpan, Func<bool>)>();
@@ -115,6 +115,8 @@ namespace ElsaNor.Stubs.Screen
                     "show" => true,
                     "tap" => Tap(rest),
                     "type" => TypeText(rest),
+                    "return" => Return(rest),
+                    "scroll" => Scroll(),
                     "pick" => Pick(rest),
                     "back" => Back(),
                     _ => Say(Usage),
@@ -194,6 +196,29 @@ namespace ElsaNor.Stubs.Screen
                 return Say($"no entry or editor matches \"{rest}\"");
             }
             ((InputView)field).Text = value;
+            return true;
+        }
+
+        /// <summary>The keyboard's Return key in an entry: it completes the entry (Completed, then ReturnCommand).</summary>
+        private static bool Return(string rest)
+        {
+            (Element field, _) = FindField(rest, e => e is Entry);
+            if (field == null)
+            {
+                return Say($"no entry matches \"{rest}\"");
+            }
+            ((Entry)field).SendCompleted();
+            return true;
+        }
+
+        /// <summary>As a finger scrolling the shown lists to their end: each list that has a threshold (0 or more)
+        /// reaches it, as on Android.</summary>
+        private static bool Scroll()
+        {
+            foreach (ItemsView items in _itemTaps.Keys.Select(k => k.Parent).OfType<ItemsView>().Where(i => i.RemainingItemsThreshold >= 0).Distinct().ToList())
+            {
+                items.SendRemainingItemsThresholdReached();
+            }
             return true;
         }
 
