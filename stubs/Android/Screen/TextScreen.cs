@@ -132,11 +132,15 @@ namespace ElsaNor.Stubs.Screen
             }
         }
 
-        /// <summary>The first shown element whose text is the text, else the first whose text contains it: its
-        /// own action, a tapped span, else the nearest tap gesture or list item up the tree.</summary>
+        /// <summary>The first shown element whose text is the text (or the n-th for "TEXT #n", as the screen numbers
+        /// repeated texts), else the first whose text contains it: its own action, a tapped span, else the nearest
+        /// tap gesture or list item up the tree.</summary>
         private static bool Tap(string text)
         {
-            Line line = text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text == text) ?? _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
+            Match nth = Regex.Match(text, @"^(.+) #(\d+)$");
+            Line line = nth.Success ? _lines.Where(l => l.Text == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1) : null;
+            text = line != null ? nth.Groups[1].Value : text;
+            line ??= text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text == text) ?? _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
             if (line == null || line.Element is VisualElement { IsEnabled: false })
             {
                 return Say(line == null ? $"nothing shown contains \"{text}\"" : $"\"{line.Text}\" is disabled");
@@ -409,8 +413,15 @@ namespace ElsaNor.Stubs.Screen
                 }
             });
             _output.WriteLine("== " + _title);
-            _lines.ForEach(l => _output.WriteLine(new string(' ', 2 * l.Depth) + l.Kind + l.Text));
+            _lines.Select((l, i) => new string(' ', 2 * l.Depth) + l.Kind + l.Text + Number(i)).ToList().ForEach(_output.WriteLine);
             _output.Flush();
+        }
+
+        /// <summary>A text shown again is numbered from its second showing on ("RESTAURANTS #2"), so a tap can reach it.</summary>
+        private static string Number(int index)
+        {
+            int nth = _lines.Take(index).Count(l => l.Text == _lines[index].Text) + 1;
+            return nth > 1 && _lines[index].Text.Length > 0 ? $" #{nth}" : "";
         }
 
         /// <summary>Sends Disappearing to the page that left and Appearing to the pages now shown, as the platform does.</summary>
