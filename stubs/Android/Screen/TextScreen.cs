@@ -285,7 +285,27 @@ namespace ElsaNor.Stubs.Screen
         }
 
         private static IEnumerable<string> Names(Element element) =>
-            new[] { (element as InputView)?.Placeholder, (element as Picker)?.Title, element.AutomationId, element.StyleId }.Where(n => !string.IsNullOrEmpty(n));
+            new[] { (element as InputView)?.Placeholder, (element as Picker)?.Title, element.AutomationId, element.StyleId, BoundName(element) }.Where(n => !string.IsNullOrEmpty(n));
+
+        /// <summary>A date picker goes by the property its date is bound to, an image by that of its source (not
+        /// its item itself, "."): a name where the page gives none.</summary>
+        private static string BoundName(Element element) => element switch
+        {
+            DatePicker datePicker => BoundPath(datePicker, DatePicker.DateProperty),
+            Image image => BoundPath(image, Image.SourceProperty) is string path && path != "." ? path : null,
+            FFImageLoading.Forms.CachedImage image => BoundPath(image, FFImageLoading.Forms.CachedImage.SourceProperty) is string path && path != "." ? path : null,
+            _ => null,
+        };
+
+        /// <summary>The path a property is bound to: a Binding's path, or the parts a compiled binding (XAML with
+        /// x:DataType) keeps the names of.</summary>
+        private static string BoundPath(BindableObject bindable, BindableProperty property)
+        {
+            object context = typeof(BindableObject).GetMethod("GetContext", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bindable, new object[] { property });
+            object binding = context?.GetType().GetField("Binding").GetValue(context);
+            var parts = binding?.GetType().GetField("_handlers", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(binding) as Array;
+            return (binding as Binding)?.Path ?? (parts == null ? null : string.Join(".", parts.Cast<object>().Select(p => p.GetType().GetProperty("PropertyName").GetValue(p))));
+        }
 
         private static string Name(Element element) => Names(element).FirstOrDefault();
 
@@ -485,6 +505,7 @@ namespace ElsaNor.Stubs.Screen
                 Button button => ("[Button] ", button.Text ?? Name(button) ?? (button.ImageSource != null ? "image button" : null)),
                 ImageButton imageButton => ("[ImageButton] ", Name(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? "image button"),
                 View { AutomationId: not null } picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && Tapped(picture) => ("[Image] ", picture.AutomationId),
+                View picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && TapOf(picture) != null && Name(picture) != null => ("[Image] ", Field(picture, Address(picture))),
                 Entry { IsPassword: true, Text.Length: > 0 } entry => ("[Entry] ", Field(entry, "***")),
                 InputView input => (input is Editor ? "[Editor] " : input is SearchBar ? "[Search] " : "[Entry] ", Field(input, input.Text)),
                 Switch toggle => ("[Switch] ", $"{Name(toggle)} {Box(toggle.IsToggled)}"),
@@ -656,6 +677,14 @@ namespace ElsaNor.Stubs.Screen
             }
             return label.UpdateFormsText(text, label.TextTransform);
         }
+
+        /// <summary>Where an image's picture comes from: its address or file.</summary>
+        private static string Address(View picture) => ((picture as Image)?.Source ?? (picture as FFImageLoading.Forms.CachedImage)?.Source) switch
+        {
+            UriImageSource uri => uri.Uri?.OriginalString,
+            FileImageSource file => file.File,
+            _ => null,
+        };
 
         private static string Field(Element field, string value) => Name(field) == null ? value : $"{Name(field)}: {value}";
 

@@ -10,10 +10,10 @@ namespace ElsaNor.Tests.Jobs
     /// </summary>
     public class StaysTests
     {
-        /// <summary>Job 55 adds a meal of yesterday to the passport; job 56 deletes it again.</summary>
+        /// <summary>Job 55 adds a stay of two nights, until yesterday, to the passport; job 56 deletes it again.</summary>
         private static readonly Lazy<string[]> AddThenDelete = new Lazy<string[]>(() => Use(
-            "tap My digital passport", "tap Add", "type Hotel Bastide", "tap Bastide du Lac", "tap Gastronomy",
-            $"pick Date {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "tap ADD", "tap Delete"));
+            "tap My digital passport", "tap Add", "type Hotel Bastide", "tap Bastide du Lac",
+            $"pick StayStartDate {DateTime.Today.AddDays(-3):yyyy-MM-dd}", $"pick StayEndDate {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "tap ADD", "tap Delete"));
 
         private static string[] Use(params string[] lines) => Phone.Use(Phone.SignIn.Concat(lines).ToArray()).Skip(Phone.SignIn.Length).ToArray();
 
@@ -115,7 +115,7 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("== DigitalPassportAddEstablishmentPage", screens[4]);
             Assert.Contains("Lakeside manor", screens[4]);
             Assert.Contains("Experiences: 3", screens[7]);
-            Assert.Contains($"On {DateTime.Today.AddDays(-1):M/d/yyyy}", screens[7]);
+            Assert.Contains($"From {DateTime.Today.AddDays(-3):M/d/yyyy} to {DateTime.Today.AddDays(-1):M/d/yyyy}", screens[7]);
         }
 
         [Fact]
