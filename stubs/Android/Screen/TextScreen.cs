@@ -493,7 +493,8 @@ namespace ElsaNor.Stubs.Screen
         {
             if (element is VisualElement visual)
             {
-                if (!visual.IsVisible)
+                // An element laid out at zero size (as a closed calendar panel in an AbsoluteLayout) is not on screen.
+                if (!visual.IsVisible || visual.Parent is AbsoluteLayout && AbsoluteLayout.GetLayoutBounds(visual) is { Width: 0 } or { Height: 0 })
                 {
                     return;
                 }
