@@ -1,7 +1,9 @@
-// Stands in for Xam.Plugin.Media (Plugin.Media): this machine has no photo gallery, so picking is not
-// supported and a pick gives no file.
+// Stands in for Xam.Plugin.Media (Plugin.Media): the phone's gallery is its pictures folder
+// (<local application data>/Pictures); a pick gives the newest image there, or nothing (a cancelled
+// pick) when it holds none.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
@@ -10,11 +12,13 @@ namespace Plugin.Media
 {
     public static class CrossMedia
     {
-        public static IMedia Current { get; } = new NoGallery();
+        public static IMedia Current { get; } = new PicturesGallery();
 
-        private class NoGallery : IMedia
+        private class PicturesGallery : IMedia
         {
-            public bool IsPickPhotoSupported => false;
+            private static readonly string[] _imageExtensions = { ".png", ".jpg", ".jpeg" };
+
+            public bool IsPickPhotoSupported => true;
 
             public Task<bool> Initialize()
             {
@@ -23,7 +27,9 @@ namespace Plugin.Media
 
             public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default)
             {
-                return Task.FromResult<MediaFile>(null);
+                var folder = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Pictures"));
+                FileInfo picked = folder.Exists ? folder.GetFiles().Where(f => _imageExtensions.Contains(f.Extension.ToLowerInvariant())).OrderByDescending(f => f.LastWriteTimeUtc).FirstOrDefault() : null;
+                return Task.FromResult(picked == null ? null : new MediaFile(picked.FullName, () => picked.OpenRead()));
             }
         }
     }

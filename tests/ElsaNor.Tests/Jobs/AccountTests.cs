@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -84,6 +86,20 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("Mr Alex Demo", screens[5]);
             Assert.Contains("My digital passport", screens[5]);
             Assert.Contains("== InformationsPage", screens[6]);
+        }
+
+        [Fact]
+        public void ChangedProfilePhotoIsUploadedAndShown()
+        {
+            string phone = Path.Combine(Path.GetTempPath(), "elsanor-phone-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(phone, "Pictures"));
+            File.WriteAllBytes(Path.Combine(phone, "Pictures", "me.png"), Convert.FromBase64String(
+                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+
+            var screens = Phone.Use(new Dictionary<string, string> { ["XDG_DATA_HOME"] = phone }, NewMember("tap PhotoUrl"));
+
+            Assert.Contains("[Image] PhotoUrl: resource://", screens[9]);
+            Assert.Contains($"[Image] PhotoUrl: {Launcher.Program.ServerUrl}/avatars/", screens[10]);
         }
 
         [Fact]
