@@ -24,7 +24,7 @@ namespace ElsaNor.Stubs.Screen
 {
     public static class TextScreen
     {
-        private const string Usage = "unknown command; use tap TEXT, type FIELD TEXT, pick FIELD ITEM, back, show, quit";
+        private const string Usage = "unknown command; use tap TEXT, type FIELD TEXT, pick FIELD ITEM, return FIELD, scroll, back, show, quit";
         private static readonly ConcurrentQueue<Action> _queue = new ConcurrentQueue<Action>();
         private static readonly AutoResetEvent _posted = new AutoResetEvent(false);
         private static readonly List<(DateTime Due, TimeSpan Interval, Func<bool> Callback)> _timers = new List<(DateTime, TimeSpan, Func<bool>)>();
@@ -115,6 +115,8 @@ namespace ElsaNor.Stubs.Screen
                     "show" => true,
                     "tap" => Tap(rest),
                     "type" => TypeText(rest),
+                    "return" => Return(rest),
+                    "scroll" => Scroll(),
                     "pick" => Pick(rest),
                     "back" => Back(),
                     _ => Say(Usage),
@@ -130,11 +132,15 @@ namespace ElsaNor.Stubs.Screen
             }
         }
 
-        /// <summary>The first shown element whose text is the text, else the first whose text contains it: its
-        /// own action, a tapped span, else the nearest tap gesture or list item up the tree.</summary>
+        /// <summary>The first shown element whose text is the text (or the n-th for "TEXT #n", as the screen numbers
+        /// repeated texts), else the first whose text contains it: its own action, a tapped span, else the nearest
+        /// tap gesture or list item up the tree.</summary>
         private static bool Tap(string text)
         {
-            Line line = text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text == text) ?? _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
+            Match nth = Regex.Match(text, @"^(.+) #(\d+)$");
+            Line line = nth.Success ? _lines.Where(l => l.Text == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1) : null;
+            text = line != null ? nth.Groups[1].Value : text;
+            line ??= text.Length == 0 ? null : _lines.FirstOrDefault(l => l.Text == text) ?? _lines.FirstOrDefault(l => l.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
             if (line == null || line.Element is VisualElement { IsEnabled: false })
             {
                 return Say(line == null ? $"nothing shown contains \"{text}\"" : $"\"{line.Text}\" is disabled");
@@ -197,6 +203,29 @@ namespace ElsaNor.Stubs.Screen
             return true;
         }
 
+        /// <summary>The keyboard's Return key in an entry: it completes the entry (Completed, then ReturnCommand).</summary>
+        private static bool Return(string rest)
+        {
+            (Element field, _) = FindField(rest, e => e is Entry);
+            if (field == null)
+            {
+                return Say($"no entry matches \"{rest}\"");
+            }
+            ((Entry)field).SendCompleted();
+            return true;
+        }
+
+        /// <summary>As a finger scrolling the shown lists to their end: each list that has a threshold (0 or more)
+        /// reaches it, as on Android.</summary>
+        private static bool Scroll()
+        {
+            foreach (ItemsView items in _itemTaps.Keys.Select(k => k.Parent).OfType<ItemsView>().Where(i => i.RemainingItemsThreshold >= 0).Distinct().ToList())
+            {
+                items.SendRemainingItemsThresholdReached();
+            }
+            return true;
+        }
+
         private static bool Pick(string rest)
         {
             (Element field, string value) = FindField(rest, e => e is Picker || e is DatePicker);
@@ -256,7 +285,27 @@ namespace ElsaNor.Stubs.Screen
         }
 
         private static IEnumerable<string> Names(Element element) =>
-            new[] { (element as InputView)?.Placeholder, (element as Picker)?.Title, element.AutomationId, element.StyleId }.Where(n => !string.IsNullOrEmpty(n));
+            new[] { (element as InputView)?.Placeholder, (element as Picker)?.Title, element.AutomationId, element.StyleId, BoundName(element) }.Where(n => !string.IsNullOrEmpty(n));
+
+        /// <summary>A date picker goes by the property its date is bound to, an image by that of its source (not
+        /// its item itself, "."): a name where the page gives none.</summary>
+        private static string BoundName(Element element) => element switch
+        {
+            DatePicker datePicker => BoundPath(datePicker, DatePicker.DateProperty),
+            Image image => BoundPath(image, Image.SourceProperty) is string path && path != "." ? path : null,
+            FFImageLoading.Forms.CachedImage image => BoundPath(image, FFImageLoading.Forms.CachedImage.SourceProperty) is string path && path != "." ? path : null,
+            _ => null,
+        };
+
+        /// <summary>The path a property is bound to: a Binding's path, or the parts a compiled binding (XAML with
+        /// x:DataType) keeps the names of.</summary>
+        private static string BoundPath(BindableObject bindable, BindableProperty property)
+        {
+            object context = typeof(BindableObject).GetMethod("GetContext", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bindable, new object[] { property });
+            object binding = context?.GetType().GetField("Binding").GetValue(context);
+            var parts = binding?.GetType().GetField("_handlers", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(binding) as Array;
+            return (binding as Binding)?.Path ?? (parts == null ? null : string.Join(".", parts.Cast<object>().Select(p => p.GetType().GetProperty("PropertyName").GetValue(p))));
+        }
 
         private static string Name(Element element) => Names(element).FirstOrDefault();
 
@@ -384,8 +433,15 @@ namespace ElsaNor.Stubs.Screen
                 }
             });
             _output.WriteLine("== " + _title);
-            _lines.ForEach(l => _output.WriteLine(new string(' ', 2 * l.Depth) + l.Kind + l.Text));
+            _lines.Select((l, i) => new string(' ', 2 * l.Depth) + l.Kind + l.Text + Number(i)).ToList().ForEach(_output.WriteLine);
             _output.Flush();
+        }
+
+        /// <summary>A text shown again is numbered from its second showing on ("RESTAURANTS #2"), so a tap can reach it.</summary>
+        private static string Number(int index)
+        {
+            int nth = _lines.Take(index).Count(l => l.Text == _lines[index].Text) + 1;
+            return nth > 1 && _lines[index].Text.Length > 0 ? $" #{nth}" : "";
         }
 
         /// <summary>Sends Disappearing to the page that left and Appearing to the pages now shown, as the platform does.</summary>
@@ -437,7 +493,8 @@ namespace ElsaNor.Stubs.Screen
         {
             if (element is VisualElement visual)
             {
-                if (!visual.IsVisible)
+                // An element laid out at zero size (as a closed calendar panel in an AbsoluteLayout) is not on screen.
+                if (!visual.IsVisible || visual.Parent is AbsoluteLayout && AbsoluteLayout.GetLayoutBounds(visual) is { Width: 0 } or { Height: 0 })
                 {
                     return;
                 }
@@ -449,6 +506,7 @@ namespace ElsaNor.Stubs.Screen
                 Button button => ("[Button] ", button.Text ?? Name(button) ?? (button.ImageSource != null ? "image button" : null)),
                 ImageButton imageButton => ("[ImageButton] ", Name(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? "image button"),
                 View { AutomationId: not null } picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && Tapped(picture) => ("[Image] ", picture.AutomationId),
+                View picture when (picture is Image || picture is FFImageLoading.Forms.CachedImage) && TapOf(picture) != null && Name(picture) != null => ("[Image] ", Field(picture, Address(picture))),
                 Entry { IsPassword: true, Text.Length: > 0 } entry => ("[Entry] ", Field(entry, "***")),
                 InputView input => (input is Editor ? "[Editor] " : input is SearchBar ? "[Search] " : "[Entry] ", Field(input, input.Text)),
                 Switch toggle => ("[Switch] ", $"{Name(toggle)} {Box(toggle.IsToggled)}"),
@@ -620,6 +678,14 @@ namespace ElsaNor.Stubs.Screen
             }
             return label.UpdateFormsText(text, label.TextTransform);
         }
+
+        /// <summary>Where an image's picture comes from: its address or file.</summary>
+        private static string Address(View picture) => ((picture as Image)?.Source ?? (picture as FFImageLoading.Forms.CachedImage)?.Source) switch
+        {
+            UriImageSource uri => uri.Uri?.OriginalString,
+            FileImageSource file => file.File,
+            _ => null,
+        };
 
         private static string Field(Element field, string value) => Name(field) == null ? value : $"{Name(field)}: {value}";
 
