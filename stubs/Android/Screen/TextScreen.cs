@@ -792,7 +792,7 @@ namespace ElsaNor.Stubs.Screen
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => _http.GetStreamAsync(uri, cancellationToken);
             public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage();
-            public void OpenUriAction(Uri uri) => _output.WriteLine("[open] " + uri);
+            public void OpenUriAction(Uri uri) => _output.WriteLine($"(opened: {uri})");
             public void StartTimer(TimeSpan interval, Func<bool> callback) => AddTimer(interval, callback);
             public void QuitApplication() => _quit = true;
 

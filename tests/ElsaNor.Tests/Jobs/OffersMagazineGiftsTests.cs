@@ -7,26 +7,28 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void SpecialOffersAreBrowsedByEstablishmentAndByOfferType()
         {
-            var screens = Phone.Use("tap Offers", "tap OFFER TYPES", "tap Long stays", "tap SEE ALL", "tap DESTINATION", "tap Europe",
+            var screens = Phone.Use("tap Offers", "scroll", "tap OFFER TYPES", "tap Long stays", "tap SEE ALL", "tap DESTINATION", "tap Europe",
                 "tap All of Europe", "tap MAP", "back", "tap OFFERS", "tap DISCOVER");
 
             Assert.Contains("== OffersPage", screens[1]);
             Assert.Contains("11 establishments", screens[1]);
             Assert.Contains("Maison Valmont", screens[1]);
-            Assert.Contains("== OfferTypeFilterPage", screens[2]);
-            Assert.Contains("[x]", screens[3]);
-            Assert.Contains("1 OFFER TYPES", screens[4]);
-            Assert.Contains("4 establishments", screens[4]);
-            Assert.Contains("Inn on the river bank", screens[4]);
-            Assert.Contains("== DestinationFilterPage", screens[5]);
-            Assert.Contains("EUROPE", screens[7]);
-            Assert.Contains("3 establishments", screens[7]);
-            Assert.DoesNotContain("Inn on the river bank", screens[7]);
-            Assert.Contains("== SearchResultMap", screens[8]);
-            Assert.Contains("Lakeside manor", screens[8]);
-            Assert.Contains("DISCOVER", screens[10]);
-            Assert.Contains("Long stays,", screens[11]);
-            Assert.Contains("Week by the river", screens[11]);
+            Assert.DoesNotContain("Clos de Roussillon", screens[1]);
+            Assert.Contains("Clos de Roussillon", screens[2]);
+            Assert.Contains("== OfferTypeFilterPage", screens[3]);
+            Assert.Contains("[x]", screens[4]);
+            Assert.Contains("1 OFFER TYPES", screens[5]);
+            Assert.Contains("4 establishments", screens[5]);
+            Assert.Contains("Inn on the river bank", screens[5]);
+            Assert.Contains("== DestinationFilterPage", screens[6]);
+            Assert.Contains("EUROPE", screens[8]);
+            Assert.Contains("3 establishments", screens[8]);
+            Assert.DoesNotContain("Inn on the river bank", screens[8]);
+            Assert.Contains("== SearchResultMap", screens[9]);
+            Assert.Contains("Lakeside manor", screens[9]);
+            Assert.Contains("DISCOVER", screens[11]);
+            Assert.Contains("Long stays,", screens[12]);
+            Assert.Contains("Week by the river", screens[12]);
         }
 
         [Fact]

@@ -68,16 +68,18 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void ResultsAreRefinedByFilterSortAndDates()
         {
-            var screens = Phone.Use("tap Destinations", "tap Europe", "tap All of Europe", "tap Filters", "tap Spa", "tap See results",
+            var screens = Phone.Use("tap Destinations", "tap Europe", "tap All of Europe", "scroll", "tap Filters", "tap Spa", "tap See results",
                 "pick Sort by Price: high", "tap Dates", "tap >", "tap 20", "tap 22", "tap CLOSE");
 
             Assert.Contains("31 establishments", screens[3]);
-            Assert.Contains("== Filters", screens[4]);
-            Assert.Contains("3 establishments", screens[6]);
-            Assert.DoesNotContain("Podere Luce", screens[6]);
-            var sorted = screens[7];
+            Assert.DoesNotContain("Villa Serena", screens[3]);
+            Assert.Contains("Villa Serena", screens[4]);
+            Assert.Contains("== Filters", screens[5]);
+            Assert.Contains("3 establishments", screens[7]);
+            Assert.DoesNotContain("Podere Luce", screens[7]);
+            var sorted = screens[8];
             Assert.True(sorted.IndexOf("Villa Serena") < sorted.IndexOf("Maison Valmont") && sorted.IndexOf("Maison Valmont") < sorted.IndexOf("Bastide du Lac"));
-            Assert.Matches(@"20/\d\d - 22/\d\d", screens[12]);
+            Assert.Matches(@"20/\d\d - 22/\d\d", screens[13]);
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace ElsaNor.Tests.Jobs
         [Fact]
         public void TravelBookShowsNextStayAndItsPages()
         {
-            var screens = Use("tap My travel book", "tap DISCOVER THE DESTINATION", "back", "tap LISTEN", "back", "tap SEE THE ACTIVITY");
+            var screens = Use("tap My travel book", "tap DISCOVER THE DESTINATION", "back", "tap LISTEN", "back", "tap SEE THE ACTIVITY", "back", "tap THE HIDDEN CAFE");
 
             Assert.Contains("== TravelBookPage", screens[1]);
             Assert.Contains("Villa Serena", screens[1]);
@@ -70,6 +70,7 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("Quiet guitar", screens[4]);
             Assert.Contains("== TravelBookActivityPage", screens[6]);
             Assert.Contains("Sunrise walk", screens[6]);
+            Assert.Contains("(opened: http://maps.apple.com/?daddr=THE+HIDDEN+CAFE", screens[8]);
         }
 
         [Fact]
