@@ -27,11 +27,11 @@ namespace Server
             Catalog = Load("catalog.json").AsObject();
             Etabs = Load("etablissements.json").AsArray().Select(n => Normalize(n!.AsObject())).ToList();
             // Plain hotels without rooms (ids from 11), one per Provence village of the catalogue: a search and the offers list get a second page.
-            Etabs.AddRange(Arr(Catalog["provenceVillages"]).Select((v, i) => Normalize(new JsonObject
+            Etabs.AddRange(Arr(Catalog["provenceVillages"]).Select(S).Select((village, i) => Normalize(new JsonObject
             {
-                ["id"] = 11 + i, ["name"] = $"Clos de {v}", ["shortName"] = S(v), ["slugUrl"] = $"clos-de-{S(v)!.ToLowerInvariant()}", ["areaId"] = 3, ["subtitle"] = "Village house",
-                ["city"] = new JsonObject { ["label"] = S(v) }, ["country"] = new JsonObject { ["label"] = "France", ["slug"] = "france" },
-                ["latitude"] = Math.Round(43.7 + i * 0.01, 2), ["longitude"] = 5.3, ["hotel"] = new JsonObject { ["id"] = 11 + i, ["name"] = $"Clos de {v}" }
+                ["id"] = 11 + i, ["name"] = $"Clos de {village}", ["shortName"] = village, ["slugUrl"] = $"clos-de-{village!.ToLowerInvariant()}", ["areaId"] = 3, ["subtitle"] = "Village house",
+                ["city"] = new JsonObject { ["label"] = village }, ["country"] = new JsonObject { ["label"] = "France", ["slug"] = "france" },
+                ["latitude"] = Math.Round(43.7 + i * 0.01, 2), ["longitude"] = 5.3, ["hotel"] = new JsonObject { ["id"] = 11 + i, ["name"] = $"Clos de {village}" }
             })));
             Accounts = Load("accounts.json").AsArray().Select(n => Seed(n!.AsObject())).ToList();
         }
