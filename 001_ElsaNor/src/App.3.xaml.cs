@@ -96,11 +96,15 @@ namespace ElsaNor
                 using (Task<UpdateViewModel> checkTask = this._container.Resolve<IAppUpdateNavigationService>().CheckAppUpdate())
                 {
                     await checkTask;
-                    // The cast assumes MainPage is already a MainPage by the time the check
-                    // returns. If the splash screen is still showing, the cast throws inside this
-                    // task. MainPage is also set from a background thread here.
-                    if (checkTask.Result != null)
-                      ((MainPage)this.MainPage).UpdateViewModel = checkTask.Result;
+                    // The result is applied on the main thread, and only when MainPage is
+                    // already a MainPage. While the splash screen is still showing it is skipped.
+                    UpdateViewModel updateViewModel = checkTask.Result;
+                    if (updateViewModel != null)
+                      MainThread.BeginInvokeOnMainThread(() =>
+                      {
+                          if (this.MainPage is MainPage mainPage)
+                              mainPage.UpdateViewModel = updateViewModel;
+                      });
                 }
             });
         }
