@@ -178,6 +178,11 @@ namespace ElsaNor.Controls
                 Children.Add(stackLayouts[i]);
             }
 
+            if (Width > 0)
+            {
+                Handle_SizeChanged(this, System.EventArgs.Empty);
+            }
+
             if (ItemsSource is INotifyCollectionChanged notifyCollection)
             {
                 // Removing first keeps a single subscription when the same collection is reset
