@@ -11,6 +11,7 @@ namespace ElsaNor.Controls
 	{
 		readonly Button _cta1;
 		readonly Button _cta2;
+		ViewModels.DialogViewModel _viewModel;
 
 	    public CustomDialog()
 	    {
@@ -104,6 +105,11 @@ namespace ElsaNor.Controls
 		protected override void OnBindingContextChanged()
 	    {
 		    base.OnBindingContextChanged();
+		    if (_viewModel != null)
+		    {
+			    _viewModel.PropertyChanged -= ViewModel_PropertyChanged;
+		    }
+		    _viewModel = BindingContext as ViewModels.DialogViewModel;
 			
 		    // Other binding contexts still get the bindings, but no automatic show, hide or button
 		    // visibility.
@@ -181,7 +187,7 @@ namespace ElsaNor.Controls
 					IsVisible = true;
 					await System.Threading.Tasks.Task.WhenAll
 					(
-						this.TranslateTo(X, 0, 250),
+						this.TranslateTo(TranslationX, 0, 250),
 						this.FadeTo(1, 150)
 					);
 				});
@@ -201,7 +207,7 @@ namespace ElsaNor.Controls
 			    TranslationY = 0;
 			    await System.Threading.Tasks.Task.WhenAll
 			    (
-				    this.TranslateTo(X, Height, 250),
+				    this.TranslateTo(TranslationX, Height, 250),
 				    this.FadeTo(0, 150)
 			    );
 			    // Hidden only after the slide-out finishes, so the animation stays on screen.
