@@ -14,7 +14,7 @@ namespace ElsaNor.Controls
 		/// </summary>
 		public static readonly BindableProperty IsCheckedProperty = 
 			BindableProperty.Create(
-				"IsCheckedProperty", typeof(bool), typeof(ExtendedCheckbox), false, BindingMode.TwoWay, null,
+				"IsChecked", typeof(bool), typeof(ExtendedCheckbox), false, BindingMode.TwoWay, null,
 				(b, o, n) => ((ExtendedCheckbox)b).UpdateState()
 			);
 
