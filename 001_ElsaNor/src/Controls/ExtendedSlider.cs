@@ -434,7 +434,10 @@ namespace ElsaNor.Controls
 
             _title.Text = TitleText;
             // Index 0 places the title above the slider.
-            Children.Insert(0, _title);
+            if (!Children.Contains(_title))
+            {
+                Children.Insert(0, _title);
+            }
         }
 
         /// <summary>
@@ -493,14 +496,14 @@ namespace ElsaNor.Controls
                 // This clamps the offset so the strip never scrolls past its end. The limit is the
                 // strip width minus the visible slider width, margins included. For example, with
                 // a 1000-wide strip in a 360-wide slider, -800 becomes -640.
-                endPointX = Math.Max(-(_itemsStackLayout.Width + _itemsStackLayout.Margin.HorizontalThickness - (_slider.Width + _slider.Margin.HorizontalThickness)), endPointX);
+                endPointX = Math.Min(0, Math.Max(-(_itemsStackLayout.Width + _itemsStackLayout.Margin.HorizontalThickness - (_slider.Width + _slider.Margin.HorizontalThickness)), endPointX));
             }
             else
             {
                 endPointX = 0;
                 endPointY = -(itemRange.Sum(c => c.Height + c.Margin.VerticalThickness) + (SelectedIndex * _itemsStackLayout.Spacing));
 
-                endPointY = Math.Max(-(_itemsStackLayout.Height + _itemsStackLayout.Margin.VerticalThickness - (_slider.Height + _slider.Margin.VerticalThickness)), endPointY);
+                endPointY = Math.Min(0, Math.Max(-(_itemsStackLayout.Height + _itemsStackLayout.Margin.VerticalThickness - (_slider.Height + _slider.Margin.VerticalThickness)), endPointY));
             }
 
             // An oldIndex of -1 means there is no previous item to dim or disable.
