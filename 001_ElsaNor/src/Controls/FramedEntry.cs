@@ -144,11 +144,11 @@ namespace ElsaNor.Controls
 
         #region Private
         /// <summary>
-        /// Border colour from before focus, restored on unfocus. It stays Color.Default until a
-        /// focus actually changes the border, and the unfocus handler reads Color.Default as
-        /// "nothing saved".
+        /// Border colour from before focus, restored on unfocus. _originalColorSaved stays false until a
+        /// focus actually changes the border, and the unfocus handler restores only once it is true.
         /// </summary>
         Color _originalColor;
+        bool _originalColorSaved;
         #endregion
 
 
@@ -189,6 +189,7 @@ namespace ElsaNor.Controls
                 if (BorderColor != FocusedBorderColor)
                 {
                     _originalColor = BorderColor;
+                    _originalColorSaved = true;
                     BorderColor = FocusedBorderColor;
                 }
 
@@ -204,8 +205,8 @@ namespace ElsaNor.Controls
             };
             entry.Unfocused += (sender, e) =>
             {
-                // Color.Default means nothing was saved on focus, so the border is left as it is.
-                if (_originalColor != Color.Default)
+                // If nothing was saved on focus, the border is left as it is.
+                if (_originalColorSaved)
                 {
                     BorderColor = _originalColor;
                 }
