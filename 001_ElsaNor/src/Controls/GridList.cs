@@ -60,7 +60,8 @@ namespace ElsaNor.Controls
             set { SetValue(ItemsSourceProperty, value); }
         }
 
-        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create("ItemTemplate", typeof(DataTemplate), typeof(GridList), null, BindingMode.OneWay);
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create("ItemTemplate", typeof(DataTemplate), typeof(GridList), null, BindingMode.OneWay,
+                                                                                    propertyChanged: (bindable, oldValue, newValue) => ((GridList)bindable).SetItems());
         public DataTemplate ItemTemplate {
             get { return (DataTemplate)GetValue(ItemTemplateProperty); }
             set { SetValue(ItemTemplateProperty, value); }
@@ -153,7 +154,8 @@ namespace ElsaNor.Controls
             int i = 0;
             while (enumerator.MoveNext())
             {
-                _container.Children.Add(GetItemView(enumerator.Current));
+                var itemView = GetItemView(enumerator.Current);
+                if (itemView != null) _container.Children.Add(itemView);
                 i++;
             }
             RearangeViews();
@@ -161,7 +163,8 @@ namespace ElsaNor.Controls
 
         private View GetItemView(object item)
         {
-            var element = ItemTemplate.CreateContent() as View;
+            var element = ItemTemplate?.CreateContent() as View;
+            if (element == null) return null;
 
             element.BindingContext = item;
             // Each tile passes its own item as the parameter, so TappedCommand receives the tapped
