@@ -229,11 +229,10 @@ namespace ElsaNor.Controls
 
             for (int i = 0; i < _container.RowDefinitions.Count; i++)
             {
-                // Border rows hold a BoxView in every column, while each content row holds an item
-                // in column 0. That difference is what this test relies on.
-                if (!(_container.GetChildElements(new Point(0, i)) is BoxView))
+                // Content rows are the odd ones (1, 3, 5…); the even rows are border rows.
+                if (i % 2 == 1)
                 {
-                    _container.RowDefinitions[i] = new RowDefinition { Height = new GridLength(RowHeight, GridUnitType.Absolute) };
+                    _container.RowDefinitions[i] = new RowDefinition { Height = RowHeight > 0 ? new GridLength(RowHeight, GridUnitType.Absolute) : new GridLength(1, GridUnitType.Star) };
                 }
             }
         }
@@ -269,7 +268,7 @@ namespace ElsaNor.Controls
 
             for (int i = 0; i < _container.ColumnDefinitions.Count; i++)
             {
-                if (_container.GetChildElements(new Point(i, 0)) is BoxView)
+                if (i % 2 == 1)
                 {
                     _container.ColumnDefinitions[i] = new ColumnDefinition { Width = new GridLength(ColumnSpacing, GridUnitType.Absolute) };
                 }
@@ -287,9 +286,9 @@ namespace ElsaNor.Controls
 
             for (int i = 0; i < _container.RowDefinitions.Count; i++)
             {
-                if (_container.GetChildElements(new Point(0, i)) is BoxView)
+                if (i % 2 == 0)
                 {
-                    _container.RowDefinitions[i] = new RowDefinition { Height = new GridLength(ColumnSpacing, GridUnitType.Absolute) };
+                    _container.RowDefinitions[i] = new RowDefinition { Height = new GridLength(RowSpacing, GridUnitType.Absolute) };
                 }
             }
         }
@@ -335,13 +334,18 @@ namespace ElsaNor.Controls
         /// </summary>
         private void ResetItems()
         {
-            if (ItemsSource == null || _container == null || _container.ColumnDefinitions.Count == 0)
+            if (_container == null || _container.ColumnDefinitions.Count == 0)
             {
                 return;
             }
 
             _container.Children.Clear();
             _container.RowDefinitions.Clear();
+
+            if (ItemsSource == null)
+            {
+                return;
+            }
 
             // Starting past the last column makes the first item open the first border and content
             // rows.
