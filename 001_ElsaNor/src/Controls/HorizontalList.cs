@@ -243,7 +243,8 @@ namespace ElsaNor.Controls
                 while (enumerator.MoveNext())
                 {
                     var view = GetItemView(enumerator.Current);
-                    _itemsStackLayout.Children.Add(view);
+                    if (view != null)
+                        _itemsStackLayout.Children.Add(view);
                 }
             }
 
