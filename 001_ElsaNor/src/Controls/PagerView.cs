@@ -138,6 +138,7 @@ namespace ElsaNor.Controls
         void ResetGridDefinitionAndItems()
         {
             _container.ColumnDefinitions.Clear();
+            _container.RowDefinitions.Clear();
             _container.Children.Clear();
 
             // A null or empty source hides the whole control instead of leaving an empty strip.
