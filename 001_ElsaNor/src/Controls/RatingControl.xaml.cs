@@ -97,6 +97,7 @@ namespace ElsaNor.Controls
         void UpdateRating()
         {
             this.GridRating.HeightRequest = RowHeight;
+            this.GridRating.RowDefinitions.Clear();
             this.GridRating.RowDefinitions.Add(new RowDefinition { Height = RowHeight });
 
             this.GridRating.ColumnSpacing = this.ColSpacing;
