@@ -94,7 +94,7 @@ namespace ElsaNor.Controls
             set
             {
                 SetValue(SelectedIndexProperty, value);
-                SelectedChangedCommand?.Execute(TabIndex);
+                SelectedChangedCommand?.Execute(value);
             }
         }
 
@@ -186,6 +186,7 @@ namespace ElsaNor.Controls
 
             _gridContainer.ColumnDefinitions.Clear();
             _gridContainer.RowDefinitions.Clear();
+            _gridContainer.Children.Clear();
 
             int count = ItemsSource?.Count() ?? 0;
 
