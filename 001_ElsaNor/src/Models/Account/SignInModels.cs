@@ -160,7 +160,7 @@ namespace ElsaNor.Models.Account
     }
 
 
-    public class SpecialOffer : ContentPage
+    public class SpecialOffer
     {
         [JsonProperty("id")]
         public long Id { get; set; }
