@@ -77,19 +77,20 @@ namespace ElsaNor
             {
                 this._internalList.AddRange(collection);
             }
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, collection, old));
+            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, new List<T>(this._internalList), old));
         }
 
         public void Insert(int i, T item)
         {
             this._internalList.Insert(i, item);
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item));
+            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, i));
         }
 
         public void InsertRange(int i, IEnumerable<T> collection)
         {
-            this._internalList.InsertRange(i, collection);
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection));
+            var items = new List<T>(collection);
+            this._internalList.InsertRange(i, items);
+            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, items, i));
         }
 
         public void Remove(T item)
@@ -214,7 +215,7 @@ namespace ElsaNor
         {
             var index = this._internalList.Find(i => i.Equals(item));
             if (EqualityComparer<T>.Default.Equals(index, default(T))) return false;
-            this.Remove(item);
+            this._internalList.Remove(item);
             this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, index));
             return true;
         }
@@ -245,7 +246,7 @@ namespace ElsaNor
         void IList.Insert(int index, object value)
         {
             ((IList)this._internalList).Insert(index, value);
-            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, value));
+            this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, value, index));
         }
 
         bool IList.IsFixedSize => ((IList)this._internalList).IsFixedSize;
@@ -264,7 +265,9 @@ namespace ElsaNor
             }
             set
             {
+                var oldValue = ((IList)this._internalList)[index];
                 ((IList)this._internalList)[index] = value;
+                this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldValue));
             }
         }
 
