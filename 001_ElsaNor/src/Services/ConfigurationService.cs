@@ -134,10 +134,14 @@ namespace ElsaNor.Services
         public T GetValue<T>(string key, T defaultValue) => _microsoftConfiguration.GetValue(key, defaultValue);
 
         /// <summary>
-        /// Both defaults start together, and the currency default reads the stored language
+        /// The language default runs first, because the currency default reads the stored language
         /// definition.
         /// </summary>
-        public Task Initialize() => Task.WhenAll(SetDefaultLanguageDefinition(), SetDefaultCurrency());
+        public async Task Initialize()
+        {
+            await SetDefaultLanguageDefinition();
+            await SetDefaultCurrency();
+        }
 
         public async Task<AppStoreInfo> GetStoreInfo()
         {
