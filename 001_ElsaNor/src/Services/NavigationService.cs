@@ -71,6 +71,7 @@ namespace ElsaNor.Services
                 {
                     await navigation.PopToRootAsync();
                     navigation.CurrentPage.BindingContext = viewModel;
+                    return;
                 }
             }
 
