@@ -214,7 +214,7 @@ namespace ElsaNor.Services
             }
 
             var _result = new ApiListItems<AutocompleteResultItemModel>();
-            _result.Items.AddRange(maxEstablishment1 != 0 && establishments?.Items?.Count() > maxEstablishment1 ? establishments.Items.GetRange(0, maxEstablishment1) : establishments?.Items);
+            _result.Items.AddRange(maxEstablishment1 != 0 && establishments?.Items?.Count() > maxEstablishment1 ? establishments.Items.GetRange(0, maxEstablishment1) : establishments?.Items ?? new List<AutocompleteResultItemModel>());
 
             _result.TotalItems = _result.Items.Count();
             return _result;
@@ -669,13 +669,13 @@ namespace ElsaNor.Services
 
             var establishments = new ApiListItems<EtablissementSearchItem>();
             // Hotels go in first and keep their server order; maxHostels 0 means all of them.
-            establishments.Items.AddRange(maxHostels == 0 ? hostels.Items : hostels.Items.Take(maxHostels));
+            establishments.Items.AddRange((maxHostels == 0 ? hostels?.Items : hostels?.Items?.Take(maxHostels)) ?? Enumerable.Empty<EtablissementSearchItem>());
 
             var nbRestaurant = 0;
             // A restaurant is added only when no kept entry has the same EtablissementId, and at
             // most maxRestaurants of them are added; 0 means no cap. On a duplicate, the hotel
             // listed first wins unless the swap below applies.
-            restaurants.Items.ForEach(restaurant =>
+            restaurants?.Items?.ForEach(restaurant =>
             {
                 var mixedEstablishment = establishments.Items.Find(establishment => establishment.EtablissementId == restaurant.EtablissementId);
 
