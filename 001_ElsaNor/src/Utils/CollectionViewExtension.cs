@@ -20,7 +20,7 @@ namespace ElsaNor.Utils
                 // For example, 3 items 100 wide with spacing 10 give 3*100 + 2*10 = 320.
                 var expectedWidth = (collectionCount * item.Width) + ((collectionCount - 1) * spacings);
 
-                if (mainDisplayInfo.Width > expectedWidth)
+                if (mainDisplayInfo.Width / mainDisplayInfo.Density > expectedWidth)
                 {
                     collectionView.WidthRequest = expectedWidth;
                 }
