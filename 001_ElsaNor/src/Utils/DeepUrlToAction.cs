@@ -61,6 +61,9 @@ namespace ElsaNor.Utils
                     // "hotels", "12;34"], and the action receives ["hotels", "12;34"]. A null url
                     // throws at StartsWith.
                     var splU = url.Split(':');
+                    // A webview target is a full URL, so its own colons are kept.
+                    if (splU.Length > 2 && splU[1] == "webview")
+                        splU = new string[] { splU[0], splU[1], string.Join(":", splU.Skip(2)) };
 
                     // Unknown actions, and a bare "app:" (split to ["app", ""]), return null
                     // instead of opening a web view.
