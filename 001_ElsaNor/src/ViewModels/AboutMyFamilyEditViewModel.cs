@@ -169,6 +169,7 @@ namespace ElsaNor.ViewModels
             {
                 _childFisrtName = value;
                 OnPropertyChanged(nameof(ChildFirstName));
+                ((Command)CreateChildCommand).ChangeCanExecute();
             }
         }
 
