@@ -87,7 +87,7 @@ namespace ElsaNor.ViewModels.Account
             get => connectedState;
             set => SetProperty(ref connectedState, value);
         }
-        public bool OrderListEmpty => Orders.Count == 0;
+        public bool OrderListEmpty => Orders?.Count == 0;
 
         public ICommand StayTypeTappedCommand { get; }
         public ICommand SelectedTabChangedCommand { get; }
