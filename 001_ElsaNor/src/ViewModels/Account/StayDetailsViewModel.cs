@@ -561,6 +561,8 @@ namespace ElsaNor.ViewModels.Account
 
             // The index wraps: going back from 0 with 5 images lands on 4, and going forward from
             // 4 returns to 0.
+            if (Images.Count == 0)
+                return;
             var nextIndex = CurrentImageIndex + increment;
             //On garde la galerie en boucle
             if (nextIndex < 0)
