@@ -193,7 +193,7 @@ namespace ElsaNor.ViewModels
                     {
                         // A hotel whose restaurant list is null or empty is hotel-only. The stay
                         // option is checked by default for any hotel.
-                        IsHotelOnly = !hotel.Etablissement.Restaurants?.Any() ?? true;
+                        IsHotelOnly = !hotel.Etablissement?.Restaurants?.Any() ?? true;
                         OptionStayChecked = true;
 
                         if (hotel.Etablissement != null)
@@ -207,7 +207,7 @@ namespace ElsaNor.ViewModels
                         // notifications they raise see its final value. A restaurant without a
                         // hotel defaults to the culinary option; one inside a hotel defaults to
                         // the stay option.
-                        IsRestaurantOnly = restaurant.Etablissement.Hotel == null;
+                        IsRestaurantOnly = restaurant.Etablissement?.Hotel == null;
                         OptionStayChecked = !IsRestaurantOnly;
                         OptionCulinaryExperienceChecked = IsRestaurantOnly;
 
