@@ -212,7 +212,7 @@ namespace ElsaNor.ViewModels
             // is the unfiltered request.
             var apiItems = await _digitalPassportService.GetDigitalPassportItems(_configurationService.CurrentLanguageDefinition.ToApiValue, Calendar.From == DateTime.MinValue ? (DateTime?)null : Calendar.From, Calendar.Until == DateTime.MinValue ? (DateTime?)null : Calendar.Until, DestinationSelected == null ? Array.Empty<long>() : DestinationSelected.Ids);
             // A null response gives an empty list, so Items is non-null after a load.
-            Items = apiItems?.Select(i => Map(i)).ToList() ?? new System.Collections.Generic.List<DigitalPassportItemViewModel>(0);
+            Items = apiItems?.Select(i => Map(i)).Where(i => i != null).ToList() ?? new System.Collections.Generic.List<DigitalPassportItemViewModel>(0);
             IsBusy = !forceIsBusy && IsBusy;
         }
 
