@@ -1365,7 +1365,7 @@ namespace ElsaNor.ViewModels
 
 					// Scrolling to experiences is only requested when experiences exist and the
 					// page is not a restaurant attached to a hotel.
-					ScrollToExperiences = param.ScrollToExperiences && Experiences.Count > 0 && !IsRestoLightPage;
+					ScrollToExperiences = param.ScrollToExperiences && Experiences?.Count > 0 && !IsRestoLightPage;
 
 					// ContactInfo and DirectionInfo receive copies of the values mapped above.
 					// This block must therefore follow the switch, and later changes to these page
@@ -1382,7 +1382,7 @@ namespace ElsaNor.ViewModels
 					ContactInfo.AnnualClosing = AnnualClosing;
 					ContactInfo.Address1 = Address1;
 					ContactInfo.Address2 = Address2;
-					ContactInfo.PaymentImages = PaymentImages.ToList();
+					ContactInfo.PaymentImages = PaymentImages?.ToList() ?? new List<string>();
 
 					ClosingInfo = new[]
 					{
@@ -2111,7 +2111,7 @@ namespace ElsaNor.ViewModels
 				List<EstablishmentServiceItemViewModel> List = new List<EstablishmentServiceItemViewModel>();
 				foreach (string s in highlightKeyServices)
 				{
-					var item = MainServices.FirstOrDefault(i => i.Id.Equals(s));
+					var item = MainServices?.FirstOrDefault(i => i.Id.Equals(s));
 					if (item != null)
 					{
 						List.Add(item);
