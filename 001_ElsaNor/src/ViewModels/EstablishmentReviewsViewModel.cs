@@ -121,6 +121,8 @@ namespace ElsaNor.ViewModels
             if (navigationData is EstablishmentReviewsParam param)
             {
                 IsBusy = true;
+                try
+                {
 
                 // Expose some information in view
                 Type = param.Type;
@@ -229,8 +231,11 @@ namespace ElsaNor.ViewModels
                     // Titles
                     PageTitle = TripadvisorPageTitle;
                 }
-
-                IsBusy = false;
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 
