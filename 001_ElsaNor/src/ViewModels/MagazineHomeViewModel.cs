@@ -161,6 +161,11 @@ namespace ElsaNor.ViewModels
         {
             // Category order comes from a comma-separated resource. Entries are trimmed and empty
             // ones dropped.
+            if (_articleSources == null)
+            {
+                return;
+            }
+
             var categoryComparer = new MagazineCategorieComparer(
                 AppResources.MagazineCategoryOrder.Split(new [] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToArray());
 
