@@ -96,11 +96,11 @@ namespace ElsaNor.ViewModels
                     var newItems = filterItems.ToList();
                     // The contributors card goes in fourth place. With 5 articles the order is a0,
                     // a1, a2, contributors, a3, a4. With 3 or fewer it goes at the end.
-                    if (newItems.Count > 3)
+                    if (_contributorsItem != null && newItems.Count > 3)
                     {
                         newItems.Insert(3, _contributorsItem);
                     }
-                    else
+                    else if (_contributorsItem != null)
                     {
                         newItems.Add(_contributorsItem);
                     }
