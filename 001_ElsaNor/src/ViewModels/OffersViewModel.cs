@@ -496,7 +496,6 @@ namespace ElsaNor.ViewModels
             // filter was selected.
             ResetOfferTypeFiltersCommand = new Command(async () =>
             {
-                pageNumberByEtablishment = 1;
                 await ResetOfferTypeFiltersAction();
             });
             ApplyOfferTypeFiltersCommand = new Command(async () =>
@@ -866,11 +865,12 @@ namespace ElsaNor.ViewModels
         private async Task TabTappedAction()
         {
             // Tab 0 shows establishments, any other index shows offers. The stored list is shown
-            // again and the page set back to 1, which re-enables paging after it reached -1.
+            // again and the page set to match the pages it holds, which re-enables paging after it
+            // reached -1.
             if (SeletectedTab == 0)
             {
                 IsBusy = true;
-                pageNumberByEtablishment = 1;
+                pageNumberByEtablishment = (short)Math.Max(1, (_establishmentOffersByEstablishment.Count + NB_ITEM_PER_PAGE - 1) / NB_ITEM_PER_PAGE);
                 OffersTab = OffersTab.ByEstablishment;
                 ApplyEstablishmentOffers();
                 await CountOffers();
@@ -885,7 +885,7 @@ namespace ElsaNor.ViewModels
                 // nothing is loaded.
                 if (OfferTypeSelected != null)
                     IsBusy = true;
-                pageNumberByOffer = 1;
+                pageNumberByOffer = (short)Math.Max(1, (_establishmentOffersByOffer.Count + NB_ITEM_PER_PAGE - 1) / NB_ITEM_PER_PAGE);
                 OffersTab = OffersTab.ByOffer;
 
                 ApplyEstablishmentOffers();
