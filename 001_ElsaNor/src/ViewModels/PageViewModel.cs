@@ -421,9 +421,9 @@ namespace ElsaNor.ViewModels
             {
                 var status = await Xamarin.Essentials.Permissions.CheckStatusAsync<TPermission>();
 
-                // The user is prompted only when the status is Unknown. A Denied or Restricted
-                // status is not requested again, and the call goes straight to the dialog.
-                if (status == PermissionStatus.Unknown)
+                // The permission is requested whenever the status is not Granted. The platform
+                // decides whether a prompt actually appears.
+                if (status != PermissionStatus.Granted)
                 {
                     status = await Xamarin.Essentials.Permissions.RequestAsync<TPermission>();
                 }
