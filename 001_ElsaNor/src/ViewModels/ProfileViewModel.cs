@@ -50,12 +50,12 @@ namespace ElsaNor.ViewModels
         {
             get
             {
-                // Without a civility id there is nothing to prefix, so an empty name is shown.
-                if(User == null || User.Civility == null)
+                // Without a user there is nothing to show, so an empty name is shown.
+                if(User == null)
                     return string.Empty;
                 // _civility is filled in OnAppearing and InitializeAsync and stays null when no
                 // civility matches the user's id.
-                return User?.GetNormalizedFullname(_civility);
+                return User?.GetNormalizedFullname(User.Civility == null ? null : _civility);
             }
         }
 
@@ -480,7 +480,7 @@ namespace ElsaNor.ViewModels
             {
                 Id = country.Id,
                 Label = country.Label,
-                Selected = true
+                Selected = false
             };
         }
         #endregion
