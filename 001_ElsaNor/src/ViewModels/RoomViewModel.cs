@@ -93,7 +93,11 @@ namespace ElsaNor.ViewModels
         public bool IsAvailable
         {
             get => _isAvailable;
-            set => SetProperty(ref _isAvailable, value);
+            set => SetProperty(ref _isAvailable, value, nameof(IsAvailable), null, () =>
+            {
+                OnPropertyChanged(nameof(CheckAvailabilityText));
+                OnPropertyChanged(nameof(IsFiltredAndAvailable));
+            });
         }
 
         public bool IsFiltred
@@ -119,7 +123,7 @@ namespace ElsaNor.ViewModels
         }
         /// <summary>
         /// Computed on every read and has no setter of its own; change notices come only from the
-        /// IsFiltred and IsDetailsVisible callbacks.
+        /// IsAvailable, IsFiltred and IsDetailsVisible callbacks.
         /// </summary>
         public bool IsFiltredAndAvailable
         {
