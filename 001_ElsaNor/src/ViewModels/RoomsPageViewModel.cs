@@ -11,6 +11,7 @@ using ElsaNor.Views.Modals;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
@@ -69,7 +70,7 @@ namespace ElsaNor.ViewModels
         public IEnumerable<RoomViewModel> AvailableRooms => this.Rooms?.Where(r => r.IsAvailable);
         public IEnumerable<RoomViewModel> UnavailableRooms => this.Rooms?.Where(r => !r.IsAvailable);
 
-        public bool HasAvailableRoom => this.Rooms != null && !this.Rooms.Any(r => r.IsAvailable);
+        public bool HasAvailableRoom => this.Rooms != null && this.Rooms.Any(r => r.IsAvailable);
 
         private ICollection<FilterItemViewModel> _roomsFilter;
         public ICollection<FilterItemViewModel> RoomsFilter
@@ -503,7 +504,7 @@ namespace ElsaNor.ViewModels
                         // This checkout takes dd/MM/yyyy dates, while the other mode uses
                         // yyyy-MM-dd. For 5 March 2025, that gives "05/03/2025" versus
                         // "2025-03-05".
-                        dateUrlString = $"&arrive={this.Calendar.From.ToString("dd/MM/yyyy")}&depart={this.Calendar.Until.ToString("dd/MM/yyyy")}";
+                        dateUrlString = $"&arrive={this.Calendar.From.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}&depart={this.Calendar.Until.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}";
                     }
 
                     // An Id of -1 is the placeholder entry, so the parameter is left out of the
@@ -593,7 +594,7 @@ namespace ElsaNor.ViewModels
 
                 if (this.HasDateSelected)
                 {
-                    dateUrlString = $"&arrive={this.Calendar.From.ToString("dd/MM/yyyy")}&depart={this.Calendar.Until.ToString("dd/MM/yyyy")}";
+                    dateUrlString = $"&arrive={this.Calendar.From.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}&depart={this.Calendar.Until.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}";
                 }
 
                 if (this.SelectedPerson != null && this.SelectedPerson.Id != -1)
