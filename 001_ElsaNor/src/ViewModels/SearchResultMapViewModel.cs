@@ -515,7 +515,7 @@ namespace ElsaNor.ViewModels
                 1,
                 short.MaxValue).ConfigureAwait(true);
 
-            Items = new ObservableRangeCollection<HotelItemViewModel>(result?.Items?.Select(it => Map(it, currentType, _userService.FavoriteIdDictionary)));
+            Items = new ObservableRangeCollection<HotelItemViewModel>(result?.Items?.Select(it => Map(it, currentType, _userService.FavoriteIdDictionary)) ?? Enumerable.Empty<HotelItemViewModel>());
             IsBusy = false;
         }
         public override void ChangeMultilingualProperties()
