@@ -314,7 +314,7 @@ namespace ElsaNor.ViewModels
                     var result3 = await _searchService.SearchInspireAsync(
                         _configurationService.CurrentLanguageDefinition.ToApiValue,
                         searchParams.SearchType,
-                        searchParams.ThematicsIds.ToArray(),
+                        searchParams.ThematicsIds.Where(id => searchParams.SearchType != SearchTab.Hotel || id != SearchResultViewModel.RESTAURANT_THEMATIQUE_ID).ToArray(),
                         searchParams.InspirationsIds.ToArray(),
                         SelectedFilters,
                         FromDate,

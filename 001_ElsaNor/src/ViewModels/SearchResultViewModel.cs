@@ -629,16 +629,16 @@ namespace ElsaNor.ViewModels
                         var isThematicInspire = false;
 
                         if (inspireMeData.SearchType == SearchTab.Hotel) {
-                            // For hotel searches this id is taken out of the parameter list
-                            // itself. Its presence switches the last SearchInspireAsync argument
+                            // For hotel searches this id is left out of the thematics sent.
+                            // Its presence switches the last SearchInspireAsync argument
                             // to "true"; otherwise null is sent.
-                            isThematicInspire = inspireMeData.ThematicsIds.Remove(RESTAURANT_THEMATIQUE_ID);
+                            isThematicInspire = inspireMeData.ThematicsIds.Contains(RESTAURANT_THEMATIQUE_ID);
 
                         }
 
                         ApiListItems<EtablissementSearchItem> item = await _searchService.SearchInspireAsync(_configurationService.CurrentLanguageDefinition.ToApiValue,
                                                                                inspireMeData.SearchType,
-                                                                               inspireMeData.ThematicsIds.ToArray(),
+                                                                               inspireMeData.ThematicsIds.Where(id => !isThematicInspire || id != RESTAURANT_THEMATIQUE_ID).ToArray(),
                                                                                inspireMeData.InspirationsIds.ToArray(),
                                                                                selectedFilters,
                                                                                fromDate,
@@ -931,7 +931,7 @@ namespace ElsaNor.ViewModels
         /// </summary>
         const int ItemsPerPage = 30;
 
-        const long RESTAURANT_THEMATIQUE_ID = 37L;
+        internal const long RESTAURANT_THEMATIQUE_ID = 37L;
 
         readonly ISearchService _searchService;
         readonly ICurrencyConverter _currencyConverter;
