@@ -477,7 +477,7 @@ namespace ElsaNor.ViewModels
         /// <summary>
         /// Loads a stay by its id rather than by position. MapTravelBook then gets index -1, which
         /// leaves SelectedIndex at -1: paging is disabled, NavigationText is empty and the stay
-        /// dates are the placeholder set there.
+        /// dates are taken from the matching entry of the stay list.
         /// </summary>
         async Task GetTravelBook(long stayId)
         {
@@ -524,11 +524,13 @@ namespace ElsaNor.ViewModels
                 TravelBooks.ElementAt(index).StayId = travelBookListeItem.BookingId;
             }
 
-            // Without an index the dates are set one year after DateTime.MinValue, not to MinValue
-            // itself. They therefore pass the "unset" checks in HotelImageText and SeeDetailsText
-            // and count as a stay that has already ended.
-            StayStartDate = index != -1 ? TravelBooks.ElementAt(index).StayStartDate : DateTime.MinValue.AddYears(1);
-            StayEndDate = index != -1 ? TravelBooks.ElementAt(index).StayEndDate : DateTime.MinValue.AddYears(1);
+            // Without an index the dates come from the stay list entry at the same position as
+            // the matching list item. Only when none is found are they set one year after
+            // DateTime.MinValue, which passes the "unset" checks in HotelImageText and
+            // SeeDetailsText and counts as a stay that has already ended.
+            var dateIndex = index != -1 ? index : TravelBookListItem.IndexOf(travelBookListeItem);
+            StayStartDate = dateIndex != -1 ? TravelBooks.ElementAt(dateIndex).StayStartDate : DateTime.MinValue.AddYears(1);
+            StayEndDate = dateIndex != -1 ? TravelBooks.ElementAt(dateIndex).StayEndDate : DateTime.MinValue.AddYears(1);
 
             DigitalPassportUrl = travelBookModel.DigitalPassportUrl;
 
@@ -557,7 +559,7 @@ namespace ElsaNor.ViewModels
                 {
                     Name = travelBookModel.Destination.Name,
                     Description = travelBookModel.Destination.Description,
-                    Picture = travelBookModel.Destination.Image?.First() ?? string.Empty,
+                    Picture = travelBookModel.Destination.Image?.FirstOrDefault() ?? string.Empty,
                     Type = TravelBookDetailsType.Destination
                 });
             }
@@ -567,7 +569,7 @@ namespace ElsaNor.ViewModels
                 {
                     Name = travelBookModel.Ambassador.Name,
                     Description = travelBookModel.Ambassador.Description,
-                    Picture = travelBookModel.Ambassador.Image?.First() ?? string.Empty,
+                    Picture = travelBookModel.Ambassador.Image?.FirstOrDefault() ?? string.Empty,
                     Type = TravelBookDetailsType.Ambassador
                 });
             }
@@ -575,7 +577,7 @@ namespace ElsaNor.ViewModels
             {
                 travelBookDetails.AddRange(travelBookModel.Playlists.Select(P => new TravelBookDetailsViewModel(NavigationService, _configurationService, _userService, _searchService)
                 {
-                    Picture = P.Image?.First() ?? string.Empty,
+                    Picture = P.Image?.FirstOrDefault() ?? string.Empty,
                     PictureTitle = P.Name,
                     SubTitle = string.Format(AppResources.TravelBookPlaylistSubtitle, P.Items?.Count),
                     Type = TravelBookDetailsType.Playlist,
@@ -593,7 +595,7 @@ namespace ElsaNor.ViewModels
                 {
                     Name = AppResources.TravelBookBookSuggestion,
                     Description = B.Description,
-                    Picture = B.Image?.First() ?? string.Empty,
+                    Picture = B.Image?.FirstOrDefault() ?? string.Empty,
                     Type = TravelBookDetailsType.Book,
                     Title = B.Name,
                     SubTitle = B.SubTitle,
@@ -607,7 +609,7 @@ namespace ElsaNor.ViewModels
                 {
                     Name = AppResources.TravelBookMovieSuggestion,
                     Description = M.Description,
-                    Picture = M.Image?.First() ?? string.Empty,
+                    Picture = M.Image?.FirstOrDefault() ?? string.Empty,
                     Type = TravelBookDetailsType.Movie,
                     Title = M.Name,
                     SubTitle = M.SubTitle,
@@ -633,7 +635,7 @@ namespace ElsaNor.ViewModels
                 {
                     Name = A.Name,
                     Description = A.Description,
-                    Picture = A.Image?.First() ?? string.Empty,
+                    Picture = A.Image?.FirstOrDefault() ?? string.Empty,
                     Type = TravelBookDetailsType.Activity,
                     Position = new Position(A.Latitude, A.Longitude),
                     EtabPosition = new Position(travelBookModel.Etablissement.Latitude,
@@ -792,10 +794,10 @@ namespace ElsaNor.ViewModels
             }
             else
             {
-                // Requires SelectedIndex to point into TravelBooks. When this page was opened for
+                // Uses the booking id of the stay on show. When this page was opened for
                 // the same stay, going back returns to that stay's page instead of stacking
                 // another one. A StayId of 0 does nothing.
-                var stayId = TravelBooks.ElementAt(SelectedIndex).StayId;
+                var stayId = StayId;
                 if (_navigationData != null && _navigationData.StayId == stayId)
                 {
                     return NavigationService.NavigateBackAsync();
@@ -816,7 +818,7 @@ namespace ElsaNor.ViewModels
             {
                 // The first playlist item's text is hidden when the playlist is built and revealed
                 // here just before the page opens.
-                if(param.Others.Count > 0)
+                if(param.Others?.Count > 0)
                 {
                     param.Others[0].TextIsVisible = true;
                 }
