@@ -26,6 +26,17 @@ namespace ElsaNor.Views.Account
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (BindingContext is StayDetailsViewModel viewModel)
+            {
+                viewModel.PropertyChanged -= ViewModel_PropertyChanged;
+                viewModel.PropertyChanged += ViewModel_PropertyChanged;
+            }
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
