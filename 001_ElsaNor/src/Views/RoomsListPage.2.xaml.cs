@@ -144,7 +144,7 @@ namespace ElsaNor.Views
                 HorizontalTextAlignment = TextAlignment.Center,
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
-            noRoomAvailableLabel.SetBinding(VisualElement.IsVisibleProperty, "HasAvailableRoom");
+            noRoomAvailableLabel.SetBinding(VisualElement.IsVisibleProperty, "HasAvailableRoom", converter: new BoolToObjectConverter<bool> { TrueObject = false, FalseObject = true });
             noRoomAvailableLabel.SetBinding(Label.TextProperty, "NoRoomAvailableText");
             contentLayout.Children.Add(noRoomAvailableLabel);
 
