@@ -27,12 +27,14 @@ namespace ElsaNor.Views
             var inspirationsTab = new Label();
             var inspirationsTap = new TapGestureRecognizer();
             inspirationsTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SearchInspireMeViewModel.SearchTypeTappedCommand));
+            inspirationsTap.CommandParameter = "Experiences";
             inspirationsTab.GestureRecognizers.Add(inspirationsTap);
             inspirationsTab.SetBinding(Label.TextProperty, nameof(SearchInspireMeViewModel.InspirationsTabText));
 
             var thematicsTab = new Label();
             var thematicsTap = new TapGestureRecognizer();
             thematicsTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SearchInspireMeViewModel.SearchTypeTappedCommand));
+            thematicsTap.CommandParameter = nameof(SearchInspireMeViewModel.Thematics);
             thematicsTab.GestureRecognizers.Add(thematicsTap);
             thematicsTab.SetBinding(Label.TextProperty, nameof(SearchInspireMeViewModel.ThematicsTabText));
 
