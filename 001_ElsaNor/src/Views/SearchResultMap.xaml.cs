@@ -70,7 +70,7 @@ namespace ElsaNor.Views
         {
             if (sender is CollectionView collecton)
             {
-                if (collecton.ItemsSource is ObservableRangeCollection<HotelItemViewModel> items)
+                if (collecton.ItemsSource is ObservableRangeCollection<HotelItemViewModel> items && e.FirstVisibleItemIndex >= 0 && e.FirstVisibleItemIndex < items.Count)
                 {
                     if (items[e.FirstVisibleItemIndex] != collecton.SelectedItem)
                     {
