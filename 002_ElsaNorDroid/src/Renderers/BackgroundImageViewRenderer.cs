@@ -42,12 +42,13 @@ namespace ElsaNor.Droid.Renderers
                             break;
                         case MotionEventActions.Move:
                         {
-                            // Both checks test the Vertical flag. IsSwipeHorizontal is true when
+                            // The first check releases a horizontal-only element, the second a
+                            // vertical-only element. IsSwipeHorizontal is true when
                             // vertical movement is larger; IsSwipeVertical negates both sides, so
                             // it is true when horizontal movement is larger.
-                            if ((imageView.CatchSwipeOrientation.HasFlag(ScrollOrientation.Vertical) &&
+                            if ((imageView.CatchSwipeOrientation == ScrollOrientation.Horizontal &&
                                  IsSwipeHorizontal(e)) ||
-                                (imageView.CatchSwipeOrientation.HasFlag(ScrollOrientation.Vertical) &&
+                                (imageView.CatchSwipeOrientation == ScrollOrientation.Vertical &&
                                  IsSwipeVertical(e)))
                             {
                                 Parent.RequestDisallowInterceptTouchEvent(false);
