@@ -133,16 +133,24 @@ namespace ElsaNor.Droid.Renderers
         private void UpdateCluster()
         {
             var nativeMap = this.Element as CustomMap;
-            // Nothing to cluster or center on an empty pin list; this also keeps CenterMap from
+            if (m_ClusterManager != null)
+            {
+                m_ClusterManager.ClearItems();
+                if (nativeMap.Pins != null)
+                {
+                    foreach (var customPin in nativeMap.Pins.OfType<CustomPin>())
+                    {
+                        m_ClusterManager.AddItem(new ClusterItem(customPin));
+                    }
+                }
+                m_ClusterManager.Cluster();
+            }
+
+            // Nothing to center on an empty pin list; this also keeps CenterMap from
             // averaging over zero pins.
             if (nativeMap.Pins == null || nativeMap.Pins.Count == 0)
             {
                 return;
-            }
-
-            if (m_ClusterManager != null)
-            {
-                m_ClusterManager.Cluster();
             }
 
             this.CenterMap();
@@ -396,7 +404,11 @@ namespace ElsaNor.Droid.Renderers
 
             try
             {
-                bitmap = BitmapFactory.DecodeStream(WebRequest.Create(url).GetResponse().GetResponseStream());
+                using (var response = WebRequest.Create(url).GetResponse())
+                using (var stream = response.GetResponseStream())
+                {
+                    bitmap = BitmapFactory.DecodeStream(stream);
+                }
             }
             catch
             {

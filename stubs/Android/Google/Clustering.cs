@@ -44,6 +44,11 @@ namespace Com.Google.Maps.Android.Clustering
             _items.Add(item);
         }
 
+        public void ClearItems()
+        {
+            _items.Clear();
+        }
+
         /// <summary>Groups the items again and has the renderer redraw them.</summary>
         public void Cluster()
         {
