@@ -35,11 +35,18 @@ namespace ElsaNor.Droid.Renderers
                 {
                     var webView = new WebView(Context);
 
-                    // The initial user agent replaces the default only when it is non-empty;
-                    // Append mode is handled only in property changes.
+                    // The initial user agent is applied only when it is non-empty; it extends the
+                    // default in Append mode and replaces it otherwise.
                     if (!string.IsNullOrEmpty(customWebView.UserAgent?.UserAgent))
                     {
-                        webView.Settings.UserAgentString = customWebView.UserAgent.UserAgent;
+                        if (customWebView.UserAgent.ReplacementMode == Enum.UserAgentReplacementMode.Append)
+                        {
+                            webView.Settings.UserAgentString += customWebView.UserAgent.UserAgent;
+                        }
+                        else
+                        {
+                            webView.Settings.UserAgentString = customWebView.UserAgent.UserAgent;
+                        }
                     }
 
                     webView.Settings.SetAppCacheEnabled(true);
