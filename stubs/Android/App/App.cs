@@ -46,6 +46,8 @@ namespace Android.App
 
         public override Resources Resources => _resources ??= new Resources();
 
+        public override ApplicationInfo ApplicationInfo { get; } = new ApplicationInfo();
+
         public override Java.Lang.Object GetSystemService(string name)
         {
             lock (_services)
@@ -210,6 +212,8 @@ namespace Android.App
     public class Notification : Java.Lang.Object
     {
         public string ChannelId { get; internal set; }
+
+        public int SmallIcon { get; internal set; }
 
         public string ContentTitle { get; internal set; }
 

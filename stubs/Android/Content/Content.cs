@@ -22,6 +22,8 @@ namespace Android.Content
 
         public virtual Resources Resources => Android.App.Application.Context.Resources;
 
+        public virtual ApplicationInfo ApplicationInfo => Android.App.Application.Context.ApplicationInfo;
+
         public virtual Java.Lang.Object GetSystemService(string name)
         {
             return Android.App.Application.Context.GetSystemService(name);
@@ -145,6 +147,12 @@ namespace Android.Content.PM
         Unspecified = -1,
         Landscape = 0,
         Portrait = 1,
+    }
+
+    /// <summary>The manifest's application element; Icon stays 0, as this phone resolves no resource ids.</summary>
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public int Icon { get; internal set; }
     }
 
     public class PackageInfo : Java.Lang.Object

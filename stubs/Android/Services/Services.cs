@@ -187,6 +187,12 @@ namespace AndroidX.Core.App
                 _notification = new Notification { ChannelId = channelId };
             }
 
+            public Builder SetSmallIcon(int icon)
+            {
+                _notification.SmallIcon = icon;
+                return this;
+            }
+
             public Builder SetContentTitle(string title)
             {
                 _notification.ContentTitle = title;
@@ -216,6 +222,7 @@ namespace AndroidX.Core.App
                 return new Notification
                 {
                     ChannelId = _notification.ChannelId,
+                    SmallIcon = _notification.SmallIcon,
                     ContentTitle = _notification.ContentTitle,
                     ContentText = _notification.ContentText,
                     AutoCancel = _notification.AutoCancel,

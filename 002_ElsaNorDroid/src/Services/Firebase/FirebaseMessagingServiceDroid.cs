@@ -32,6 +32,7 @@ namespace ElsaNor.Droid.Services.Firebase
             // previous notification.
             var pendingIntent = PendingIntent.GetActivity(this, FirebaseService.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
             var notificationBuilder = new NotificationCompat.Builder(this, FirebaseService.CHANNEL_ID)
+                                                           .SetSmallIcon(ApplicationInfo.Icon)
                                                            .SetContentTitle("FCM Message")
                                                            .SetContentText(messageBody)
                                                            .SetAutoCancel(true)
