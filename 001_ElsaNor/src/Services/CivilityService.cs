@@ -44,7 +44,7 @@ namespace ElsaNor.Services
         {
             // The request uses the current API language value.
             var apiCivilities = new ApiTask<ApiListItems<Civility>>(_civilityApi.GetCivilities(CurrentApiLocal), _apiCivilitiesConverter);
-            // Uses the LocalMachine cache entry "Civilities" when one exists, otherwise runs the
+            // Uses the LocalMachine cache entry of the current language when one exists, otherwise runs the
             // remote call and caches the result for 24 hours.
             var civilities = await apiManager.GetFromCacheOrRunRemoteTask(apiCivilities, GetCivilitiesCacheInfo).ConfigureAwait(false);
             // Never returns null. It returns an empty list when nothing comes back or Items is
@@ -58,7 +58,7 @@ namespace ElsaNor.Services
         /// <returns>List of civilities</returns>
         public List<Civility> GetCivilities()
         {
-            // Reads only in-memory storage under the same key and never calls the server. It
+            // Reads only in-memory storage under "Civilities" and never calls the server. It
             // yields null when the lookup returns null, unlike GetCivilitiesAsync.
             var apiCivilities = apiManager.GetFromCache<ApiListItems<Civility>>(StorageType.InMemory, "Civilities");
             return apiCivilities?.Items;
@@ -79,6 +79,6 @@ namespace ElsaNor.Services
         /// <summary>
         /// The expiry is computed each time this is called, so it falls 24 hours after the call.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCivilitiesCacheInfo() => (StorageType.LocalMachine, "Civilities", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCivilitiesCacheInfo() => (StorageType.LocalMachine, $"Civilities_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
     }
 }

@@ -28,7 +28,7 @@ namespace ElsaNor.Services
         public async ValueTask<List<Country>> GetCountriesAsync()
         {
             // Requested in the current API locale and kept in LocalMachine storage under
-            // "Countries".
+            // "Countries_" and that locale.
             var apiTask = new ApiTask<ApiListItems<Country>>(_countryApi.GetCountries(CurrentApiLocal), _apiCountriesConverter);
             var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCountriesCacheInfo).ConfigureAwait(false);
             // A failed or empty call yields an empty list, never null.
@@ -54,7 +54,7 @@ namespace ElsaNor.Services
         private (StorageType storage, string key, DateTimeOffset date) GetCountriesCacheInfo()
         {
             // Expiry is computed on each call as 24 hours after now.
-            return (StorageType.LocalMachine, "Countries", DateTimeOffset.UtcNow.AddHours(24));
+            return (StorageType.LocalMachine, $"Countries_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
         }
     }
 }

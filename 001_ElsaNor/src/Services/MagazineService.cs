@@ -43,7 +43,7 @@ namespace ElsaNor.Services
 		{
 			var culture = CurrentApiLocal.Equals(FrenchCulture, System.StringComparison.OrdinalIgnoreCase) ? FrenchCulture : EnglishCulture;
 			var task = new ApiTask<ApiListItems<Rubric>>(_apiMagazineClient.GetMagazinRubrics(culture), _apiMagazineRubricConverter);
-			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, "MagazineRubric", System.DateTimeOffset.UtcNow.AddHours(24))).ConfigureAwait(false);
+			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineRubric_{culture}", System.DateTimeOffset.UtcNow.AddHours(24))).ConfigureAwait(false);
 		}
 	}
 }
