@@ -44,6 +44,17 @@ namespace ElsaNor.Views
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (BindingContext is EstablishmentPageViewModel model)
+            {
+                model.PropertyChanged -= ViewModel_PropertyChanged;
+                model.PropertyChanged += ViewModel_PropertyChanged;
+            }
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
