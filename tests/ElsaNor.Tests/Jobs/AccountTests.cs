@@ -57,6 +57,7 @@ namespace ElsaNor.Tests.Jobs
 
             Assert.Contains("[Picker] Country: France", screens[7]);
             Assert.Contains("== ProfilePage", screens[9]);
+            Assert.Contains("Jane Tester", screens[9]);
             Assert.Contains("My travel book", screens[9]);
         }
 
@@ -179,6 +180,16 @@ namespace ElsaNor.Tests.Jobs
             Assert.Contains("Lea", screens[22]);
             Assert.DoesNotContain("Mr Paul Tester", screens[23]);
             Assert.Contains("Lea", screens[23]);
+        }
+
+        [Fact]
+        public void ChildIsSavedWhenItsNameIsTypedAfterAgreeing()
+        {
+            var screens = Phone.Use(NewMember("tap My information", "tap PERSONAL DETAILS", "tap MY FAMILY",
+                "tap ADD", "tap CHILDREN", "tap I agree", "type First name Lea", "tap Save"));
+
+            Assert.Contains("== AboutMeAndMyFamilyPage", screens[17]);
+            Assert.Contains("My child", screens[17]);
         }
 
         [Fact]

@@ -5,6 +5,15 @@ namespace ElsaNor.Tests.Jobs
     public class OffersMagazineGiftsTests
     {
         [Fact]
+        public void OffersShownAgainAfterATabSwitchScrollWithoutRepeats()
+        {
+            var screens = Phone.Use("tap Offers", "scroll", "tap OFFERS", "tap ESTABLISHMENTS", "scroll");
+
+            Assert.Contains("Clos de Roussillon", screens[5]);
+            Assert.DoesNotContain("Clos de Roussillon #2", screens[5]);
+        }
+
+        [Fact]
         public void SpecialOffersAreBrowsedByEstablishmentAndByOfferType()
         {
             var screens = Phone.Use("tap Offers", "scroll", "tap OFFER TYPES", "tap Long stays", "tap SEE ALL", "tap DESTINATION", "tap Europe",

@@ -74,6 +74,16 @@ namespace ElsaNor.Tests.Jobs
         }
 
         [Fact]
+        public void TravelBookOpenedFromAStayShowsItAsTheNextStay()
+        {
+            var screens = Use("tap My bookings and orders", "tap SEE DETAILS", "tap Travel book", "tap SEE DETAILS");
+
+            Assert.Contains("My next stay", screens[3]);
+            Assert.DoesNotContain("MY DIGITAL PASSPORT", screens[3]);
+            Assert.Contains("== Stay details", screens[4]);
+        }
+
+        [Fact]
         public void FavoritesRemoveFromListAndAddFromEstablishment()
         {
             var screens = Use("tap MY FAVORITES", "tap image button", "back", "tap Search", "tap Destination, hotel",
