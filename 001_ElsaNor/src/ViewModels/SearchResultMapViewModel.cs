@@ -314,7 +314,7 @@ namespace ElsaNor.ViewModels
                     var result3 = await _searchService.SearchInspireAsync(
                         _configurationService.CurrentLanguageDefinition.ToApiValue,
                         searchParams.SearchType,
-                        searchParams.ThematicsIds.ToArray(),
+                        searchParams.ThematicsIds.Where(id => searchParams.SearchType != SearchTab.Hotel || id != SearchResultViewModel.RESTAURANT_THEMATIQUE_ID).ToArray(),
                         searchParams.InspirationsIds.ToArray(),
                         SelectedFilters,
                         FromDate,
@@ -515,7 +515,7 @@ namespace ElsaNor.ViewModels
                 1,
                 short.MaxValue).ConfigureAwait(true);
 
-            Items = new ObservableRangeCollection<HotelItemViewModel>(result?.Items?.Select(it => Map(it, currentType, _userService.FavoriteIdDictionary)));
+            Items = new ObservableRangeCollection<HotelItemViewModel>(result?.Items?.Select(it => Map(it, currentType, _userService.FavoriteIdDictionary)) ?? Enumerable.Empty<HotelItemViewModel>());
             IsBusy = false;
         }
         public override void ChangeMultilingualProperties()
