@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ElsaNor.Tests.Jobs
 {
-    /// <summary>Jobs 32-48: the profile, signing in and out, the account and its details.</summary>
+    /// <summary>The profile, signing in and out, the account and its details.</summary>
     public class AccountTests
     {
         private static string[] Then(string[] first, params string[] second) => first.Concat(second).ToArray();

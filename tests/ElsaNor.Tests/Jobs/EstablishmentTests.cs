@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ElsaNor.Tests.Jobs
 {
-    /// <summary>Jobs 17-24: an establishment page, its extras, reviews, experience, rooms, bookings, roads and offers.</summary>
+    /// <summary>An establishment page, its extras, reviews, experience, rooms, bookings, roads and offers.</summary>
     public class EstablishmentTests
     {
         private static readonly string[] OpenMas = { "tap Destinations", "type Destination Oliv", "tap Mas des Oliviers" };

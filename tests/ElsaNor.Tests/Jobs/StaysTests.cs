@@ -5,12 +5,12 @@ using Xunit;
 namespace ElsaNor.Tests.Jobs
 {
     /// <summary>
-    /// Jobs 49-58: the signed-in member's stays, orders, travel book, favorites and digital passport,
+    /// The signed-in member's stays, orders, travel book, favorites and digital passport,
     /// with the seeded PR account. What a test changes, it puts back in the same run.
     /// </summary>
     public class StaysTests
     {
-        /// <summary>Job 55 adds a stay of two nights, until yesterday, to the passport; job 56 deletes it again.</summary>
+        /// <summary>Adds a stay of two nights, until yesterday, to the passport, then deletes it again.</summary>
         private static readonly Lazy<string[]> AddThenDelete = new Lazy<string[]>(() => Use(
             "tap My digital passport", "tap Add", "type Hotel Bastide", "tap Bastide du Lac",
             $"pick StayStartDate {DateTime.Today.AddDays(-3):yyyy-MM-dd}", $"pick StayEndDate {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "tap ADD", "tap Delete"));
