@@ -6,7 +6,7 @@ namespace ElsaNor.Views
 {
 	public partial class BeSpokePage : BaseContentPage
 	{
-		private sealed partial class ag
+		private sealed partial class TileTemplate
 		{
 			internal object[] parentValues;
 

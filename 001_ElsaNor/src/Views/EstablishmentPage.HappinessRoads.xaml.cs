@@ -5,7 +5,7 @@ namespace ElsaNor.Views {
     
     public partial class EstablishmentPage : BaseContentPage {
 
-        private sealed partial class az
+        private sealed partial class HappinessRoadTemplate
         {
             internal object[] parentValues;
 

@@ -26,7 +26,7 @@ namespace ElsaNor.Views
             carouselStaff.ItemTemplate = CreateStaffTemplate();
             BindableLayout.SetItemTemplate(specialOffers, new DataTemplate(LoadOfferDataTemplate));
             BindableLayout.SetItemTemplate(Experiences, new DataTemplate(new ExperienceItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
-            BindableLayout.SetItemTemplate(happinessRoads, new DataTemplate(new az { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(happinessRoads, new DataTemplate(new HappinessRoadTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             BindableLayout.SetItemTemplate(mainServices, CreateServiceItemTemplate());
             BindableLayout.SetItemTemplate(closingInfo, CreateClosingInfoTemplate());
             InitParticularOfferView();

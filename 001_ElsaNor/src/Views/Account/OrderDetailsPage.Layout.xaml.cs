@@ -181,7 +181,7 @@ namespace ElsaNor.Views.Account
                 Value = false,
                 Setters = { new Setter { Property = GridList.ColumnCountProperty, Value = 1 } }
             });
-            var itemTemplateLoader = new dq { root = this };
+            var itemTemplateLoader = new OrderItemTemplate { root = this };
             var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
             itemTemplateLoader.parentValues = new object[] { itemTemplate, orderItems, content, scrollView, root, this };
             orderItems.SetValue(GridList.ItemTemplateProperty, itemTemplate);

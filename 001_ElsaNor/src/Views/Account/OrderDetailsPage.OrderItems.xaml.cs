@@ -9,7 +9,7 @@ namespace ElsaNor.Views.Account
     public partial class OrderDetailsPage : BaseContentPage
     {
         // Item template of the order list
-        private sealed partial class dq
+        private sealed partial class OrderItemTemplate
         {
             internal object[] parentValues;
             internal OrderDetailsPage root;

@@ -6,7 +6,7 @@ namespace ElsaNor.Views.Account
     [Xamarin.Forms.Xaml.XamlFilePath("Views/Account/TravelBookPage.xaml")]
     public partial class TravelBookPage : BaseContentPage
     {
-        private sealed partial class dx
+        private sealed partial class CardTemplate
         {
             internal object[] parentValues;
 

@@ -10,7 +10,7 @@ namespace ElsaNor.Views.Account
 {
     public partial class TravelBookPage : BaseContentPage
     {
-        private sealed partial class ed
+        private sealed partial class FilterTabTemplate
         {
             internal object[] parentValues;
 

@@ -26,7 +26,7 @@ namespace ElsaNor.Views.Account
         private void InitializeComponent()
         {
             ControlTemplate = (ControlTemplate)FindResource("MainTemplate");
-            // dx finds the page under this name for its command binding.
+            // CardTemplate finds the page under this name for its command binding.
             NameScope.SetNameScope(this, new NameScope());
             ((INameScope)NameScope.GetNameScope(this)).RegisterName("travelBookPage", this);
 
@@ -46,8 +46,8 @@ namespace ElsaNor.Views.Account
             FiltersScroll = new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = filters };
             stickyElement = new StackLayout { BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Start, Children = { FiltersScroll } };
 
-            // One card template (dx) serves the destinations and the first two carousels.
-            var cardTemplate = new DataTemplate(new dx { parentValues = new object[] { this } }.LoadDataTemplate);
+            // One card template (CardTemplate) serves the destinations and the first two carousels.
+            var cardTemplate = new DataTemplate(new CardTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             var destinations = new FlexLayout { Wrap = FlexWrap.Wrap, JustifyContent = FlexJustify.SpaceBetween };
             BindableLayout.SetItemTemplate(destinations, cardTemplate);
             destinations.SetBinding(BindableLayout.ItemsSourceProperty, nameof(TravelBookViewModel.SelectedDestinationAndAmbassador));
@@ -108,11 +108,11 @@ namespace ElsaNor.Views.Account
         }
 
         /// <summary>
-        /// A filter tab (the ed template); a tap makes it the current filter.
+        /// A filter tab (FilterTabTemplate); a tap makes it the current filter.
         /// </summary>
         private object CreateFilterView()
         {
-            var view = (View)new ed { parentValues = new object[] { this } }.LoadDataTemplate();
+            var view = (View)new FilterTabTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
             var tap = new TapGestureRecognizer();
             tap.Tapped += (sender, e) =>
             {

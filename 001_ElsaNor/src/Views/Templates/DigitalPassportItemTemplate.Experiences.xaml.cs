@@ -10,7 +10,7 @@ namespace ElsaNor.Views.Templates
 {
 	public partial class DigitalPassportItemTemplate : StackLayout
 	{
-		private sealed partial class ck
+		private sealed partial class ExperienceRowTemplate
 		{
 			internal object[] parentValues;
 			internal DigitalPassportItemTemplate root;

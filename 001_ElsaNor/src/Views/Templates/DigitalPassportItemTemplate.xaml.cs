@@ -202,7 +202,7 @@ namespace ElsaNor.Views.Templates
                 Spacing = 10
             };
             experienceItems.SetBinding(BindableLayout.ItemsSourceProperty, "VisibleExperiences");
-            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(new ck { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(new ExperienceRowTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
             experiences.Children.Add(experienceItems);
 
             var seeMoreLabel = new Label
