@@ -2135,7 +2135,7 @@ namespace ElsaNor.ViewModels
 			}
 			// Set after the service mapping, and this also refreshes Email.
 			ShortName = etablissementModel.ShortName;
-			List<string> tmpPaymentImages = new List<string>();
+			List<string> paymentImages = new List<string>();
 			// Services is never null here, because the assignment above falls back to an empty
 			// list.
 			foreach (EstablishmentServiceViewModel service in Services)
@@ -2152,26 +2152,26 @@ namespace ElsaNor.ViewModels
 							switch (servicesItem.Id.Replace("rcCarte", string.Empty).ToLower())
 							{
 								case "amex":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.american.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.american.png");
 									break;
 								case "diners":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.dinners.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.dinners.png");
 									break;
 								case "jcb":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.jcb.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.jcb.png");
 									break;
 								case "mastercard":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.mastercard.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.mastercard.png");
 									break;
 								case "visa":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.visa.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.visa.png");
 									break;
 							}
 						}
 					}
 				}
 			}
-			PaymentImages = tmpPaymentImages;
+			PaymentImages = paymentImages;
 		}
 
 		/// <summary>

@@ -679,10 +679,10 @@ namespace ElsaNor.ViewModels
             FormatedTotalTaxAmount = this._currencyConverter.GetConvertedDisplayPrice(
                                                 r.Rates?.Min(p =>
                                                 {
-                                                    if (p.TotalAmount?.AmountAfterTax is double amount1 &&
-                                                        p.TotalAmount?.AmountBeforeTax is double amount2)
+                                                    if (p.TotalAmount?.AmountAfterTax is double afterTax &&
+                                                        p.TotalAmount?.AmountBeforeTax is double beforeTax)
                                                     {
-                                                        return amount1 - amount2;
+                                                        return afterTax - beforeTax;
                                                     }
 
                                                     return (double?)null;

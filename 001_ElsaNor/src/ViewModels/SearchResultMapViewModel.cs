@@ -289,7 +289,7 @@ namespace ElsaNor.ViewModels
                     break;
 
                 case AroundMeSearchParams searchParams:
-                    var result2 = await _searchService.SearchProxyAsync(
+                    var aroundMeResult = await _searchService.SearchProxyAsync(
                         _configurationService.CurrentLanguageDefinition.ToApiValue,
                         searchParams.SearchType,
                         searchParams.Position.Latitude,
@@ -302,16 +302,16 @@ namespace ElsaNor.ViewModels
                         NbSelectedRooms,
                         _searchMapContext).ConfigureAwait(true);
 
-                    if (result2 != null)
+                    if (aroundMeResult != null)
                     {
-                        items.AddRange(result2.Items);
+                        items.AddRange(aroundMeResult.Items);
                     }
 
                     currentType = searchParams.SearchType;
                     break;
 
                 case InspireMeSearchParams searchParams:
-                    var result3 = await _searchService.SearchInspireAsync(
+                    var inspireMeResult = await _searchService.SearchInspireAsync(
                         _configurationService.CurrentLanguageDefinition.ToApiValue,
                         searchParams.SearchType,
                         searchParams.ThematicsIds.Where(id => searchParams.SearchType != SearchTab.Hotel || id != SearchResultViewModel.RESTAURANT_THEMATIQUE_ID).ToArray(),
@@ -327,9 +327,9 @@ namespace ElsaNor.ViewModels
                         _searchMapContext,
                         "false").ConfigureAwait(true);
 
-                    if (result3 != null)
+                    if (inspireMeResult != null)
                     {
-                        items.AddRange(result3.Items);
+                        items.AddRange(inspireMeResult.Items);
                     }
 
                     currentType = searchParams.SearchType;
@@ -493,19 +493,19 @@ namespace ElsaNor.ViewModels
             double latitude = visibleRegion.LatitudeDegrees / 2;
             double longitude = visibleRegion.LongitudeDegrees / 2;
 
-            var location1 = new Position(visibleRegion.Center.Latitude - latitude, visibleRegion.Center.Longitude - longitude);
+            var southWest = new Position(visibleRegion.Center.Latitude - latitude, visibleRegion.Center.Longitude - longitude);
 
-            var location2 = new Position(visibleRegion.Center.Latitude + latitude, visibleRegion.Center.Longitude + longitude);
+            var northEast = new Position(visibleRegion.Center.Latitude + latitude, visibleRegion.Center.Longitude + longitude);
 
-            // The north-east corner (location2) is passed before the south-west corner
-            // (location1). The search type is the one from the last full search.
+            // The north-east corner (northEast) is passed before the south-west corner
+            // (southWest). The search type is the one from the last full search.
             var result = await _searchService.SearchBoundAsync(
                 _configurationService.CurrentLanguageDefinition.ToApiValue,
                 currentType,
-                location2.Latitude,
-                location2.Longitude,
-                location1.Latitude,
-                location1.Longitude,
+                northEast.Latitude,
+                northEast.Longitude,
+                southWest.Latitude,
+                southWest.Longitude,
                 SelectedFilters,
                 FromDate,
                 UntilDate,

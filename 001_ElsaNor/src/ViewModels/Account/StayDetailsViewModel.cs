@@ -391,18 +391,18 @@ namespace ElsaNor.ViewModels.Account
                             DirectionInfo.GpsDescription = HttpUtility.HtmlDecode(e.GpsDescription);
                             DirectionInfo.HasHelico = e.HasHelico;
 
-                            List<string> tempImages = new List<string>();
+                            List<string> images = new List<string>();
                             // Gallery URLs are forced to https. The cover image is used only when
                             // the gallery yields none, including when Images is an empty array.
                             if (e.Images != null)
-                                tempImages.AddRange(e.Images?.Select(img => img.ToHttpsUrl()));
-                            if (!tempImages.Any() && e.ImageCover != null)
-                                tempImages.Add(e.ImageCover?.FirstOrDefault().ToHttpsUrl());
+                                images.AddRange(e.Images?.Select(img => img.ToHttpsUrl()));
+                            if (!images.Any() && e.ImageCover != null)
+                                images.Add(e.ImageCover?.FirstOrDefault().ToHttpsUrl());
 
                             // Distinct runs after the https conversion, so an http and an https
                             // copy of the same picture collapse into one entry. Images is set
                             // before CurrentImage and the index so the counter ends at "1/n".
-                            Images = tempImages.Distinct().ToList();
+                            Images = images.Distinct().ToList();
                             CurrentImage = Images.FirstOrDefault();
                             CurrentImageIndex = 0;
 
@@ -441,17 +441,17 @@ namespace ElsaNor.ViewModels.Account
                             // "ico-payment". An item id such as "rcCarteVisa" has the prefix
                             // removed and is lower-cased to "visa". Unknown card names add
                             // nothing, and repeated ids add the logo again.
-                            foreach (var s1 in EstablishmentServices)
+                            foreach (var service in EstablishmentServices)
                             {
-                                if (s1.Icon == "ico-payment")
+                                if (service.Icon == "ico-payment")
                                 {
-                                    foreach (var s2 in s1.ServicesItems)
+                                    foreach (var serviceItem in service.ServicesItems)
                                     {
-                                        if (s2.Id != null)
+                                        if (serviceItem.Id != null)
                                         {
-                                            if (s2.Id.Contains("rcCarte"))
+                                            if (serviceItem.Id.Contains("rcCarte"))
                                             {
-                                                switch (s2.Id.Replace("rcCarte", string.Empty).ToLower())
+                                                switch (serviceItem.Id.Replace("rcCarte", string.Empty).ToLower())
                                                 {
                                                     case "amex":
                                                         paymentImages.Add("resource://ElsaNor.Resources.payment.american.png");
@@ -643,7 +643,7 @@ namespace ElsaNor.ViewModels.Account
 
             var hotelPosition = new Xamarin.Forms.Maps.Position(Position.Latitude, Position.Longitude);
 
-            var pin1 = new CustomPin()
+            var hotelPin = new CustomPin()
             {
                 PinType = CustomPinType.Hotel,
                 Position = hotelPosition,
@@ -655,7 +655,7 @@ namespace ElsaNor.ViewModels.Account
 
             // The hotel pin alone opens external directions. Points of interest get a callout
             // instead.
-            pin1.Clicked += (CustomPin clickedPin) =>
+            hotelPin.Clicked += (CustomPin clickedPin) =>
             {
                 string Latitude = clickedPin.Position.Latitude.ToString(CultureInfo.InvariantCulture);
                 string Longitude = clickedPin.Position.Longitude.ToString(CultureInfo.InvariantCulture);
@@ -664,7 +664,7 @@ namespace ElsaNor.ViewModels.Account
                 string Address = (clickedPin.Label + "," + clickedPin.Address).Replace("&", string.Empty).Replace(" ", "+");
                 Device.OpenUri(new Uri("http://maps.apple.com/?daddr=" + Address + "&sll=" + Latitude + "," + Longitude));
             };
-            viewModel.Pins.Add(pin1);
+            viewModel.Pins.Add(hotelPin);
 
             // The points-of-interest search box is the span of a 10-mile radius around the hotel.
             Xamarin.Forms.Maps.MapSpan region = Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(hotelPosition, Xamarin.Forms.Maps.Distance.FromMiles(10));

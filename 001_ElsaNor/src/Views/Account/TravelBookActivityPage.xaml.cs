@@ -23,7 +23,7 @@ namespace ElsaNor.Views.Account {
                     Label = vm.Name
                 };
                 
-                var pin2 = new CustomPin {
+                var activityPin = new CustomPin {
                     PinType = CustomPinType.Cultural,
                     Position = vm.Position,
                     Label = string.Empty
@@ -32,7 +32,7 @@ namespace ElsaNor.Views.Account {
                 // Clear first: this runs on every binding-context change, so pins from a previous
                 // view model would otherwise pile up.
                 this.MyMap.Pins.Clear();
-                this.MyMap.Pins.Add(pin2);
+                this.MyMap.Pins.Add(activityPin);
                 this.MyMap.Pins.Add(pin);
                 this.MyMap.PinsChanged();
             }

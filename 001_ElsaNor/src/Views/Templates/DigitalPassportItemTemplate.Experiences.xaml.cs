@@ -21,10 +21,10 @@ namespace ElsaNor.Views.Templates
 				// night count stack in column 0, the delete icon sits in column 1, and the
 				// separator spans the bottom row.
 				Grid result = new Grid();
-				NameScope namescope1 = new NameScope();
+				NameScope nameScope = new NameScope();
 				// Each row gets its own name scope, so names registered inside it cannot clash
 				// with those of sibling rows.
-				NameScope.SetNameScope(result, namescope1);
+				NameScope.SetNameScope(result, nameScope);
 				result.RowSpacing = 5.0;
 				result.RowDefinitions.Add(new RowDefinition { Height = new GridLength(15) });
 				result.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -32,48 +32,48 @@ namespace ElsaNor.Views.Templates
 				result.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 				result.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
-				Label label1 = new Label();
-				label1.FontSize = (double)FindResource("FontSizeSmall");
-				label1.SetBinding(Label.TextProperty, new Binding("ExperienceDateText"));
-				result.Children.Add(label1);
+				Label dateLabel = new Label();
+				dateLabel.FontSize = (double)FindResource("FontSizeSmall");
+				dateLabel.SetBinding(Label.TextProperty, new Binding("ExperienceDateText"));
+				result.Children.Add(dateLabel);
 
-				Label label2 = new Label();
-				Grid.SetRow(label2, 1);
-				label2.FontSize = (double)FindResource("FontSizeSmall");
-				label2.SetBinding(Label.TextProperty, new Binding("ExperienceNbNightsText"));
+				Label nightsLabel = new Label();
+				Grid.SetRow(nightsLabel, 1);
+				nightsLabel.FontSize = (double)FindResource("FontSizeSmall");
+				nightsLabel.SetBinding(Label.TextProperty, new Binding("ExperienceNbNightsText"));
 				// The night-count row collapses when the text is null or empty, and the Auto row
 				// height shrinks to nothing.
-				label2.SetBinding(VisualElement.IsVisibleProperty, new Binding("ExperienceNbNightsText",
+				nightsLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("ExperienceNbNightsText",
 					converter: (IValueConverter)FindResource("StringNotNullOrEmptyBoolConverter")));
-				result.Children.Add(label2);
+				result.Children.Add(nightsLabel);
 
-				FFImageLoading.Svg.Forms.SvgCachedImage svgCachedImage1 = new FFImageLoading.Svg.Forms.SvgCachedImage();
-				Grid.SetColumn(svgCachedImage1, 1);
+				FFImageLoading.Svg.Forms.SvgCachedImage deleteIcon = new FFImageLoading.Svg.Forms.SvgCachedImage();
+				Grid.SetColumn(deleteIcon, 1);
 				// The icon spans the date and nights rows, and its Start alignment keeps it level
 				// with the date.
-				Grid.SetRowSpan(svgCachedImage1, 2);
-				svgCachedImage1.VerticalOptions = LayoutOptions.Start;
-				svgCachedImage1.HeightRequest = 15.0;
-				svgCachedImage1.ReplaceStringMap = (Dictionary<string, string>)FindResource("SvgFillToColorSecondary");
-				svgCachedImage1.Source = (ImageSource)new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://ElsaNor.Resources.svg.trash.svg");
-				svgCachedImage1.SetBinding(VisualElement.IsVisibleProperty, new Binding("DisplayDeleteButton"));
+				Grid.SetRowSpan(deleteIcon, 2);
+				deleteIcon.VerticalOptions = LayoutOptions.Start;
+				deleteIcon.HeightRequest = 15.0;
+				deleteIcon.ReplaceStringMap = (Dictionary<string, string>)FindResource("SvgFillToColorSecondary");
+				deleteIcon.Source = (ImageSource)new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://ElsaNor.Resources.svg.trash.svg");
+				deleteIcon.SetBinding(VisualElement.IsVisibleProperty, new Binding("DisplayDeleteButton"));
 
-				TapGestureRecognizer tapGestureRecognizer1 = new TapGestureRecognizer();
+				TapGestureRecognizer deleteTap = new TapGestureRecognizer();
 				// The command is looked up on the container's BindingContext rather than the row's
 				// item, while the row's Id is passed as the parameter.
-				tapGestureRecognizer1.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.DeleteExperienceCommand",
+				deleteTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.DeleteExperienceCommand",
 					source: FindByName("experienceItemsContainer")));
-				tapGestureRecognizer1.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("Id"));
-				svgCachedImage1.GestureRecognizers.Add(tapGestureRecognizer1);
-				result.Children.Add(svgCachedImage1);
+				deleteTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("Id"));
+				deleteIcon.GestureRecognizers.Add(deleteTap);
+				result.Children.Add(deleteIcon);
 
-				BoxView boxView1 = new BoxView();
-				Grid.SetRow(boxView1, 2);
-				Grid.SetColumnSpan(boxView1, 2);
-				boxView1.Color = (Xamarin.Forms.Color)FindResource("ColorLightGrey");
-				boxView1.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.IsBorderVisible",
+				BoxView separator = new BoxView();
+				Grid.SetRow(separator, 2);
+				Grid.SetColumnSpan(separator, 2);
+				separator.Color = (Xamarin.Forms.Color)FindResource("ColorLightGrey");
+				separator.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.IsBorderVisible",
 					source: FindByName("digitalPassportItem")));
-				result.Children.Add(boxView1);
+				result.Children.Add(separator);
 
 				return result;
 			}

@@ -61,10 +61,10 @@ namespace ElsaNor.Views.Account.UserInfo
         /// The write is dropped without error when the view model or its UserDesires is null, so
         /// text entered before UserDesires exists is lost.
         /// </summary>
-        private static void SetUnforgettable(ElsaNor.ViewModels.MyDesiresViewModel a, string aa)
+        private static void SetUnforgettable(ElsaNor.ViewModels.MyDesiresViewModel a, string value)
         {
             if (a?.UserDesires is ElsaNor.Models.Account.UserDesires desires)
-                desires.Unforgettable = aa;
+                desires.Unforgettable = value;
         }
         /// <summary>
         /// This method and UnforgettableDesiresSource give the two objects on the path
@@ -87,10 +87,10 @@ namespace ElsaNor.Views.Account.UserInfo
         /// <summary>
         /// The setters follow one rule: a null view model makes them a no-op.
         /// </summary>
-        private static void SetIsGDPRChecked(ElsaNor.ViewModels.MyDesiresViewModel a, bool aa)
+        private static void SetIsGDPRChecked(ElsaNor.ViewModels.MyDesiresViewModel a, bool value)
         {
             if (a is ElsaNor.ViewModels.MyDesiresViewModel viewModel)
-                viewModel.IsGDPRChecked = aa;
+                viewModel.IsGDPRChecked = value;
         }
         private static object IsGDPRCheckedSource(ElsaNor.ViewModels.MyDesiresViewModel a) => a;
 
@@ -116,10 +116,10 @@ namespace ElsaNor.Views.Account.UserInfo
             ? (viewModel.DisplayGDPRErrorMessage, true)
             : default((bool, bool));
         
-        private static void SetDisplayGDPRErrorMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool aa)
+        private static void SetDisplayGDPRErrorMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool value)
         {
             if (a is ElsaNor.ViewModels.MyDesiresViewModel viewModel)
-                viewModel.DisplayGDPRErrorMessage = aa;
+                viewModel.DisplayGDPRErrorMessage = value;
         }
         private static object DisplayGDPRErrorMessageSource(ElsaNor.ViewModels.MyDesiresViewModel a) => a;
 
@@ -137,10 +137,10 @@ namespace ElsaNor.Views.Account.UserInfo
             ? (viewModel.DisplaySuccessMessage, true)
             : default((bool, bool));
         
-        private static void SetDisplaySuccessMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool aa)
+        private static void SetDisplaySuccessMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool value)
         {
             if (a is ElsaNor.ViewModels.MyDesiresViewModel viewModel)
-                viewModel.DisplaySuccessMessage = aa;
+                viewModel.DisplaySuccessMessage = value;
         }
         private static object DisplaySuccessMessageSource(ElsaNor.ViewModels.MyDesiresViewModel a) => a;
 
@@ -158,10 +158,10 @@ namespace ElsaNor.Views.Account.UserInfo
             ? (viewModel.DisplayErrorMessage, true)
             : default((bool, bool));
         
-        private static void SetDisplayErrorMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool aa)
+        private static void SetDisplayErrorMessage(ElsaNor.ViewModels.MyDesiresViewModel a, bool value)
         {
             if (a is ElsaNor.ViewModels.MyDesiresViewModel viewModel)
-                viewModel.DisplayErrorMessage = aa;
+                viewModel.DisplayErrorMessage = value;
         }
         private static object DisplayErrorMessageSource(ElsaNor.ViewModels.MyDesiresViewModel a) => a;
 
