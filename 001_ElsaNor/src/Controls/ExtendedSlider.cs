@@ -52,7 +52,7 @@ namespace ElsaNor.Controls
         /// </summary>
         public object SelectedItem
         {
-            get => (object)GetValue(SelectedItemProperty);
+            get => GetValue(SelectedItemProperty);
             set => SetValue(SelectedItemProperty, value);
         }
 

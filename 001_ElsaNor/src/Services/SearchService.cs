@@ -788,10 +788,10 @@ namespace ElsaNor.Services
             var establishments = new ApiListItems<WorldMapItemModel>();
 
             var establishmentsRestaurants = getDeduplicatedList(new List<WorldMapItemModel>(), restaurants?.Items);
-            establishmentsRestaurants = maxRestaurants == 0 ? establishmentsRestaurants : new List<WorldMapItemModel>((establishmentsRestaurants.ToList()).Take((int)maxRestaurants));
+            establishmentsRestaurants = maxRestaurants == 0 ? establishmentsRestaurants : new List<WorldMapItemModel>((establishmentsRestaurants.ToList()).Take(maxRestaurants));
 
             var establishmentsHotels = getDeduplicatedList(new List<WorldMapItemModel>(), hostels?.Items);
-            establishmentsHotels = maxHostels == 0 ? establishmentsHotels : new List<WorldMapItemModel>((establishmentsHotels.ToList()).Take((int)maxHostels));
+            establishmentsHotels = maxHostels == 0 ? establishmentsHotels : new List<WorldMapItemModel>((establishmentsHotels.ToList()).Take(maxHostels));
 
             var establishmentsDisplayed = getDeduplicatedList(establishmentsHotels, establishmentsRestaurants);
 

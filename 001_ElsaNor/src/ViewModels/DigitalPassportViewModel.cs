@@ -329,7 +329,7 @@ namespace ElsaNor.ViewModels
             // https.
             return new DigitalPassportItemViewModel
             (
-                itemId: (long)itemId,
+                itemId: itemId,
                 etablissementId: establishment.Id,
                 itemType: etablissementPath,
                 title: establishment.Name,

@@ -141,7 +141,7 @@ namespace ElsaNor.ViewModels
             // With an inspiration id, a tap opens the experience page; without one, it opens the
             // establishment page.
             EtablissementCommand = inspirationId.HasValue && inspirationId.HasValue 
-                ? (Command) new Command(async () => await ExperienceAction(inspirationId.Value)) 
+                ? new Command(async () => await ExperienceAction(inspirationId.Value)) 
                 : new Command(async () => await EtablissementAction());
 
             OfferCommand = new Command(async () => await OpenOfferAction(), () => !IsBusy);

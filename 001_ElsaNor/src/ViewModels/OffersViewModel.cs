@@ -652,7 +652,7 @@ namespace ElsaNor.ViewModels
                             NbOffers = 0;
                             ApplyEstablishmentOffers();
                         }
-                        pageNumberByEtablishment = (short)-1;
+                        pageNumberByEtablishment = -1;
                         IsBusy = false;
                         return;
                     }
@@ -704,7 +704,7 @@ namespace ElsaNor.ViewModels
                                 NbOffers = 0;
                                 ApplyEstablishmentOffers();
                             }
-                            pageNumberByOffer = (short)-1;
+                            pageNumberByOffer = -1;
                             IsBusy = false;
                             return;
                         }
@@ -740,7 +740,7 @@ namespace ElsaNor.ViewModels
                                 NbOffers = 0;
                                 ApplyEstablishmentOffers();
                             }
-                            pageNumberByOffer = (short)-1;
+                            pageNumberByOffer = -1;
                             IsBusy = false;
                             return;
                         }

@@ -29,7 +29,7 @@ namespace ElsaNor.Droid.Renderers
 
             if (e.NewElement != null)
             {
-                var customWebView = e.NewElement as CustomWebView;
+                var customWebView = e.NewElement;
 
                 if (customWebView != null && Control == null)
                 {

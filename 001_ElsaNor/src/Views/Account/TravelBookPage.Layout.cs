@@ -28,7 +28,7 @@ namespace ElsaNor.Views.Account
             ControlTemplate = (ControlTemplate)FindResource("MainTemplate");
             // CardTemplate finds the page under this name for its command binding.
             NameScope.SetNameScope(this, new NameScope());
-            ((INameScope)NameScope.GetNameScope(this)).RegisterName("travelBookPage", this);
+            NameScope.GetNameScope(this).RegisterName("travelBookPage", this);
 
             var navigation = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center, Spacing = 20 };
             navigation.Children.Add(CreateLink("<", nameof(TravelBookViewModel.PreviousTravelBookCommand)));
