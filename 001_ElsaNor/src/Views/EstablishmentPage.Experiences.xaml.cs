@@ -53,7 +53,7 @@ namespace ElsaNor.Views
                 var learnMore = new Label { Style = (Style)FindResource("UnderlineLabel") };
                 // The text is translated once when the card is built and is not bound, so it does
                 // not follow a later language change.
-                learnMore.Text = (string)((IMarkupExtension)new TranslateExtension { Text = "BaseLearnMoreText" }).ProvideValue(null);
+                learnMore.Text = (string)new TranslateExtension { Text = "BaseLearnMoreText" }.ProvideValue(null);
                 learnMore.SetValue(Label.LineBreakModeProperty, LineBreakMode.WordWrap);
                 learnMore.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
                 content.Children.Add(learnMore);

@@ -75,7 +75,7 @@ namespace ElsaNor.Views {
                 discoverText.Text = "RDBEtablissementPageCTADiscover";
                 // Assigned once as a plain string rather than bound, so it is not re-evaluated by
                 // this code.
-                discoverLabel.Text = ((string)(((Xamarin.Forms.Xaml.IMarkupExtension)(discoverText)).ProvideValue(null)));
+                discoverLabel.Text = ((string)(discoverText.ProvideValue(null)));
                 textLayout.Children.Add(discoverLabel);
                 root.Children.Add(textLayout);
                 return root;

@@ -100,7 +100,7 @@ namespace ElsaNor.Views
             };
             // Labels are resolved to plain strings when the card is built, so a later language
             // change shows only on cards built afterwards.
-            return (string)((IMarkupExtension)extension).ProvideValue(null);
+            return (string)extension.ProvideValue(null);
         }
     }
 

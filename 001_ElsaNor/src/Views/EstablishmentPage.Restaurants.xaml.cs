@@ -124,14 +124,14 @@ namespace ElsaNor.Views
             var seeDetailButton = new Button
             {
                 Style = ResourceUtils.GetResource<Style>("ButtonAltSecondary"),
-                Text = (string)((IMarkupExtension)new TranslateExtension { ToUpper = true, Text = "PropertySeeDetailCta" }).ProvideValue(null)
+                Text = (string)new TranslateExtension { ToUpper = true, Text = "PropertySeeDetailCta" }.ProvideValue(null)
             };
             seeDetailButton.SetBinding(Button.CommandProperty, new Binding("SeeDetailCommand"));
 
             var bookButton = new Button
             {
                 Style = ResourceUtils.GetResource<Style>("ButtonAltSecondary"),
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "PropertyBookText", ToUpper = true }).ProvideValue(null)
+                Text = (string)new TranslateExtension { Text = "PropertyBookText", ToUpper = true }.ProvideValue(null)
             };
             bookButton.SetBinding(Button.CommandProperty, new Binding("BookTableCommand"));
             // CanBookTable is read once, so a later change on the item does not show or hide the

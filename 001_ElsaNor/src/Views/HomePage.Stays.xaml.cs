@@ -146,7 +146,7 @@ namespace ElsaNor.Views
             };
             // The markup extension is called directly with no service provider, so the translation
             // does not depend on XAML parsing context.
-            return (string)((IMarkupExtension)extension).ProvideValue(null);
+            return (string)extension.ProvideValue(null);
         }
     }
 }

@@ -197,7 +197,7 @@ namespace ElsaNor.Views
             var extension = new TranslateExtension { Text = key, ToUpper = toUpper };
             // The markup extension is called outside XAML, so no service provider is passed; the
             // translation must not depend on one.
-            return (string)((IMarkupExtension)extension).ProvideValue(null);
+            return (string)extension.ProvideValue(null);
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace ElsaNor.Views.Account
 
             string Translate(string key, bool toUpper = false)
             {
-                return (string)((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = toUpper }).ProvideValue(null);
+                return (string)new TranslateExtension { Text = key, ToUpper = toUpper }.ProvideValue(null);
             }
 
             ControlTemplate = (ControlTemplate)resources["MainTemplate"];

@@ -126,7 +126,7 @@ namespace ElsaNor.Views.Account
             {
                 var extension = new TranslateExtension { Text = text, ToUpper = toUpper };
                 // No service provider is passed.
-                return (string)((IMarkupExtension)extension).ProvideValue(null);
+                return (string)extension.ProvideValue(null);
             }
         }
     }

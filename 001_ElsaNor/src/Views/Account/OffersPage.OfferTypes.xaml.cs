@@ -109,7 +109,7 @@ namespace ElsaNor.Views.Account
 									BackgroundColor = (Color)Application.Current.Resources["ColorBlack"],
 									TextColor = (Color)Application.Current.Resources["ColorWhite"],
 									FontFamily="Nobel",
-									Text = (string)((IMarkupExtension)new TranslateExtension { ToUpper = true, Text = "OfferCTADiscover" }).ProvideValue(null),
+									Text = (string)new TranslateExtension { ToUpper = true, Text = "OfferCTADiscover" }.ProvideValue(null),
 									GestureRecognizers = { discoverTap }}}
 						}
 					}

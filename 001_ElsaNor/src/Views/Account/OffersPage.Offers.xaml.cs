@@ -134,7 +134,7 @@ namespace ElsaNor.Views.Account
             };
             // The translated text is read once, when each card is built. Labels get a plain
             // string, not a binding, so they keep this text until the card is recreated.
-            return (string)((IMarkupExtension)extension).ProvideValue(null);
+            return (string)extension.ProvideValue(null);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace ElsaNor.Views.Account
         {
             object Resource(string key) => Application.Current.Resources[key];
             string Translate(string key, bool toUpper = false) =>
-                (string)((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = toUpper }).ProvideValue(null);
+                (string)new TranslateExtension { Text = key, ToUpper = toUpper }.ProvideValue(null);
 
             ControlTemplate = (ControlTemplate)Resource("MainTemplate");
 

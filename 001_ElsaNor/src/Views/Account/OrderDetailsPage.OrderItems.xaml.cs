@@ -137,7 +137,7 @@ namespace ElsaNor.Views.Account
                 // ProvideValue is called with a null service provider, so translations are
                 // resolved once when the template is built and do not follow a later language
                 // change.
-                return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+                return (string)new TranslateExtension { Text = key }.ProvideValue(null);
             }
 
             private static object GetResource(string key)

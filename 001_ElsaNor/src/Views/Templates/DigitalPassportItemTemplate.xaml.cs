@@ -321,7 +321,7 @@ namespace ElsaNor.Views.Templates
         private static string Translate(string key, bool toUpper = false)
         {
             // Passing null as the service provider works only if TranslateExtension ignores it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = toUpper }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key, ToUpper = toUpper }.ProvideValue(null);
         }
     }
 }

@@ -213,7 +213,7 @@ namespace ElsaNor.Views.Account.UserInfo
         {
             // This evaluates the XAML translate extension from code. It has no service provider,
             // so it gets only what TranslateExtension computes from Text and ToUpper.
-            return ((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = toUpper }).ProvideValue(null);
+            return new TranslateExtension { Text = key, ToUpper = toUpper }.ProvideValue(null);
         }
 
         private static ImageSource LoadImageSource(string path)

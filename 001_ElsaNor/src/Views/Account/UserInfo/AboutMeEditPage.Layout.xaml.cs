@@ -255,7 +255,7 @@ namespace ElsaNor.Views.Account.UserInfo
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new Globalization.TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new Globalization.TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

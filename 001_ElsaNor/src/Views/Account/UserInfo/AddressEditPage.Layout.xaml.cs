@@ -231,7 +231,7 @@ namespace ElsaNor.Views.Account.UserInfo
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace ElsaNor.Views.Account.UserInfo
         /// </summary>
         private static string TranslateAsIs(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = false }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key, ToUpper = false }.ProvideValue(null);
         }
     }
 }
