@@ -25,9 +25,7 @@ namespace ElsaNor
                 return null;
             }
 
-            var imageSource = ImageSource.FromResource(Source, ImageResourceAssembly.Value);
-
-            return imageSource;
+            return ImageSource.FromResource(Source, ImageResourceAssembly.Value);
         }
     }
 }

@@ -47,8 +47,7 @@ namespace ElsaNor.Services
             var apiTask = new ApiTask<ApiListItems<HomePushContent>>(_apiPushContentClient.GetHomePushContent(CurrentApiLocal), _apiPushConverter);
             // ConfigureAwait(false) lets the continuation run off the UI thread, so callers must
             // switch back before touching views.
-            var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
-            return result;
+            return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace ElsaNor.Services
         public async Task<ApiListItems<HomeSliderPushContent>> GetSliderPushContents()
         {
             var apiTask = new ApiTask<ApiListItems<HomeSliderPushContent>>(_apiPushContentClient.GetHomeSliderPushContent(CurrentApiLocal), _apiSliderPushConverter);
-            var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetSliderCacheInformation).ConfigureAwait(false);
-            return result;
+            return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetSliderCacheInformation).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -147,9 +147,7 @@ namespace ElsaNor.Models.Search
         /// </summary>
         public static ApiListItems<EtablissementSearchItem> HttpResponseListEtablishmentSearchItemConverter(HttpResponseMessage response)
         {
-            var apiResult = response.ConvertSuccessStatus<ApiListItems<EtablissementSearchItem>>();
-
-            return apiResult;
+            return response.ConvertSuccessStatus<ApiListItems<EtablissementSearchItem>>();
         }
 
         /// <summary>
