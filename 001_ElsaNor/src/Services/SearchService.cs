@@ -1278,7 +1278,7 @@ namespace ElsaNor.Services
         /// </summary>
         private List<DestinationItemModel> RemoveFrance(List<DestinationItemModel> destinations)
         {
-            return destinations?.FindAll(d => d.Id != 78);
+            return destinations?.FindAll(d => d.Id != Constants.IdAreaFrance);
         }
         #endregion
     }
