@@ -222,7 +222,7 @@ namespace ElsaNor.Views
             {
                 // Only on iOS, the height follows the width at a fixed ratio. A width of 480 gives
                 // a height of about 253.
-                mp.HeightRequest = mp.Width * 0.5270833333333333;
+                mp.HeightRequest = mp.Width * Constants.VideoRatio;
             }
         }
 
