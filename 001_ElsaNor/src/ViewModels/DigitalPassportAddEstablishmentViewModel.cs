@@ -257,7 +257,7 @@ namespace ElsaNor.ViewModels
 
             // SatisfactionAverage is divided by 20 and rounded to one decimal, so 88 becomes 4.4.
             // A missing average gives 0.
-            var rate = item.Qualitelis?.SatisfactionAverage.HasValue ?? false ? Math.Round((double)item.Qualitelis.SatisfactionAverage.Value / 20, 1) : 0;
+            var rate = item.Qualitelis?.SatisfactionAverage.HasValue ?? false ? Math.Round((double)item.Qualitelis.SatisfactionAverage.Value / Constants.EstablishmentRateRatio, 1) : 0;
             // Only a restaurant that belongs to a hotel is looked up in the Restaurant favorites
             // under its own id. Everything else, including restaurant-only venues, is looked up in
             // the Hotel favorites under the establishment id.

@@ -335,7 +335,7 @@ namespace ElsaNor.ViewModels
                 title: establishment.Name,
                 subTitle: establishment.Subtitle,
                 localisation: location,
-                rate: item.Establishment.Qualitelis != null && item.Establishment.Qualitelis.SatisfactionAverage.HasValue ? Math.Round(item.Establishment.Qualitelis.SatisfactionAverage.Value / 20, 1) : 0,
+                rate: item.Establishment.Qualitelis != null && item.Establishment.Qualitelis.SatisfactionAverage.HasValue ? Math.Round(item.Establishment.Qualitelis.SatisfactionAverage.Value / Constants.EstablishmentRateRatio, 1) : 0,
                 images: establishment.Images?.Take(5)?.Select(img => img.ToHttpsUrl()).ToArray(),
                 pin: pin,
                 shareUrl: url,

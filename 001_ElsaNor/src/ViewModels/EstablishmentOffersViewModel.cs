@@ -173,7 +173,7 @@ namespace ElsaNor.ViewModels
                 Title = etabModel.Name,
                 Type = type,
                 Localisation = location,
-                Rate = etabModel.Qualitelis?.SatisfactionAverage != null ? Math.Round(etabModel.Qualitelis.SatisfactionAverage.Value / 20d, 1) : 0,
+                Rate = etabModel.Qualitelis?.SatisfactionAverage != null ? Math.Round(etabModel.Qualitelis.SatisfactionAverage.Value / Constants.EstablishmentRateRatio, 1) : 0,
                 Pin = pin,
                 Available = true,
                 IsFavoritable = true,

@@ -1964,7 +1964,7 @@ namespace ElsaNor.ViewModels
 			// The Qualitelis average is divided by 20, so an average of 90 gives a note of 4.5.
 			// Convert.ToDecimal turns a missing average into 0. That sets the note to 0 and hides
 			// ShowAllReviews.
-			NoteElsaNor = (Convert.ToDecimal(etablissementModel.Qualitelis?.SatisfactionAverage, CultureInfo.InvariantCulture)) / 20;
+			NoteElsaNor = (Convert.ToDecimal(etablissementModel.Qualitelis?.SatisfactionAverage, CultureInfo.InvariantCulture)) / Constants.EstablishmentRateRatio;
 			NoteElsaNorId = etablissementModel.Qualitelis?.Id;
 			NoteTripAdvisor = etablissementModel.TripadvisorRating.HasValue ?
 				Convert.ToDecimal(etablissementModel.TripadvisorRating, CultureInfo.InvariantCulture) : 0;

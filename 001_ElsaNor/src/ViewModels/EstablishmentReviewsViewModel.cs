@@ -147,7 +147,7 @@ namespace ElsaNor.ViewModels
                         Reviews.ReplaceRange(models);
 
                         // Rating contains total satisfaction
-                        Rating = Convert.ToDecimal(reviews.SatisfactionAverage / 20d);
+                        Rating = Convert.ToDecimal(reviews.SatisfactionAverage / Constants.EstablishmentRateRatio);
                     }
 
                     // Expose tags list as subrates
@@ -252,7 +252,7 @@ namespace ElsaNor.ViewModels
                 Language = model.language,
                 Fullname = $"{model.Firstname.Captitalize()} {(model.Lastname?.Length > 0 ? model.Lastname.Substring(0, 1).ToUpper() : "")}.",
                 // Convert from note to double percentage
-                Rating = model.Note / 20d,
+                Rating = model.Note / Constants.EstablishmentRateRatio,
                 StayStart = model.stayStart,
                 StayDays = model.stayEnd.Subtract(model.stayStart).Days,
                 ReviewDate = model.replyDate

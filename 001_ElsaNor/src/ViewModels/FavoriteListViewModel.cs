@@ -220,7 +220,7 @@ namespace ElsaNor.ViewModels
                 Title = item.Name,
                 Type = type,
                 Localisation = item.GetLocalisation(),
-                Rate = item.Qualitelis?.SatisfactionAverage != null ? System.Math.Round(item.Qualitelis.SatisfactionAverage.Value / 20d, 1) : 0,
+                Rate = item.Qualitelis?.SatisfactionAverage != null ? System.Math.Round(item.Qualitelis.SatisfactionAverage.Value / Constants.EstablishmentRateRatio, 1) : 0,
                 Available = true,
                 IsFavoritable = true
             };

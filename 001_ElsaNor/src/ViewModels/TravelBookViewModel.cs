@@ -732,7 +732,7 @@ namespace ElsaNor.ViewModels
                 Localisation = item.State != null && !string.IsNullOrEmpty(item.State.Label) ? $"{item.City.Label} - {item.State.Label} - {item.Country.Label}" : $"{item.City.Label} - {item.Country.Label}",
                 PriceFrom = item.Hotel.MinPrice,
                 PriceFromFormated = convertedPrice,
-                Rate = (item.Qualitelis != null) ? ((item.Qualitelis.SatisfactionAverage.Value) / (double)20) : 0,
+                Rate = (item.Qualitelis != null) ? ((item.Qualitelis.SatisfactionAverage.Value) / Constants.EstablishmentRateRatio) : 0,
                 SubTitle = item.Subtitle,
                 Title = item.Name,
                 Type = SearchTab.Hotel.ToString().ToLower(),

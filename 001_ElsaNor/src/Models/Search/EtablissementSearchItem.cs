@@ -36,7 +36,7 @@ namespace ElsaNor.Models.Search
         /// Converts the 0–100 average to a 0–5 scale with one decimal, e.g. 85.6 / 20 = 4.28, which
         /// rounds to 4.3. Returns 0, not null, when there is no average.
         /// </summary>
-        public double? Rate => RateOn100.HasValue ? System.Math.Round(RateOn100.Value / 20, 1) : 0;
+        public double? Rate => RateOn100.HasValue ? System.Math.Round(RateOn100.Value / Constants.EstablishmentRateRatio, 1) : 0;
 
         /// <summary>
         /// Defaults to true when the key is missing.
