@@ -79,6 +79,6 @@ namespace ElsaNor.Services
         /// <summary>
         /// The expiry is computed each time this is called, so it falls 24 hours after the call.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCivilitiesCacheInfo() => (StorageType.LocalMachine, $"Civilities_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCivilitiesCacheInfo() => (StorageType.LocalMachine, $"Civilities_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
     }
 }

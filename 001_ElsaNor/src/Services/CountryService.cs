@@ -54,7 +54,7 @@ namespace ElsaNor.Services
         private (StorageType storage, string key, DateTimeOffset date) GetCountriesCacheInfo()
         {
             // Expiry is computed on each call as 24 hours after now.
-            return (StorageType.LocalMachine, $"Countries_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+            return (StorageType.LocalMachine, $"Countries_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
         }
     }
 }

@@ -60,7 +60,7 @@ namespace ElsaNor.Services
         private (StorageType storage, string key, DateTimeOffset date) GetCacheInformation()
         {
             // Stored under "HomeScreenPictures" with an expiry 24 hours after the request.
-            return (StorageType.LocalMachine, "HomeScreenPictures", DateTimeOffset.UtcNow.AddHours(24));
+            return (StorageType.LocalMachine, "HomeScreenPictures", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
         }
     }
 }

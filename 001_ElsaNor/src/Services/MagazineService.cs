@@ -36,14 +36,14 @@ namespace ElsaNor.Services
 			// stored separately. With no rubric and the default page size it reads
 			// "MagazineArticlesByRubric__200_en_US". Entries expire 24 hours after the expiry is
 			// computed.
-			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineArticlesByRubric_{rubric}_{itemsPerPage}_{culture}", System.DateTimeOffset.UtcNow.AddHours(24))).ConfigureAwait(false);
+			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineArticlesByRubric_{rubric}_{itemsPerPage}_{culture}", System.DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration))).ConfigureAwait(false);
 		}
 
 		public async Task<ApiListItems<Rubric>> GetMagazineRubric()
 		{
 			var culture = CurrentApiLocal.Equals(FrenchCulture, System.StringComparison.OrdinalIgnoreCase) ? FrenchCulture : EnglishCulture;
 			var task = new ApiTask<ApiListItems<Rubric>>(_apiMagazineClient.GetMagazinRubrics(culture), _apiMagazineRubricConverter);
-			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineRubric_{culture}", System.DateTimeOffset.UtcNow.AddHours(24))).ConfigureAwait(false);
+			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineRubric_{culture}", System.DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration))).ConfigureAwait(false);
 		}
 	}
 }

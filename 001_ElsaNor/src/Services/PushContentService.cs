@@ -64,12 +64,12 @@ namespace ElsaNor.Services
         /// another language. The expiry is computed when the entry is written: stored at 08:00 UTC,
         /// it expires at 08:00 UTC the next day.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCacheInformation() => (StorageType.LocalMachine, $"PushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCacheInformation() => (StorageType.LocalMachine, $"PushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
         /// <summary>
         /// The "SliderPushContent_" prefix keeps slider items from overwriting the tile entry for
         /// the same locale, since both lists share LocalMachine storage.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetSliderCacheInformation() => (StorageType.LocalMachine, $"SliderPushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetSliderCacheInformation() => (StorageType.LocalMachine, $"SliderPushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
 
         /// <summary>
         /// Builds the tiles shown without network: one gift tile per supported language and an

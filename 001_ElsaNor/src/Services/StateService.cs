@@ -38,7 +38,7 @@ namespace ElsaNor.Services
         {
             // Expiry is computed on each call, so every save gets 24 hours from that moment, in
             // UTC.
-            return (StorageType.LocalMachine, "States_" + configurationService.CurrentLanguageDefinition.api_value, DateTimeOffset.UtcNow.AddHours(24));
+            return (StorageType.LocalMachine, "States_" + configurationService.CurrentLanguageDefinition.api_value, DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
         }
     }
 }

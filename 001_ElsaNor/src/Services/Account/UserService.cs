@@ -659,7 +659,7 @@ namespace ElsaNor.Services.Account
         /// gives 10:00 UTC the next day.
         /// </summary>
         private static (StorageType, string, DateTimeOffset) GetDesiresCacheInfo()
-            => (StorageType.LocalMachine, "UserDesires", DateTimeOffset.UtcNow.AddHours(24));
+            => (StorageType.LocalMachine, "UserDesires", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
 
         private static (StorageType, string, DateTimeOffset?) GetPastStaysCacheInfo()
             => (StorageType.LocalMachine, "UserPastStays", default(DateTimeOffset?));
