@@ -64,7 +64,7 @@ namespace ElsaNor.Droid.Renderers
 
                     webView.Settings.DefaultTextEncodingName = "utf-8";
 
-                    webView.LayoutParameters = new LinearLayout.LayoutParams(-1, -1);
+                    webView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
                     webView.Settings.JavaScriptEnabled = true;
 
