@@ -322,8 +322,7 @@ namespace ElsaNor.Controls
                     // The sender is the media element this handler is attached to. Its height
                     // follows its width at a fixed ratio, so a width of 480 gives a height of
                     // about 253.
-                    var height = grid.Width * Constants.VideoRatio;
-                    grid.HeightRequest = height;
+                    grid.HeightRequest = grid.Width * Constants.VideoRatio;
                 }
             }
         }

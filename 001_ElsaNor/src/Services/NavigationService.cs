@@ -378,8 +378,7 @@ namespace ElsaNor.Services
             // The view model comes from the container. If the container returns the same instance
             // again, the IsInitialized check skips re-initialising it unless ForceInitEachTime is
             // set.
-            var viewModel = App.DependencyContainer.Resolve(viewModelType) as BaseViewModel;
-            page.BindingContext = viewModel;
+            page.BindingContext = App.DependencyContainer.Resolve(viewModelType) as BaseViewModel;
             return page;
         }
 

@@ -379,13 +379,11 @@ namespace ElsaNor.ViewModels
             IsBusy = true;
             if (Countries == null)
             {
-                var countries = await _countryService.GetCountriesAsync();
-                Countries = countries;
+                Countries = await _countryService.GetCountriesAsync();
             }
             if (Civilities == null)
             {
-                var civilities = await _civilityService.GetCivilitiesAsync();
-                Civilities = civilities;
+                Civilities = await _civilityService.GetCivilitiesAsync();
             }
             IsBusy = false;
             ApplyUser();

@@ -71,8 +71,7 @@ namespace ElsaNor.ViewModels
             PageTitle = AppResources.SettingsPageTitle;
 
             // AppInfo.VersionString is the platform's user-facing version, for example "2.3.1".
-            var version = AppInfo.VersionString;
-            Version = version;
+            Version = AppInfo.VersionString;
 
             LoadItems();
         }

@@ -15,8 +15,7 @@ namespace ElsaNor.Views.Account
 
             // The template calls LoadDataTemplate for every item, so each tile gets its own views
             // bound to that item's TileViewModel.
-            var dataTemplate = new DataTemplate(LoadDataTemplate);
-            GridView.ItemTemplate = dataTemplate;
+            GridView.ItemTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         private object LoadDataTemplate()
