@@ -47,8 +47,7 @@ namespace ElsaNor.Services
             var apiTask = new ApiTask<ApiListItems<HomePushContent>>(_apiPushContentClient.GetHomePushContent(CurrentApiLocal), _apiPushConverter);
             // ConfigureAwait(false) lets the continuation run off the UI thread, so callers must
             // switch back before touching views.
-            var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
-            return result;
+            return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace ElsaNor.Services
         public async Task<ApiListItems<HomeSliderPushContent>> GetSliderPushContents()
         {
             var apiTask = new ApiTask<ApiListItems<HomeSliderPushContent>>(_apiPushContentClient.GetHomeSliderPushContent(CurrentApiLocal), _apiSliderPushConverter);
-            var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetSliderCacheInformation).ConfigureAwait(false);
-            return result;
+            return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetSliderCacheInformation).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -66,12 +64,12 @@ namespace ElsaNor.Services
         /// another language. The expiry is computed when the entry is written: stored at 08:00 UTC,
         /// it expires at 08:00 UTC the next day.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCacheInformation() => (StorageType.LocalMachine, $"PushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetCacheInformation() => (StorageType.LocalMachine, $"PushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
         /// <summary>
         /// The "SliderPushContent_" prefix keeps slider items from overwriting the tile entry for
         /// the same locale, since both lists share LocalMachine storage.
         /// </summary>
-        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetSliderCacheInformation() => (StorageType.LocalMachine, $"SliderPushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(24));
+        private (StorageType StorageType, string Key, DateTimeOffset ExpirationDate) GetSliderCacheInformation() => (StorageType.LocalMachine, $"SliderPushContent_{CurrentApiLocal}", DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration));
 
         /// <summary>
         /// Builds the tiles shown without network: one gift tile per supported language and an

@@ -1964,7 +1964,7 @@ namespace ElsaNor.ViewModels
 			// The Qualitelis average is divided by 20, so an average of 90 gives a note of 4.5.
 			// Convert.ToDecimal turns a missing average into 0. That sets the note to 0 and hides
 			// ShowAllReviews.
-			NoteElsaNor = (Convert.ToDecimal(etablissementModel.Qualitelis?.SatisfactionAverage, CultureInfo.InvariantCulture)) / 20;
+			NoteElsaNor = (Convert.ToDecimal(etablissementModel.Qualitelis?.SatisfactionAverage, CultureInfo.InvariantCulture)) / Constants.EstablishmentRateRatio;
 			NoteElsaNorId = etablissementModel.Qualitelis?.Id;
 			NoteTripAdvisor = etablissementModel.TripadvisorRating.HasValue ?
 				Convert.ToDecimal(etablissementModel.TripadvisorRating, CultureInfo.InvariantCulture) : 0;
@@ -2135,7 +2135,7 @@ namespace ElsaNor.ViewModels
 			}
 			// Set after the service mapping, and this also refreshes Email.
 			ShortName = etablissementModel.ShortName;
-			List<string> tmpPaymentImages = new List<string>();
+			List<string> paymentImages = new List<string>();
 			// Services is never null here, because the assignment above falls back to an empty
 			// list.
 			foreach (EstablishmentServiceViewModel service in Services)
@@ -2152,26 +2152,26 @@ namespace ElsaNor.ViewModels
 							switch (servicesItem.Id.Replace("rcCarte", string.Empty).ToLower())
 							{
 								case "amex":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.american.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.american.png");
 									break;
 								case "diners":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.dinners.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.dinners.png");
 									break;
 								case "jcb":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.jcb.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.jcb.png");
 									break;
 								case "mastercard":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.mastercard.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.mastercard.png");
 									break;
 								case "visa":
-									tmpPaymentImages.Add("resource://ElsaNor.Resources.payment.visa.png");
+									paymentImages.Add("resource://ElsaNor.Resources.payment.visa.png");
 									break;
 							}
 						}
 					}
 				}
 			}
-			PaymentImages = tmpPaymentImages;
+			PaymentImages = paymentImages;
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace ElsaNor.Views
             carouselStaff.ItemTemplate = CreateStaffTemplate();
             BindableLayout.SetItemTemplate(specialOffers, new DataTemplate(LoadOfferDataTemplate));
             BindableLayout.SetItemTemplate(Experiences, new DataTemplate(new ExperienceItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
-            BindableLayout.SetItemTemplate(happinessRoads, new DataTemplate(new az { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(happinessRoads, new DataTemplate(new HappinessRoadTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             BindableLayout.SetItemTemplate(mainServices, CreateServiceItemTemplate());
             BindableLayout.SetItemTemplate(closingInfo, CreateClosingInfoTemplate());
             InitParticularOfferView();
@@ -222,7 +222,7 @@ namespace ElsaNor.Views
             {
                 // Only on iOS, the height follows the width at a fixed ratio. A width of 480 gives
                 // a height of about 253.
-                mp.HeightRequest = mp.Width * 0.5270833333333333;
+                mp.HeightRequest = mp.Width * Constants.VideoRatio;
             }
         }
 

@@ -29,7 +29,7 @@ namespace ElsaNor.Droid.Renderers
 
             if (e.NewElement != null)
             {
-                var customWebView = e.NewElement as CustomWebView;
+                var customWebView = e.NewElement;
 
                 if (customWebView != null && Control == null)
                 {
@@ -64,7 +64,7 @@ namespace ElsaNor.Droid.Renderers
 
                     webView.Settings.DefaultTextEncodingName = "utf-8";
 
-                    webView.LayoutParameters = new LinearLayout.LayoutParams(-1, -1);
+                    webView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
                     webView.Settings.JavaScriptEnabled = true;
 

@@ -9,7 +9,7 @@ namespace ElsaNor.Views.Account
     public partial class OrderDetailsPage : BaseContentPage
     {
         // Item template of the order list
-        private sealed partial class dq
+        private sealed partial class OrderItemTemplate
         {
             internal object[] parentValues;
             internal OrderDetailsPage root;
@@ -137,7 +137,7 @@ namespace ElsaNor.Views.Account
                 // ProvideValue is called with a null service provider, so translations are
                 // resolved once when the template is built and do not follow a later language
                 // change.
-                return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+                return (string)new TranslateExtension { Text = key }.ProvideValue(null);
             }
 
             private static object GetResource(string key)

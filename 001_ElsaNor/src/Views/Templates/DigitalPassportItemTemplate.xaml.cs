@@ -202,7 +202,7 @@ namespace ElsaNor.Views.Templates
                 Spacing = 10
             };
             experienceItems.SetBinding(BindableLayout.ItemsSourceProperty, "VisibleExperiences");
-            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(new ck { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(experienceItems, new DataTemplate(new ExperienceRowTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
             experiences.Children.Add(experienceItems);
 
             var seeMoreLabel = new Label
@@ -321,7 +321,7 @@ namespace ElsaNor.Views.Templates
         private static string Translate(string key, bool toUpper = false)
         {
             // Passing null as the service provider works only if TranslateExtension ignores it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key, ToUpper = toUpper }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key, ToUpper = toUpper }.ProvideValue(null);
         }
     }
 }
