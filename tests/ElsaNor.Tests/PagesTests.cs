@@ -54,7 +54,7 @@ namespace ElsaNor.Tests
         [Fact]
         public void EveryResourceKeyTheAppLooksUpIsDefined()
         {
-            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../001_ElsaNor"));
+            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../ElsaNor"));
             var leftOut = Regex.Matches(File.ReadAllText(Path.Combine(project, "ElsaNor.csproj")), "Remove=\"([^\"*]+)\"")
                 .SelectMany(m => m.Groups[1].Value.Split(';')).Select(path => Path.GetFullPath(Path.Combine(project, path))).ToHashSet();
             var files = Directory.GetFiles(Path.Combine(project, "src"), "*.*", SearchOption.AllDirectories)

@@ -5,7 +5,7 @@
 //     needs no aapt. After changing Resources/, make it again (Debian: apt-get install aapt
 //     android-framework-res):
 //     1. copy Resources/ to <res> with every file name lowercased (aapt accepts only [a-z0-9_.]);
-//     2. from 002_ElsaNorDroid:
+//     2. from ElsaNor.Droid:
 //        aapt package -f -m -M Properties/AndroidManifest.xml -S <res>
 //             -I framework-res.apk (of the android-framework-res package) -J <gen>
 //             --output-text-symbols <gen> -F <gen>/app.ap_
