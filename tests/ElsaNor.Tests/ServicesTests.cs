@@ -58,14 +58,29 @@ namespace ElsaNor.Tests
             var cached = new CurrencyModel { Code = "CHF" };
             await cache.Save(StorageType.InMemory, "cache-order", cached, DateTimeOffset.UtcNow.AddHours(1));
             var called = false;
-            var task = new ApiTask<CurrencyModel>(Task.Run(() => { called = true; return new System.Net.Http.HttpResponseMessage(); }), HttpResponseConverter.ConvertSuccessStatus<CurrencyModel>);
+            var task = new ApiTask<CurrencyModel>(() => Task.Run(() => { called = true; return new System.Net.Http.HttpResponseMessage(); }), HttpResponseConverter.ConvertSuccessStatus<CurrencyModel>);
 
             var result = await apiManager.GetFromCacheOrRunRemoteTask(task, () => (StorageType.InMemory, "cache-order", DateTimeOffset.UtcNow.AddHours(1)));
 
             Assert.Equal("CHF", result.Code);
-            await Task.Delay(50);
-            Assert.True(called); // the request task was already started by its creator,
-            Assert.Null(task.HttpResult); // but the manager never awaited it.
+            Assert.False(called);
+            Assert.Null(task.HttpResult);
+        }
+
+        [Fact]
+        public async Task RetrySendsTheRequestAgainAfterAFailure()
+        {
+            var apiManager = _app.Resolve<IApiManager>();
+            var sent = 0;
+            var task = new ApiTask<CurrencyModel>(() => ++sent == 1
+                    ? throw new System.Net.Http.HttpRequestException("timeout")
+                    : Task.FromResult(new System.Net.Http.HttpResponseMessage { Content = new System.Net.Http.StringContent("{\"code\":\"EUR\"}") }),
+                HttpResponseConverter.ConvertSuccessStatus<CurrencyModel>);
+
+            var result = await apiManager.RunRemoteTask(task, secondsToWaitBeforeRetry: 0);
+
+            Assert.Equal(2, sent);
+            Assert.Equal("EUR", result?.Code);
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace ElsaNor.Droid.Services
 
         public void SetScreenName(string screenName, string className)
         {
-            _firebaseAnalytics.SetCurrentScreen(Android.App.Application.Context as Android.App.Activity, screenName, className);
+            _firebaseAnalytics.SetCurrentScreen(Xamarin.Essentials.Platform.CurrentActivity, screenName, className);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace ElsaNor.Services
         public async ValueTask<List<Civility>> GetCivilitiesAsync()
         {
             // The request uses the current API language value.
-            var apiCivilities = new ApiTask<ApiListItems<Civility>>(_civilityApi.GetCivilities(CurrentApiLocal), _apiCivilitiesConverter);
+            var apiCivilities = new ApiTask<ApiListItems<Civility>>(() => _civilityApi.GetCivilities(CurrentApiLocal), _apiCivilitiesConverter);
             // Uses the LocalMachine cache entry of the current language when one exists, otherwise runs the
             // remote call and caches the result for 24 hours.
             var civilities = await apiManager.GetFromCacheOrRunRemoteTask(apiCivilities, GetCivilitiesCacheInfo).ConfigureAwait(false);

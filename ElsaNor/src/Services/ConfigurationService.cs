@@ -145,7 +145,7 @@ namespace ElsaNor.Services
 
         public async Task<AppStoreInfo> GetStoreInfo()
         {
-            var apiTask = new ApiTask<AppStoreInfo>(_apiStoreClient.GetAppStoreInfo(), _apiStoreInfoConverter);
+            var apiTask = new ApiTask<AppStoreInfo>(() => _apiStoreClient.GetAppStoreInfo(), _apiStoreInfoConverter);
             return await _apiManager.RunRemoteTask(apiTask, policy: null).ConfigureAwait(false);
         }
 
@@ -160,7 +160,7 @@ namespace ElsaNor.Services
             var resultInCache = _cacheService.GetObjectFromCache<IEnumerable<CurrencyModel>>(StorageType.LocalMachine, key);
             if (resultInCache is null)
             {
-                var apiTask = new ApiTask<ApiListItems<CurrencyModel>>(_apiConfigurationClient.GetCurrencies(culture), _apiCurrenciesConverter);
+                var apiTask = new ApiTask<ApiListItems<CurrencyModel>>(() => _apiConfigurationClient.GetCurrencies(culture), _apiCurrenciesConverter);
                 var preResult = await _apiManager.RunRemoteTask(apiTask, policy: null).ConfigureAwait(false);
                 if (preResult?.Items?.Any() == true)
                 {

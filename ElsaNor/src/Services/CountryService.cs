@@ -29,7 +29,7 @@ namespace ElsaNor.Services
         {
             // Requested in the current API locale and kept in LocalMachine storage under
             // "Countries_" and that locale.
-            var apiTask = new ApiTask<ApiListItems<Country>>(_countryApi.GetCountries(CurrentApiLocal), _apiCountriesConverter);
+            var apiTask = new ApiTask<ApiListItems<Country>>(() => _countryApi.GetCountries(CurrentApiLocal), _apiCountriesConverter);
             var result = await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCountriesCacheInfo).ConfigureAwait(false);
             // A failed or empty call yields an empty list, never null.
             return result?.Items ?? new List<Country>(0);

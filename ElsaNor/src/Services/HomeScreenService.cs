@@ -31,7 +31,7 @@ namespace ElsaNor.Services
             // Always requested in en_GB, whatever the user's language.
             const string Lang = "en_GB";
 
-            var apiTask = new ApiTask<ApiListItems<HomeScreen>>(_homeScreenApi.GetHomeScreen(Lang), _apiHomeConverter);
+            var apiTask = new ApiTask<ApiListItems<HomeScreen>>(() => _homeScreenApi.GetHomeScreen(Lang), _apiHomeConverter);
 
             List<HomeScreen> response;
             try

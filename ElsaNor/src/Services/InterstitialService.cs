@@ -31,7 +31,7 @@ namespace ElsaNor.Services
         /// </summary>
         public async Task<InterstitialModel> GetInterstitial(int width, int height, string lang)
         {
-            var apiTask = new ApiTask<InterstitialModel>(_apiInterstitialClient.GetInterstitial(width, height, lang), _apiInterstitialConverter);
+            var apiTask = new ApiTask<InterstitialModel>(() => _apiInterstitialClient.GetInterstitial(width, height, lang), _apiInterstitialConverter);
 
             return await _apiManager.RunRemoteTask(apiTask, policy: null).ConfigureAwait(false);
         }

@@ -31,7 +31,7 @@ namespace ElsaNor.Services
 			// Any locale other than French, compared case-insensitively, falls back to English, so
 			// only these two cultures are ever sent to the API.
 			var culture = CurrentApiLocal.Equals(FrenchCulture, System.StringComparison.OrdinalIgnoreCase) ? FrenchCulture : EnglishCulture;
-			var task = new ApiTask<ApiListItems<MagazineArticleItem>>(_apiMagazineClient.GetMagazineArticles(culture, itemsPerPage, rubric), _apiMagazineItemConverter);
+			var task = new ApiTask<ApiListItems<MagazineArticleItem>>(() => _apiMagazineClient.GetMagazineArticles(culture, itemsPerPage, rubric), _apiMagazineItemConverter);
 			// Rubric, page size and culture all go into the cache key, so each combination is
 			// stored separately. With no rubric and the default page size it reads
 			// "MagazineArticlesByRubric__200_en_US". Entries expire 24 hours after the expiry is
@@ -42,7 +42,7 @@ namespace ElsaNor.Services
 		public async Task<ApiListItems<Rubric>> GetMagazineRubric()
 		{
 			var culture = CurrentApiLocal.Equals(FrenchCulture, System.StringComparison.OrdinalIgnoreCase) ? FrenchCulture : EnglishCulture;
-			var task = new ApiTask<ApiListItems<Rubric>>(_apiMagazineClient.GetMagazinRubrics(culture), _apiMagazineRubricConverter);
+			var task = new ApiTask<ApiListItems<Rubric>>(() => _apiMagazineClient.GetMagazinRubrics(culture), _apiMagazineRubricConverter);
 			return await apiManager.GetFromCacheOrRunRemoteTask(task, () => (Enum.StorageType.LocalMachine, $"MagazineRubric_{culture}", System.DateTimeOffset.UtcNow.AddHours(Constants.ApiDefaultCacheHoursDuration))).ConfigureAwait(false);
 		}
 	}

@@ -44,7 +44,7 @@ namespace ElsaNor.Services
         {
             // CurrentApiLocal goes both into the request and into the cache key, so the cached
             // result always matches the language that was requested.
-            var apiTask = new ApiTask<ApiListItems<HomePushContent>>(_apiPushContentClient.GetHomePushContent(CurrentApiLocal), _apiPushConverter);
+            var apiTask = new ApiTask<ApiListItems<HomePushContent>>(() => _apiPushContentClient.GetHomePushContent(CurrentApiLocal), _apiPushConverter);
             // ConfigureAwait(false) lets the continuation run off the UI thread, so callers must
             // switch back before touching views.
             return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
@@ -55,7 +55,7 @@ namespace ElsaNor.Services
         /// </summary>
         public async Task<ApiListItems<HomeSliderPushContent>> GetSliderPushContents()
         {
-            var apiTask = new ApiTask<ApiListItems<HomeSliderPushContent>>(_apiPushContentClient.GetHomeSliderPushContent(CurrentApiLocal), _apiSliderPushConverter);
+            var apiTask = new ApiTask<ApiListItems<HomeSliderPushContent>>(() => _apiPushContentClient.GetHomeSliderPushContent(CurrentApiLocal), _apiSliderPushConverter);
             return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetSliderCacheInformation).ConfigureAwait(false);
         }
 

@@ -133,10 +133,10 @@ namespace ElsaNor.Services
             if (_inspireMeItems == null)
             {
                 // Experiences
-                var apiThematics = new ApiTask<ApiListItems<ThematicItemModel>>(task: _apiInspirationsClient.GetInspireMeThematics(culture), apiConverter: _apiThematicsConverter);
+                var apiThematics = new ApiTask<ApiListItems<ThematicItemModel>>(task: () => _apiInspirationsClient.GetInspireMeThematics(culture), apiConverter: _apiThematicsConverter);
                 var _thematics = await _apiManager.RunRemoteTask(apiThematics);
                 // Inspirations
-                var apiInspirations = new ApiTask<ApiListItems<InspirationItemModel>>(task: _apiInspirationsClient.GetInspireMeInspirations(culture), apiConverter: _apiInspirationsConverter);
+                var apiInspirations = new ApiTask<ApiListItems<InspirationItemModel>>(task: () => _apiInspirationsClient.GetInspireMeInspirations(culture), apiConverter: _apiInspirationsConverter);
                 var _inspirations = await _apiManager.RunRemoteTask(apiInspirations);
 
                 // Experiences are sorted by Label. Inspirations get a random order from sorting on
@@ -161,13 +161,13 @@ namespace ElsaNor.Services
 
         public async Task<ThematicItemModel> GetThematicItem(string culture, long id)
         {
-            var apiTask = new ApiTask<ThematicItemModel>(task: _apiInspirationsClient.GetInspireMeThematic(culture, id), apiConverter: _apiThematicConverter);
+            var apiTask = new ApiTask<ThematicItemModel>(task: () => _apiInspirationsClient.GetInspireMeThematic(culture, id), apiConverter: _apiThematicConverter);
             return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
 
         public async Task<InspirationItemModel> GetInspirationItem(string culture, long id)
         {
-            var apiTask = new ApiTask<InspirationItemModel>(task: _apiInspirationsClient.GetInspireMeInspiration(culture, id), apiConverter: _apiInspirationConverter);
+            var apiTask = new ApiTask<InspirationItemModel>(task: () => _apiInspirationsClient.GetInspireMeInspiration(culture, id), apiConverter: _apiInspirationConverter);
             return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
         #endregion
@@ -197,7 +197,7 @@ namespace ElsaNor.Services
                 return getMixedEtablishments(hostels, maxEstablishment1, restaurants, maxEstablishments2);
             }
 
-            var apiTask = new ApiTask<ApiListItems<AutocompleteResultItemModel>>(task: _apiAutocompleteClient.GetAutocompleteResult(culture, type.ToString().ToLower(), text), apiConverter: _apiAutocompleteConverter);
+            var apiTask = new ApiTask<ApiListItems<AutocompleteResultItemModel>>(task: () => _apiAutocompleteClient.GetAutocompleteResult(culture, type.ToString().ToLower(), text), apiConverter: _apiAutocompleteConverter);
             var establishments = await _apiManager.RunRemoteTask(apiTask);
 
             if (establishments != null)
@@ -330,7 +330,7 @@ namespace ElsaNor.Services
                 case ApiSearchType.Bound:
                     return await _apiManager.RunRemoteTask(
                         new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                            task: _apiSearchEstablishmentClient.SearchBoundAsync(
+                            task: () => _apiSearchEstablishmentClient.SearchBoundAsync(
                                 culture,
                                 type.ToString().ToLower(),
                                 (double)parameters[0],
@@ -354,7 +354,7 @@ namespace ElsaNor.Services
                 case ApiSearchType.Proxy:
                     return await _apiManager.RunRemoteTask(
                         new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                            task: _apiSearchEstablishmentClient.SearchProxyAsync(
+                            task: () => _apiSearchEstablishmentClient.SearchProxyAsync(
                                 culture,
                                 type.ToString().ToLower(),
                                 (double)parameters[0],
@@ -375,7 +375,7 @@ namespace ElsaNor.Services
                 case ApiSearchType.Text:
                     return await _apiManager.RunRemoteTask(
                         new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                            task: _apiSearchEstablishmentClient.SearchTextAsync(
+                            task: () => _apiSearchEstablishmentClient.SearchTextAsync(
                                 culture,
                                 type.ToString().ToLower(),
                                 (string)parameters[0],
@@ -401,7 +401,7 @@ namespace ElsaNor.Services
                     {
                         return await _apiManager.RunRemoteTask(
                             new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                                task: _apiSearchEstablishmentClient.GetEtablissementSearchResults(
+                                task: () => _apiSearchEstablishmentClient.GetEtablissementSearchResults(
                                     culture,
                                     type.ToString().ToLower(),
                                     null,
@@ -426,7 +426,7 @@ namespace ElsaNor.Services
                     {
                         return await _apiManager.RunRemoteTask(
                             new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                                task: _apiSearchEstablishmentClient.GetSearchResults(
+                                task: () => _apiSearchEstablishmentClient.GetSearchResults(
                                     culture,
                                     type.ToString().ToLower(),
                                     null,
@@ -456,7 +456,7 @@ namespace ElsaNor.Services
                     {
                         return await _apiManager.RunRemoteTask(
                             new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                                task: _apiSearchEstablishmentClient.GetEtablissementSearchResults(
+                                task: () => _apiSearchEstablishmentClient.GetEtablissementSearchResults(
                                     culture,
                                     type.ToString().ToLower(),
                                     (long[])parameters[0],
@@ -481,7 +481,7 @@ namespace ElsaNor.Services
                     {
                         return await _apiManager.RunRemoteTask(
                             new ApiTask<ApiListItems<EtablissementSearchItem>>(
-                                task: _apiSearchEstablishmentClient.GetSearchResults(
+                                task: () => _apiSearchEstablishmentClient.GetSearchResults(
                                     culture,
                                     type.ToString().ToLower(),
                                     (long[])parameters[0],
@@ -540,7 +540,7 @@ namespace ElsaNor.Services
 
             if (_destinationList == null)
             {
-                ApiTask<ApiListItems<DestinationItemModel>> apiTask = new ApiTask<ApiListItems<DestinationItemModel>>(task: _apiDestinationsClient.GetDestinationsItems(culture), apiConverter: _apiDestinationsConverter);
+                ApiTask<ApiListItems<DestinationItemModel>> apiTask = new ApiTask<ApiListItems<DestinationItemModel>>(task: () => _apiDestinationsClient.GetDestinationsItems(culture), apiConverter: _apiDestinationsConverter);
                 var apiListDestination = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 // Any non-null response is cached, even one left empty after pruning.
                 if (apiListDestination != null)
@@ -565,7 +565,7 @@ namespace ElsaNor.Services
 
             if (filters == null)
             {
-                var apiTask = new ApiTask<ApiListItems<FilterItemModel>>(task: _apiSearchClient.GetFilters(culture), apiConverter: _apiFiltersConverter);
+                var apiTask = new ApiTask<ApiListItems<FilterItemModel>>(task: () => _apiSearchClient.GetFilters(culture), apiConverter: _apiFiltersConverter);
                 var _filters = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
                 // Empty or failed responses are not cached. They are requested again on the next
@@ -589,12 +589,12 @@ namespace ElsaNor.Services
             // restaurant. type must not be null.
             if (type.Equals("HOTEL", StringComparison.OrdinalIgnoreCase))
             {
-                var apiTask = new ApiTask<HotelModel>(task: _apiEstablishmentClient.GetEstablishment(culture, type.ToLower(), id), apiConverter: _apiHotelConverter);
+                var apiTask = new ApiTask<HotelModel>(task: () => _apiEstablishmentClient.GetEstablishment(culture, type.ToLower(), id), apiConverter: _apiHotelConverter);
                 return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             }
             else
             {
-                var apiTask = new ApiTask<RestaurantModel>(task: _apiEstablishmentClient.GetEstablishment(culture, type.ToLower(), id), apiConverter: _apiRestaurantConverter);
+                var apiTask = new ApiTask<RestaurantModel>(task: () => _apiEstablishmentClient.GetEstablishment(culture, type.ToLower(), id), apiConverter: _apiRestaurantConverter);
                 return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             }
         }
@@ -604,7 +604,7 @@ namespace ElsaNor.Services
         /// </summary>
         public async Task<dynamic> GetEstablishment(string culture, long id)
         {
-            var apiTask = new ApiTask<EtablissementModel>(task: _apiEstablishmentClient.GetEstablishment(culture, "etablissement", id), apiConverter: _apiEtablissementConverter);
+            var apiTask = new ApiTask<EtablissementModel>(task: () => _apiEstablishmentClient.GetEstablishment(culture, "etablissement", id), apiConverter: _apiEtablissementConverter);
             return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
         #endregion
@@ -619,14 +619,14 @@ namespace ElsaNor.Services
             {
                 var hostels = await _apiManager.RunRemoteTask(
                     new ApiTask<ApiListItems<WorldMapItemModel>>(
-                        task: _apiWorldmapClient.GetWorldMap(culture, SearchTab.Hotel.ToString().ToLower()),
+                        task: () => _apiWorldmapClient.GetWorldMap(culture, SearchTab.Hotel.ToString().ToLower()),
                         apiConverter: _apiWorldmapConverter
                     )
                 ).ConfigureAwait(false);
 
                 var restaurants = await _apiManager.RunRemoteTask(
                     new ApiTask<ApiListItems<WorldMapItemModel>>(
-                        task: _apiWorldmapClient.GetWorldMap(culture, SearchTab.Restaurant.ToString().ToLower()),
+                        task: () => _apiWorldmapClient.GetWorldMap(culture, SearchTab.Restaurant.ToString().ToLower()),
                         apiConverter: _apiWorldmapConverter
                     )
                 ).ConfigureAwait(false);
@@ -636,7 +636,7 @@ namespace ElsaNor.Services
 
             return await _apiManager.RunRemoteTask(
                 new ApiTask<ApiListItems<WorldMapItemModel>>(
-                    task: _apiWorldmapClient.GetWorldMap(culture, type.ToString().ToLower()),
+                    task: () => _apiWorldmapClient.GetWorldMap(culture, type.ToString().ToLower()),
                     apiConverter: _apiWorldmapConverter
                 )
             ).ConfigureAwait(false);
@@ -1022,7 +1022,7 @@ namespace ElsaNor.Services
         {
             // from and to are passed as DateTime rather than through DATEFORMAT. Returns null when
             // the call yields no result.
-            var apiTask = new ApiTask<ApiListItems<SynxisRoomAvailabilityModel>>(task: _apiSearchEstablishmentClient.GetAvailability(hotelId, from, to, rooms, persons, culture), apiConverter: _apiRoomAvailabilityConverter);
+            var apiTask = new ApiTask<ApiListItems<SynxisRoomAvailabilityModel>>(task: () => _apiSearchEstablishmentClient.GetAvailability(hotelId, from, to, rooms, persons, culture), apiConverter: _apiRoomAvailabilityConverter);
             var establishments = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return establishments?.Items;
@@ -1032,7 +1032,7 @@ namespace ElsaNor.Services
         #region Qualitelis
         public async Task<QualitelisReviewsModel> GetQualitelisReviews(long qualitelisId)
         {
-            var apiTask = new ApiTask<QualitelisReviewsModel>(task: _apiEstablishmentClient.GetEstablishmentQualitelisReviews(qualitelisId), apiConverter: _apiQualitelisConverter);
+            var apiTask = new ApiTask<QualitelisReviewsModel>(task: () => _apiEstablishmentClient.GetEstablishmentQualitelisReviews(qualitelisId), apiConverter: _apiQualitelisConverter);
             return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
         #endregion
@@ -1043,7 +1043,7 @@ namespace ElsaNor.Services
 
             if (concierges == null)
             {
-                var apiTask = new ApiTask<ApiListItems<ConciergeModel>>(task: _apiEstablishmentClient.GetConcierges(culture), apiConverter: _apiConciergeConverter);
+                var apiTask = new ApiTask<ApiListItems<ConciergeModel>>(task: () => _apiEstablishmentClient.GetConcierges(culture), apiConverter: _apiConciergeConverter);
                 var _concierges = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
                 // As with filters, only a non-empty list is cached, and null is returned
@@ -1066,7 +1066,7 @@ namespace ElsaNor.Services
 
             if (phoneCountries == null)
             {
-                var apiTask = new ApiTask<ApiListItems<PhoneCountryModel>>(task: _apiEstablishmentClient.GetPhoneCountries(culture), apiConverter: _apiPhoneCountriesConverter);
+                var apiTask = new ApiTask<ApiListItems<PhoneCountryModel>>(task: () => _apiEstablishmentClient.GetPhoneCountries(culture), apiConverter: _apiPhoneCountriesConverter);
                 var _phoneCountries = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
                 // Only a non-empty list is cached, so GetPhoneCountry retries the fetch after a
@@ -1190,14 +1190,14 @@ namespace ElsaNor.Services
         #region Tripadvisor
         public async Task<ApiListItems<TripadvisorReviewModel>> GetTripadvisorReviews(string culture, long establishmentId, int itemsPerPage = 5)
         {
-            var apiTask = new ApiTask<ApiListItems<TripadvisorReviewModel>>(task: _apiEstablishmentClient.GetEstablishmentTripadvisorReviews(culture, establishmentId, itemsPerPage), apiConverter: _apiTripadvisorConverter);
+            var apiTask = new ApiTask<ApiListItems<TripadvisorReviewModel>>(task: () => _apiEstablishmentClient.GetEstablishmentTripadvisorReviews(culture, establishmentId, itemsPerPage), apiConverter: _apiTripadvisorConverter);
             return await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
         #endregion
 
         public async Task<List<PointOfInterestModel>> GetPointsOfInterest(string culture, double latitudeMin, double latitudeMax, double longitudeMin, double longitudeMax)
         {
-            var apiTask = new ApiTask<ApiListItems<PointOfInterestModel>>(task: _apiPoiClient.GetPointsOfInterest(culture, latitudeMin, latitudeMax, longitudeMin, longitudeMax), apiConverter: _apiPoiConverter);
+            var apiTask = new ApiTask<ApiListItems<PointOfInterestModel>>(task: () => _apiPoiClient.GetPointsOfInterest(culture, latitudeMin, latitudeMax, longitudeMin, longitudeMax), apiConverter: _apiPoiConverter);
             var _poi = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return _poi?.Items;

@@ -30,7 +30,7 @@ namespace ElsaNor.Services
         public async Task<ApiListItems<State>> GetStates()
         {
             // The language comes from the current language definition's api_value.
-            var apiTask = new ApiTask<ApiListItems<State>>(_stateApi.GetStates(configurationService.CurrentLanguageDefinition.api_value), _apiStatesConverter);
+            var apiTask = new ApiTask<ApiListItems<State>>(() => _stateApi.GetStates(configurationService.CurrentLanguageDefinition.api_value), _apiStatesConverter);
             return await apiManager.GetFromCacheOrRunRemoteTask(apiTask, GetCacheInformation).ConfigureAwait(false);
         }
 

@@ -57,7 +57,7 @@ namespace ElsaNor.Utils
                 });
 
             apiTask.HttpResult = await fallBackPolicy.WrapAsync(retryPolicy)
-                .ExecuteAsync(async () => { return await apiTask.RemoteTask; });
+                .ExecuteAsync(async () => { return await apiTask.RemoteTask(); });
 
             // The callback runs after success and after fallback alike, so it must accept a null
             // response and a null model.
@@ -88,7 +88,7 @@ namespace ElsaNor.Utils
                 });
 
             apiTask.HttpResult = await fallBackPolicy.WrapAsync(retryPolicy)
-                .ExecuteAsync(async () => { return await apiTask.RemoteTask; });
+                .ExecuteAsync(async () => { return await apiTask.RemoteTask(); });
 
             apiTask.Callback?.Invoke(apiTask.HttpResult);
 
@@ -187,8 +187,8 @@ namespace ElsaNor.Utils
     }
 
     /// <summary>
-    /// Wraps an already-created request task and the converter that turns its response into a
-    /// model.
+    /// Wraps the call that sends a request, made again on each retry, and the converter that turns
+    /// its response into a model.
     /// </summary>
     public class ApiTask<TModel> where TModel : class
     {
@@ -196,7 +196,7 @@ namespace ElsaNor.Utils
 
         private HttpResponseMessage httpResult;
 
-        public Task<HttpResponseMessage> RemoteTask { get; private set; }
+        public Func<Task<HttpResponseMessage>> RemoteTask { get; private set; }
 
         public Converter<HttpResponseMessage, TModel> Converter { get; private set; }
 
@@ -247,7 +247,7 @@ namespace ElsaNor.Utils
             }
         }
 
-        public ApiTask(Task<HttpResponseMessage> task, Converter<HttpResponseMessage, TModel> apiConverter, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage, TModel> callback = null)
+        public ApiTask(Func<Task<HttpResponseMessage>> task, Converter<HttpResponseMessage, TModel> apiConverter, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage, TModel> callback = null)
         {
             Converter = apiConverter;
             RemoteTask = task;
@@ -261,7 +261,7 @@ namespace ElsaNor.Utils
     /// </summary>
     public class ApiTask
     {
-        public Task<HttpResponseMessage> RemoteTask { get; private set; }
+        public Func<Task<HttpResponseMessage>> RemoteTask { get; private set; }
 
         public Action<HttpResponseMessage, Exception> Fallback { get; private set; }
 
@@ -270,7 +270,7 @@ namespace ElsaNor.Utils
 
         public HttpResponseMessage HttpResult { get; set; }
 
-        public ApiTask(Task<HttpResponseMessage> remoteTask, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage> callback = null)
+        public ApiTask(Func<Task<HttpResponseMessage>> remoteTask, Action<HttpResponseMessage, Exception> fallback = null, Action<HttpResponseMessage> callback = null)
         {
             RemoteTask = remoteTask;
             Fallback = fallback;

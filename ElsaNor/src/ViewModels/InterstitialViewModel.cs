@@ -89,8 +89,8 @@ namespace ElsaNor.ViewModels
             {
                 // Tablets request fixed dimensions that swap with orientation, instead of the
                 // measured screen size.
-                width = App.IsPortrait ? 1024 : 768;
-                height = App.IsPortrait ? 768 : 1024;
+                width = App.IsPortrait ? 768 : 1024;
+                height = App.IsPortrait ? 1024 : 768;
             }
 
             // Keeps only the part before the first underscore, so a value like "en_US" is sent as

@@ -37,9 +37,13 @@ namespace Firebase.Analytics
             }
         }
 
+        /// <summary>The screen is taken only with the activity that shows it, as Firebase asks.</summary>
         public void SetCurrentScreen(Activity activity, string screenName, string screenClassOverride)
         {
-            CurrentScreen = screenName;
+            if (activity != null)
+            {
+                CurrentScreen = screenName;
+            }
         }
     }
 }

@@ -53,7 +53,7 @@ namespace ElsaNor.Services.Account
             var sortedAreas = areas.OrderBy(area => area).ToArray();
             // Dates use yyyyMMdd, and a null date leaves that filter out. An empty area list is
             // sent as null, so no area filter is applied.
-            var apiTask = new ApiTask<ApiListItems<DigitalPassportItem>>(_digitalPassportApi.GetDigitalPassportEstablishments(locale, dateFrom?.ToString(DATEFORMAT), dateTo?.ToString(DATEFORMAT), sortedAreas.Length == 0 ? null : sortedAreas), _apiDigitalPassportListConverter);
+            var apiTask = new ApiTask<ApiListItems<DigitalPassportItem>>(() => _digitalPassportApi.GetDigitalPassportEstablishments(locale, dateFrom?.ToString(DATEFORMAT), dateTo?.ToString(DATEFORMAT), sortedAreas.Length == 0 ? null : sortedAreas), _apiDigitalPassportListConverter);
             var result = await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             // A failed request gives null, not an empty list.
@@ -79,7 +79,7 @@ namespace ElsaNor.Services.Account
                 ExperienceEndDate = $"{ endDate:s}Z"     //add Z at the end because... why not! https://en.wikipedia.org/wiki/ISO_8601#Coordinated_Universal_Time_(UTC)
             };
 
-            var apiTask = new ApiTask<ApiItem>(_digitalPassportApi.AddExperience(locale, request), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _digitalPassportApi.AddExperience(locale, request), _apiItemConverter);
             await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             // The outcome is read from the task's status code. The response body is discarded.
@@ -96,7 +96,7 @@ namespace ElsaNor.Services.Account
         {
             // This takes the CRM id of a wishlist entry, which is not the website id used for
             // manually added entries.
-            var apiTask = new ApiTask<ApiItem>(_digitalPassportApi.DeleteExperience(locale, crmid), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _digitalPassportApi.DeleteExperience(locale, crmid), _apiItemConverter);
             await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return apiTask.IsSuccessStatusCode;
@@ -111,7 +111,7 @@ namespace ElsaNor.Services.Account
         public async Task<bool> DeleteManuallyAddedExperience(string locale, long id)
         {
             // This takes the website id of a manually added entry, not a CRM id.
-            var apiTask = new ApiTask<ApiItem>(_digitalPassportApi.DeleteManuallyAddedExperience(locale, id), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _digitalPassportApi.DeleteManuallyAddedExperience(locale, id), _apiItemConverter);
             await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return apiTask.IsSuccessStatusCode;
@@ -133,7 +133,7 @@ namespace ElsaNor.Services.Account
                 EstablishmentUri = $"/etablissements/{ id }",
                 Notes = notes
             };
-            var apiTask = new ApiTask<ApiItem>(_digitalPassportApi.UpdateEstablishmentPersonalNotes(locale, request), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _digitalPassportApi.UpdateEstablishmentPersonalNotes(locale, request), _apiItemConverter);
             await _apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return apiTask.IsSuccessStatusCode;

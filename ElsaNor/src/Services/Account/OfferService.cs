@@ -52,7 +52,7 @@ namespace ElsaNor.Services.Account
 	        // The API takes the filters in the order areas, establishments, types, offers, which
 	        // differs from this method's parameter order. Match them by name when editing. Paging
 	        // is set by pageNumber and nbItems, both short.
-	        ApiTask<ApiListItems<EstablishmentOffers>> apiArticleTask = new ApiTask<ApiListItems<EstablishmentOffers>>(_offerApi.GetOffers(locale, areas, etablissements, offersTypes, offers, pageNumber, nbItems), _apiEstablishmentOffersListConverter);
+	        ApiTask<ApiListItems<EstablishmentOffers>> apiArticleTask = new ApiTask<ApiListItems<EstablishmentOffers>>(() => _offerApi.GetOffers(locale, areas, etablissements, offersTypes, offers, pageNumber, nbItems), _apiEstablishmentOffersListConverter);
             // The whole list object is returned rather than only its Items, unlike the other list
             // methods.
             return await _apiManager.RunRemoteTask(apiArticleTask).ConfigureAwait(false);
@@ -65,7 +65,7 @@ namespace ElsaNor.Services.Account
         /// <returns>Returns the the offers categories requested</returns>
         public async Task<List<OfferType>> GetOffersTypes(string locale)
         {
-            ApiTask<ApiListItems<OfferType>> apiArticleTask = new ApiTask<ApiListItems<OfferType>>(_offerApi.GetOffersCategories(locale), _apiOfferTypeConverter);
+            ApiTask<ApiListItems<OfferType>> apiArticleTask = new ApiTask<ApiListItems<OfferType>>(() => _offerApi.GetOffersCategories(locale), _apiOfferTypeConverter);
             var result = await _apiManager.RunRemoteTask(apiArticleTask).ConfigureAwait(false);
 
             // Returns null when the request fails.
@@ -79,7 +79,7 @@ namespace ElsaNor.Services.Account
         /// <returns>List of all the offers in all the categories</returns>
         public async Task<List<SpecialOffer>> GetOffersForType(string locale, long[] types)
         {
-            ApiTask<ApiListItems<SpecialOffer>> apiArticleTask = new ApiTask<ApiListItems<SpecialOffer>>(_offerApi.GetParticularOffersList(locale, types), _apiOfferConverter);
+            ApiTask<ApiListItems<SpecialOffer>> apiArticleTask = new ApiTask<ApiListItems<SpecialOffer>>(() => _offerApi.GetParticularOffersList(locale, types), _apiOfferConverter);
             var result = await _apiManager.RunRemoteTask(apiArticleTask).ConfigureAwait(false);
 
             // Returns null when the request fails.
@@ -99,7 +99,7 @@ namespace ElsaNor.Services.Account
 	        // This uses the same filter reordering as GetEstablishmentOffers. Keep both calls in
 	        // step so the count matches the list for the same criteria. No paging applies to the
 	        // count.
-	        ApiTask<OfferCount> apiArticleTask = new ApiTask<OfferCount>(_offerApi.CountOffers(locale, areas, etablissements, offersTypes, offers), _apiOfferCountConverter);
+	        ApiTask<OfferCount> apiArticleTask = new ApiTask<OfferCount>(() => _offerApi.CountOffers(locale, areas, etablissements, offersTypes, offers), _apiOfferCountConverter);
             return await _apiManager.RunRemoteTask(apiArticleTask).ConfigureAwait(false);
         }
 

@@ -42,7 +42,7 @@ namespace ElsaNor.Services.Account
 		public async Task<List<TravelBookListItem>> GetTravelBooks(string locale)
 		{
 			var apiCall = new ApiTask<ApiListItems<TravelBookListItem>>(
-				_travelBookApi.GetTravelBooks(locale), _apiTravelBookListConverter);
+				() => _travelBookApi.GetTravelBooks(locale), _apiTravelBookListConverter);
 			// ConfigureAwait(false) resumes off the UI thread; callers touching Xamarin.Forms
 			// views must switch back first.
 			var response = await _apiManager
@@ -55,7 +55,7 @@ namespace ElsaNor.Services.Account
 		public async Task<TravelBookItem> GetTravelBook(string locale, long hotelId)
 		{
 			var apiCall = new ApiTask<TravelBookItem>(
-				_travelBookApi.GetTravelBook(locale, hotelId), _apiTravelBookConverter);
+				() => _travelBookApi.GetTravelBook(locale, hotelId), _apiTravelBookConverter);
 			return await _apiManager
 				.RunRemoteTask(apiCall)
 				.ConfigureAwait(false);
@@ -64,7 +64,7 @@ namespace ElsaNor.Services.Account
 		public async Task<List<EtablissementModel>> SuggestedEtablissement(string culture)
 		{
 			var apiCall = new ApiTask<ApiListItems<TravelbookSuggestions>>(
-				_travelBookApi.GetSuggestions(culture), _apiSuggestionConverter);
+				() => _travelBookApi.GetSuggestions(culture), _apiSuggestionConverter);
 			var response = await _apiManager
 				.RunRemoteTask(apiCall)
 				.ConfigureAwait(false);

@@ -97,7 +97,7 @@ namespace ElsaNor.Services.Account
         public async Task<ApiItem> ForgottenPassword(string locale, string email)
         {
             ForgotPasswordRequest request = new ForgotPasswordRequest() { Email = email };
-            ApiTask<ApiItem> apiTask = new ApiTask<ApiItem>(_userApi.ForgottenPassword(locale, request), _apiItemConverter);
+            ApiTask<ApiItem> apiTask = new ApiTask<ApiItem>(() => _userApi.ForgottenPassword(locale, request), _apiItemConverter);
 
             return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
@@ -105,7 +105,7 @@ namespace ElsaNor.Services.Account
         public async Task<ApiItem> ChangePassword(string locale, string email, string oldPassword, string newPassword)
         {
             ResetPasswordRequest request = new ResetPasswordRequest() { Email = email, OldPassword = oldPassword, NewPassword = newPassword };
-            ApiTask<ApiItem> apiTask = new ApiTask<ApiItem>(_userApi.ChangePassword(locale, request), _apiItemConverter);
+            ApiTask<ApiItem> apiTask = new ApiTask<ApiItem>(() => _userApi.ChangePassword(locale, request), _apiItemConverter);
 
             return await apiManager.RunRemoteTask(apiTask, policy: _signInPolicy).ConfigureAwait(false);
         }
@@ -116,7 +116,7 @@ namespace ElsaNor.Services.Account
         public async Task<User> SignIn(string locale, string email, string password)
         {
             SignInRequest request = new SignInRequest() { Email = email, Password = password };
-            ApiTask<User> apiTask = new ApiTask<User>(_userApi.SignIn(locale, request), _apiUserConverter);
+            ApiTask<User> apiTask = new ApiTask<User>(() => _userApi.SignIn(locale, request), _apiUserConverter);
             User user = await apiManager.RunRemoteTask(apiTask, policy: _signInPolicy).ConfigureAwait(false);
 
             // Set whatever header ...
@@ -153,7 +153,7 @@ namespace ElsaNor.Services.Account
             {
                 Firstname = firstname, Lastname = lastname, Email = email, Password = password, Country = country, Newsletter = newsletter
             };
-            ApiTask<User> apiTask = new ApiTask<User>(_userApi.CreateAccount(locale, request), _apiUserConverter);
+            ApiTask<User> apiTask = new ApiTask<User>(() => _userApi.CreateAccount(locale, request), _apiUserConverter);
             User user = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             // Once created Sign in
@@ -173,7 +173,7 @@ namespace ElsaNor.Services.Account
                 Civility = civility, FirstName = firstName, LastName = lastName, BirthDate = birthDate.HasValue ? birthDate.Value.ToString("s") + "Z" : null,
                 Email = email, Phone = phone, RaisonSocial = firm
             };
-            var apiTask = new ApiTask<ApiItem>(_userApi.UpdateUser(locale, request), _apiUserConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateUser(locale, request), _apiUserConverter);
             ApiItem result = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             if (apiTask.IsSuccessStatusCode && result.Success)
@@ -191,7 +191,7 @@ namespace ElsaNor.Services.Account
             {
                 AddressType = type, Address1 = address1, Address2 = address2, ZipCode = zipCode, City = city, Country = country, State = state
             };
-            var apiTask = new ApiTask<ApiItem>(_userApi.UpdateAddress(locale, request), _apiUserConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateAddress(locale, request), _apiUserConverter);
             ApiItem result = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             if (apiTask.IsSuccessStatusCode && result.Success)
@@ -218,7 +218,7 @@ namespace ElsaNor.Services.Account
             // Without a token no request is made, and whatever ConnectedUser holds is returned.
             if (!string.IsNullOrEmpty(Token))
             {
-                ApiTask<User> apiTask = new ApiTask<User>(_userApi.Me(locale), _apiUserConverter, UserInfoFallback);
+                ApiTask<User> apiTask = new ApiTask<User>(() => _userApi.Me(locale), _apiUserConverter, UserInfoFallback);
                 // Reset before each call, so the flag only reports whether this latest result came
                 // from the cache callback.
                 ConnectedUserWithCache = false;
@@ -242,7 +242,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<bool> UpgradeToPR(string locale)
         {
-            var apiTask = new ApiTask<ApiItem>(_userApi.Upgrade(locale, "pr"), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.Upgrade(locale, "pr"), _apiItemConverter);
             ApiItem result = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             // A null result counts as not upgraded.
             bool userUpgraded = result?.Success ?? false;
@@ -263,7 +263,7 @@ namespace ElsaNor.Services.Account
             // completes. Disposing it earlier would cut off the upload.
             using (var resizedStream = new MemoryStream(resizedStreamBytes))
             {
-                var apiTask = new ApiTask<ApiItem>(_userApi.UpdatePhoto(locale, new Refit.StreamPart(resizedStream, filename)), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdatePhoto(locale, new Refit.StreamPart(resizedStream, filename)), _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 if (apiTask.IsSuccessStatusCode)
                 {
@@ -289,7 +289,7 @@ namespace ElsaNor.Services.Account
             // Without a token no request is made and null is returned.
             if (!string.IsNullOrEmpty(Token))
             {
-                ApiTask<StayPreference> apiTask = new ApiTask<StayPreference>(_userApi.GetStayPreference(locale), _apiStayPreferenceConverter);
+                ApiTask<StayPreference> apiTask = new ApiTask<StayPreference>(() => _userApi.GetStayPreference(locale), _apiStayPreferenceConverter);
                 return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             }
 
@@ -306,7 +306,7 @@ namespace ElsaNor.Services.Account
                     EasiwareId = roomPreference.EasiwareId, BathroomHabit = roomPreference.BathroomHabit, SleepingHabit = roomPreference.SleepingHabit,
                     SpecialRequests = roomPreference.SpecialRequests, SpecificServices = roomPreference.SpecificServices
                 };
-                var apiTask = new ApiTask<ApiItem>(_userApi.UpdateRoomStayPreference(locale, request), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateRoomStayPreference(locale, request), _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 if (apiTask.IsSuccessStatusCode)
                 {
@@ -329,7 +329,7 @@ namespace ElsaNor.Services.Account
                     GastronomicExperience = foodPrerence.GastronomicExperience, SpecialRequestsMeals = foodPrerence.SpecialRequestsMeals,
                     Wine = foodPrerence.Wine
                 };
-                var apiTask = new ApiTask<ApiItem>(_userApi.UpdateFoodStayPreference(locale, request), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateFoodStayPreference(locale, request), _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 if (apiTask.IsSuccessStatusCode)
                 {
@@ -344,7 +344,7 @@ namespace ElsaNor.Services.Account
         {
             if (!string.IsNullOrEmpty(Token))
             {
-                ApiTask<Subscription> apiTask = new ApiTask<Subscription>(_userApi.GetSubscriptions(locale), _apiSubscriptionConverter);
+                ApiTask<Subscription> apiTask = new ApiTask<Subscription>(() => _userApi.GetSubscriptions(locale), _apiSubscriptionConverter);
                 return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             }
 
@@ -356,7 +356,7 @@ namespace ElsaNor.Services.Account
             // A null request returns false without any call.
             if (updateSubscription != null)
             {
-                var apiTask = new ApiTask<ApiItem>(_userApi.UpdateSubscriptions(locale, updateSubscription), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateSubscriptions(locale, updateSubscription), _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 if (apiTask.IsSuccessStatusCode)
                 {
@@ -372,7 +372,7 @@ namespace ElsaNor.Services.Account
         {
             if (!string.IsNullOrEmpty(Token))
             {
-                ApiTask<UserDesires> apiTask = new ApiTask<UserDesires>(_userApi.GetDesires(locale), _apiUserDesiresConverter);
+                ApiTask<UserDesires> apiTask = new ApiTask<UserDesires>(() => _userApi.GetDesires(locale), _apiUserDesiresConverter);
                 return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             }
 
@@ -383,7 +383,7 @@ namespace ElsaNor.Services.Account
         {
             if (!string.IsNullOrEmpty(Token))
             {
-                var apiTask = new ApiTask<ApiItem>(_userApi.UpdateDesires(locale, userDesires), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdateDesires(locale, userDesires), _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 // Null-safe on both the task and its HttpResult, so a missing response reads as
                 // failure.
@@ -408,7 +408,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<FamilyMembers> RefreshFamily(string locale)
         {
-            ApiTask<FamilyMembers> apiTask = new ApiTask<FamilyMembers>(_userApi.GetMyFamily(locale), _apiFamilyMembersConverter);
+            ApiTask<FamilyMembers> apiTask = new ApiTask<FamilyMembers>(() => _userApi.GetMyFamily(locale), _apiFamilyMembersConverter);
             FamilyMembers family = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             // Overwritten even when the call returns null, so a failed refresh makes the next
             // GetFamily try the server again.
@@ -422,7 +422,7 @@ namespace ElsaNor.Services.Account
             // and changing it.
             FamilyMembers familyMember = new FamilyMembers(null) { PartnerLastName = partnerLastName, PartnerFirstName = partnerFirstName, PartnerTitle = partnerTitle, DateAnniversary = dateAnniversary };
 
-            var apiTask = new ApiTask<ApiItem>(_userApi.CreatePartner(locale, familyMember), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.CreatePartner(locale, familyMember), _apiItemConverter);
             await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             if (apiTask.IsSuccessStatusCode)
             {
@@ -437,7 +437,7 @@ namespace ElsaNor.Services.Account
             Children child = new Children() { BirthDay = birthDay, NumRow = numRow, FirstName = firsName };
 
             // id is passed through as given, so null and a value reach the same endpoint.
-            var apiTask = new ApiTask<ApiItem>(_userApi.UpsertChild(locale, child, id), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.UpsertChild(locale, child, id), _apiItemConverter);
             await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             if (apiTask.IsSuccessStatusCode)
             {
@@ -448,7 +448,7 @@ namespace ElsaNor.Services.Account
         }
         public async Task<bool> DeleteChild(string locale, int childId)
         {
-            var apiTask = new ApiTask<ApiItem>(_userApi.DeleteChild(locale, childId), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.DeleteChild(locale, childId), _apiItemConverter);
             await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             if (apiTask.IsSuccessStatusCode)
@@ -461,7 +461,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<IDictionary<FavoriteType, ICollection<long>>> RefreshGetFavoriteIds(string locale)
         {
-            ApiTask<ApiListItems<FavoriteItem>> apiTask = new ApiTask<ApiListItems<FavoriteItem>>(_userApi.GetFavoriteIds(locale), _apiFavoriteIdConverter);
+            ApiTask<ApiListItems<FavoriteItem>> apiTask = new ApiTask<ApiListItems<FavoriteItem>>(() => _userApi.GetFavoriteIds(locale), _apiFavoriteIdConverter);
             ApiListItems<FavoriteItem> favorites = await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
 
             return FavoriteIdDictionary = Map(favorites?.Items);
@@ -474,7 +474,7 @@ namespace ElsaNor.Services.Account
             var type = System.Enum.TryParse(itemType, out FavoriteType t) ? t : FavoriteType.Etablissement;
 
             ApiTask<ApiListItems<FavoriteListItem>> apiTask =
-                new ApiTask<ApiListItems<FavoriteListItem>>(_userApi.GetFavorites(locale, type.ToString().ToLowerInvariant()), _apiFavoriteListConverter);
+                new ApiTask<ApiListItems<FavoriteListItem>>(() => _userApi.GetFavorites(locale, type.ToString().ToLowerInvariant()), _apiFavoriteListConverter);
             IEnumerable<FavoriteListItem> result = (await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false))?.Items;
             return result ?? Enumerable.Empty<FavoriteListItem>();
         }
@@ -507,7 +507,7 @@ namespace ElsaNor.Services.Account
             // An itemType that does not parse falls back to Etablissement, and the name is sent
             // lowercased. For example, "Etablissement" becomes "etablissement".
             var type = System.Enum.TryParse(itemType, true, out FavoriteType t) ? t : FavoriteType.Etablissement;
-            var apiTask = new ApiTask<ApiItem>(_userApi.FavoriteAdd(locale, type.ToString().ToLowerInvariant(), item), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.FavoriteAdd(locale, type.ToString().ToLowerInvariant(), item), _apiItemConverter);
             await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             if (apiTask.IsSuccessStatusCode)
             {
@@ -523,7 +523,7 @@ namespace ElsaNor.Services.Account
         {
             if (ConnectedUser is null) return false;
             var type = System.Enum.TryParse(itemType, true, out FavoriteType t) ? t : FavoriteType.Etablissement;
-            var apiTask = new ApiTask<ApiItem>(_userApi.FavoriteRemove(locale, type.ToString().ToLowerInvariant(), itemId), _apiItemConverter);
+            var apiTask = new ApiTask<ApiItem>(() => _userApi.FavoriteRemove(locale, type.ToString().ToLowerInvariant(), itemId), _apiItemConverter);
             await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
             if (apiTask.IsSuccessStatusCode)
             {
@@ -535,7 +535,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<List<StayModel>> GetPastStays(string locale)
         {
-            ApiTask<ApiListItems<StayModel>> apiTask = new ApiTask<ApiListItems<StayModel>>(_userApi.GetPastStays(locale), _apiStayListConverter);
+            ApiTask<ApiListItems<StayModel>> apiTask = new ApiTask<ApiListItems<StayModel>>(() => _userApi.GetPastStays(locale), _apiStayListConverter);
 
             var retval = await apiManager.RunRemoteTaskWithCacheFallback(apiTask, GetPastStaysCacheInfo).ConfigureAwait(false);
             return retval?.Items;
@@ -543,7 +543,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<List<StayModel>> GetUpcomingStays(string locale, Action onNoNetworkAccess = null)
         {
-            ApiTask<ApiListItems<StayModel>> apiTask = new ApiTask<ApiListItems<StayModel>>(_userApi.GetUpcomingStays(locale), _apiStayListConverter);
+            ApiTask<ApiListItems<StayModel>> apiTask = new ApiTask<ApiListItems<StayModel>>(() => _userApi.GetUpcomingStays(locale), _apiStayListConverter);
 
             var retval = await apiManager.RunRemoteTaskWithCacheFallback(apiTask, GetUpcomingStaysCacheInfo, onNoNetworkAccess: onNoNetworkAccess).ConfigureAwait(false);
             return retval?.Items;
@@ -551,7 +551,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<StayModel> GetStay(string locale, long id, Action onNoNetworkAccess = null)
         {
-            ApiTask<StayModel> apiTask = new ApiTask<StayModel>(_userApi.GetStay(locale, id), _apiStayConverter);
+            ApiTask<StayModel> apiTask = new ApiTask<StayModel>(() => _userApi.GetStay(locale, id), _apiStayConverter);
 
             // Each stay is cached under its own key with no expiry. For example, id 42 is stored
             // as "UserStay-42".
@@ -560,7 +560,7 @@ namespace ElsaNor.Services.Account
 
         public async Task<List<Order>> GetOrders(string locale)
         {
-            ApiTask<ApiListItems<Order>> apiTask = new ApiTask<ApiListItems<Order>>(_userApi.GetOrders(locale), _apiOrderListConverter);
+            ApiTask<ApiListItems<Order>> apiTask = new ApiTask<ApiListItems<Order>>(() => _userApi.GetOrders(locale), _apiOrderListConverter);
 
             // These calls have no cache fallback, so without the network they return whatever
             // RunRemoteTask gives on failure.
@@ -570,14 +570,14 @@ namespace ElsaNor.Services.Account
 
         public async Task<Order> GetOrder(string locale, long id)
         {
-            ApiTask<Order> apiTask = new ApiTask<Order>(_userApi.GetOrder(locale, id), _apiOrderConverter);
+            ApiTask<Order> apiTask = new ApiTask<Order>(() => _userApi.GetOrder(locale, id), _apiOrderConverter);
 
             return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }
 
         public async Task<GiftCheck> CheckGiftNumber(string locale, long giftNumber)
         {
-            ApiTask<GiftCheck> apiTask = new ApiTask<GiftCheck>(_userApi.CheckGiftNumber(locale, giftNumber), _apiGiftCheckConverter);
+            ApiTask<GiftCheck> apiTask = new ApiTask<GiftCheck>(() => _userApi.CheckGiftNumber(locale, giftNumber), _apiGiftCheckConverter);
 
             return await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
         }

@@ -289,8 +289,8 @@ namespace ElsaNor.Views.Account
                 if (s.Trim().IsNullOrWhiteSpace())
                     s = "";
 
-                // The prefix is the current value of FavoriteChampagneText.
-                return string.Format("{0} {1}", DataContext.FavoriteChampagneText, s);
+                // The champagne heading comes first, as the wine heading does in ChoiceText.
+                return string.Format("{0} {1}", ElsaNor.Resources.AppResources.StayPreferencedFavoriteChampagne, s);
             }
             return "";
         }
