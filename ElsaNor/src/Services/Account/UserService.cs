@@ -260,10 +260,15 @@ namespace ElsaNor.Services.Account
             // The image is resized to 220 by 220 before upload, whatever the size of the source.
             byte[] resizedStreamBytes = SkiaSharpImageManipulation.Resize(imageStream, 220, 220, SKFilterQuality.High);
             // The request reads from this stream, so it has to stay open until RunRemoteTask
-            // completes. Disposing it earlier would cut off the upload.
+            // completes. Disposing it earlier would cut off the upload. Each send, a retry
+            // included, reads it from the start.
             using (var resizedStream = new MemoryStream(resizedStreamBytes))
             {
-                var apiTask = new ApiTask<ApiItem>(() => _userApi.UpdatePhoto(locale, new Refit.StreamPart(resizedStream, filename)), _apiItemConverter);
+                var apiTask = new ApiTask<ApiItem>(() =>
+                {
+                    resizedStream.Position = 0;
+                    return _userApi.UpdatePhoto(locale, new Refit.StreamPart(resizedStream, filename));
+                }, _apiItemConverter);
                 await apiManager.RunRemoteTask(apiTask).ConfigureAwait(false);
                 if (apiTask.IsSuccessStatusCode)
                 {
